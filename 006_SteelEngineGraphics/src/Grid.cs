@@ -1,0 +1,95 @@
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework;
+
+
+namespace SteelEngine.Graphics
+{
+  class Grid:Primitive
+  {
+    private VertexPositionColor[] vertices;
+    private IndexBuffer iBuffer;
+    private int nVertices;
+    private int nPrimitives;
+
+    public Grid(float size, int nbCells)
+    {
+      // One vertex per grid point, nbCells per side, stored row by row. Point (i, j) is at index j
+      // + i*nbCells, with x = j*d and z = i*d. With size 10 and nbCells 5, d is 2.
+      nVertices = nbCells * nbCells;
+      vertices = new VertexPositionColor[nVertices];
+      float d = size / nbCells;
+      int a = 0;
+      for (int i = 0; i < nbCells; i++)
+      {
+        for (int j = 0; j < nbCells; j++)
+        {
+          vertices[a] = new VertexPositionColor();
+          vertices[a].Position = new Vector3(j * d, 0, i * d);
+          vertices[a].Color = Color.Yellow;
+          a++;
+        }
+      }
+      // The graphics device must already exist.
+      VBuffer = new VertexBuffer(RenderSystem.GDeviceManager.GraphicsDevice, typeof(VertexPositionColor), nVertices, BufferUsage.WriteOnly);
+      VBuffer.SetData(vertices);
+      nPrimitives = nbCells * nbCells * 2;
+      // Line list, so two indices per segment. Index values are shorts, so nbCells*nbCells must
+      // stay at or below 32767.
+      short[] indexes = new short[nPrimitives * 2];
+      a = 0;
+      for (int i = 0; i < nbCells; i++)
+      {
+        for (int j = 0; j < nbCells; j++)
+        {
+          // Each point links right to j+1 and down to the next row. The last column only links
+          // down, the last row only links right, and the last point adds nothing.
+          if (j < nbCells - 1)
+          {
+            if (i < nbCells - 1)
+            {
+              indexes[a] = (short)(j + (i * nbCells));
+              indexes[a + 1] = (short)(indexes[a] + nbCells);
+              indexes[a + 2] = indexes[a];
+              indexes[a + 3] = (short)(indexes[a] + 1);
+              a += 4;
+            }
+            else
+            {
+              indexes[a] = (short)(j + (i * nbCells));
+              indexes[a + 1] = (short)(indexes[a] + 1);
+              a += 2;
+            }
+          }
+          else
+            if (i < nbCells - 1)
+            {
+              indexes[a] = (short)(j + (i * nbCells));
+              indexes[a + 1] = (short)(indexes[a] + nbCells);
+              a += 2;
+            }
+        }
+      }
+      IBuffer = new IndexBuffer(RenderSystem.GDeviceManager.GraphicsDevice, typeof(short), nPrimitives*2, BufferUsage.WriteOnly);
+      IBuffer.SetData<short>(indexes);
+    }
+
+    public IndexBuffer IBuffer
+    {
+      get { return iBuffer; }
+      set { iBuffer = value; }
+    }
+
+    public int NVertices
+    {
+      get { return nVertices; }
+      set { nVertices = value; }
+    }
+
+    public int NPrimitives
+    {
+      get { return nPrimitives; }
+      set { nPrimitives = value; }
+    }
+
+  }
+}

@@ -1,0 +1,14 @@
+using GraphicsEngine.Font;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using SteelEngine.Events;
+
+namespace SteelLife.Menu.Options
+{
+    /// <summary>
+    /// Parameterless callback, so handlers get no key or field value and must read any state
+    /// themselves.
+    /// </summary>
+    public delegate void InputConfigFieldDelegate();
+
+}
