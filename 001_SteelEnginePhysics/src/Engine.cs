@@ -736,7 +736,7 @@ namespace SteelEngine.Physics
                     isInArea[area] = true;
                     foreach(Vector2 dir in dirs)
                     {
-                        Collision.GetInterval(corners, dir, ref cornersMin, ref cornersMax);
+                        Collision.GetInterval(corners, dir, out cornersMin, out cornersMax);
 
                         float areaMin, areaMax;
                         GetInterval(center, area, dir, out areaMin, out areaMax);
@@ -772,7 +772,7 @@ namespace SteelEngine.Physics
 
                 min = 0;
                 max = 0;
-                Collision.GetInterval(boxCorners, axis, ref min, ref max);
+                Collision.GetInterval(boxCorners, axis, out min, out max);
             }
 
             /// <summary>

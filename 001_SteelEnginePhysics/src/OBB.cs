@@ -198,7 +198,7 @@ namespace SteelEngine.Physics
         /// </summary>
         protected Vector3[] BuildFaceNormals(Vector3[] transformedCorners)
         {
-            Debug.Assert(transformedCorners.Length == 8);
+            System.Diagnostics.Debug.Assert(transformedCorners.Length == 8);
 
             return new Vector3[] {
                 Vector3.Cross(transformedCorners[1] - transformedCorners[3], transformedCorners[7] - transformedCorners[3]),
@@ -230,8 +230,8 @@ namespace SteelEngine.Physics
 
             foreach (var axis in thisAxes)
             {
-                Collision.GetInterval(thisTransformedCorners, axis, ref min1, ref max1);
-                Collision.GetInterval(obbTransformedCorners, axis, ref min2, ref max2);
+                Collision.GetInterval(thisTransformedCorners, axis, out min1, out max1);
+                Collision.GetInterval(obbTransformedCorners, axis, out min2, out max2);
                 if (max1 < min2 || max2 < min1) return false;
             }
 
@@ -239,8 +239,8 @@ namespace SteelEngine.Physics
 
             foreach (var axis in obbAxes)
             {
-                Collision.GetInterval(thisTransformedCorners, axis, ref min1, ref max1);
-                Collision.GetInterval(obbTransformedCorners, axis, ref min2, ref max2);
+                Collision.GetInterval(thisTransformedCorners, axis, out min1, out max1);
+                Collision.GetInterval(obbTransformedCorners, axis, out min2, out max2);
                 if (max1 < min2 || max2 < min1) return false;
             }
 
@@ -261,8 +261,8 @@ namespace SteelEngine.Physics
                     // If two edges are parallel their cross product is zero, so both intervals
                     // project to zero and this axis never separates.
                     axis = Vector3.Cross(axes1[i], axes2[j]);
-                    Collision.GetInterval(thisTransformedCorners, axis, ref min1, ref max1);
-                    Collision.GetInterval(obbTransformedCorners, axis, ref min2, ref max2);
+                    Collision.GetInterval(thisTransformedCorners, axis, out min1, out max1);
+                    Collision.GetInterval(obbTransformedCorners, axis, out min2, out max2);
                     if (max1 < min2 || max2 < min1) return false;
                 }
             
@@ -324,8 +324,8 @@ namespace SteelEngine.Physics
                 int i = 0;
                 foreach (Vector2 axis in axes)
                 {
-                    Collision.GetInterval(thisTransformedCorners, axis, ref min1, ref max1);
-                    Collision.GetInterval(obbTransformedCorners, axis, ref min2, ref max2);
+                    Collision.GetInterval(thisTransformedCorners, axis, out min1, out max1);
+                    Collision.GetInterval(obbTransformedCorners, axis, out min2, out max2);
 
                     if ((max1 < min2) || (max2 < min1)) return Vector2.Zero;
                     else
@@ -365,7 +365,7 @@ namespace SteelEngine.Physics
 
         public Vector3 GetTransformedCorner(int i)
         {
-            Debug.Assert(i >= 0 && i < NB_CORNERS);
+            System.Diagnostics.Debug.Assert(i >= 0 && i < NB_CORNERS);
             return Vector3.Transform(corners_[i], transform_);
         }
 

@@ -352,8 +352,8 @@ namespace SteelMaths
 			}
 			
 			/// <summary>
-			/// Both binary rules recurse to the right, so "8-2-1" is read as 8-(2-1) = 7 and
-			/// "8/2/2" as 8/(2/2) = 8. Pow is right-associative as usual.
+			/// Both binary rules loop to the left, so "8-2-1" is read as (8-2)-1 = 5 and
+			/// "8/2/2" as (8/2)/2 = 2. Pow is right-associative as usual.
 			/// </summary>
 			private DynExpression SumRule(Lexer lex)
 			{
@@ -363,15 +363,16 @@ namespace SteelMaths
 			
 			    // Peek first: only an operator is consumed; anything else is left for the caller.
 			    Token t = lex.GetToken(false);
-			    if(t.type == TokenType.PLUS || t.type == TokenType.MINUS)
+			    while(t.type == TokenType.PLUS || t.type == TokenType.MINUS)
 			    {
 			        t = lex.GetToken(true);
-			        DynExpression y = SumRule(lex);
+			        DynExpression y = ProdRule(lex);
 			        if(y == null)
 			            return null;
 			
 			        // t is the consumed token, of the same type as the peeked one.
-			        return new BinOpExpression(x, tokenBinOpDict_[t.type], y);
+			        x = new BinOpExpression(x, tokenBinOpDict_[t.type], y);
+			        t = lex.GetToken(false);
 			    }
 			
 			    return x;
@@ -384,14 +385,15 @@ namespace SteelMaths
 			        return null;
 			
 			    Token t = lex.GetToken(false);
-				if (t.type == TokenType.MUL || t.type == TokenType.DIV || t.type == TokenType.MOD)
+				while (t.type == TokenType.MUL || t.type == TokenType.DIV || t.type == TokenType.MOD)
 				{
 			        t = lex.GetToken(true);
-			        DynExpression y = ProdRule(lex);
+			        DynExpression y = PowRule(lex);
 			        if(y == null)
 			            return null;
 
-			        return new BinOpExpression(x, tokenBinOpDict_[t.type], y);
+			        x = new BinOpExpression(x, tokenBinOpDict_[t.type], y);
+			        t = lex.GetToken(false);
 			    }
 			
 			    return x;
@@ -449,9 +451,9 @@ namespace SteelMaths
 				else if (tokenUniOpDict_.ContainsKey(t.type))
 				{
 				    t = lex.GetToken(true);
-				    // The operand is a whole sum, so "sin t + 1" is sin(t+1) and "-2+3" is -(2+3)
-				    // = -5.
-				    DynExpression x = SumRule(lex);
+				    // A sign takes a power and a function the next factor, so "-2+3" is 1, "-t^2" is
+				    // -(t^2) and "sin(t)+1" is sin(t) + 1.
+				    DynExpression x = (t.type == TokenType.UNIPLUS || t.type == TokenType.UNIMINUS) ? PowRule(lex) : UniRule(lex);
 				    if(x != null)
 				        return new UniOpExpression(tokenUniOpDict_[t.type], x);
 				}

@@ -25,9 +25,8 @@ namespace SteelMaths
                 // at t = 3 gives 7.
                 for(int i = 1; i < coefs_.Length; i++)
                 {
-                    // Milliseconds is only the milliseconds component of the total time, 0 to 999,
-                    // not the total elapsed milliseconds.
-                    timeVal *= t.TotalGameTime.Milliseconds; 
+                    // t is the total elapsed game time in milliseconds, as in GeneralEquation.
+                    timeVal *= (float)t.TotalGameTime.TotalMilliseconds; 
                     val += coefs_[i] * timeVal;
                 }
             }

@@ -48,7 +48,10 @@ namespace SteelEngine.Core
             WEAPON_CHANGE,
             MODULE_CHANGE,
             FIRE,
-            FIELD_CHANGE
+            FIELD_CHANGE,
+            ACTION,
+            BOOST,
+            CAPACITY
         }
 
         /// <summary>
@@ -519,12 +522,11 @@ namespace SteelEngine.Core
                         result = (mouse_state.X > originalMouseState_.X);
                         break;
                     case MouseButton.UP:
-                        // This compares raw screen Y, where a larger value is lower on screen, so
-                        // UP here is the opposite sense of GetMousePushValue's UP.
-                        result = (mouse_state.Y > originalMouseState_.Y);
+                        // Screen Y grows downwards, so UP is a smaller Y, as in GetMousePushValue.
+                        result = (mouse_state.Y < originalMouseState_.Y);
                         break;
                     case MouseButton.DOWN:
-                        result = (mouse_state.Y < originalMouseState_.Y);
+                        result = (mouse_state.Y > originalMouseState_.Y);
                         break;
                     case MouseButton.LEFT_BUTTON:
                         result = mouse_state.LeftButton == ButtonState.Pressed;
@@ -586,8 +588,7 @@ namespace SteelEngine.Core
             Keys key;
             if (keybMapping_[(int)playerIndex] == null || !keybMapping_[(int)playerIndex].TryGetValue(action, out key))
                 return false;
-            // The same applies to keys: a key bound later through SetKey has no entry in
-            // keybPushed_ and throws here.
+            // SetKey adds the key it binds to keybPushed_, so the indexer holds here too.
             return IsKeyPressed(playerIndex, action) && !keybPushed_[(int)playerIndex][key];
         }
 
@@ -662,6 +663,7 @@ namespace SteelEngine.Core
             if (keybMapping_[p].TryGetValue(a, out key))
             {
                 keybMapping_[p][a] = k;
+                if (!keybPushed_[p].ContainsKey(k)) keybPushed_[p].Add(k, false);
                 return true;
             }
             else

@@ -105,10 +105,9 @@ namespace SteelEngine.Core
         /// <param name="t"></param>
         public void Update(GameTime t)
         {
-            // Moves the target along X by Speed units per second. ElapsedGameTime.Milliseconds is
-            // only the millisecond component, so a frame of 1.25 s adds 0.25 * Speed, not 1.25 *
-            // Speed.
-            Target = new Vector3(Target.X + Speed * t.ElapsedGameTime.Milliseconds / 1000.0f, Target.Y, Target.Z);
+            // Moves the target along X by Speed units per second of elapsed game time, so a frame
+            // of 1.25 s adds 1.25 * Speed.
+            Target = new Vector3(Target.X + Speed * (float)t.ElapsedGameTime.TotalMilliseconds / 1000.0f, Target.Y, Target.Z);
             UpdatePosition();
 
             // Projection is rebuilt every frame, so changes to field of view, aspect ratio or

@@ -198,6 +198,7 @@ namespace SteelEngine.Graphics
         {
             nodes.Add(parId, manager.AddEntity(parFile, parPosition, parDir,scale,text));
         }
+        public void AddEntity(uint parId, String parFile, Microsoft.Xna.Framework.Vector3 parPosition, Microsoft.Xna.Framework.Vector3 parDir, float scale) { AddEntity(parId, parFile, parPosition, parDir, scale, null); }
         /// <summary>
         /// Groups go only into the group table, which lets them parent later ToGroup calls.
         /// </summary>

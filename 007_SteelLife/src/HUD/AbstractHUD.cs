@@ -16,7 +16,6 @@ using SteelEngine.Graphics;
 using SteelEngine.Core;
 #endregion
 
-using SteelLife.Interface;
 using SteelLife.Event;
 #endregion
 

@@ -1,11 +1,3 @@
-using SteelEngine.Entities_Int;
-using GraphicsEngine.Components.Menu;
-using Microsoft.Xna.Framework;
-using SteelLife.Menu.Controller;
-using SteelEngine.Events;
-using GraphicsEngine.Font;
-
-
 namespace SteelLife.Menu
 {
     /// <summary>

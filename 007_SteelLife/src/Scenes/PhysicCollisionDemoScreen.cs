@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework.Input;
 using SteelEngine;
 using SteelEngine.Core;
 using SteelEngine.Graphics;
-using SteelEngine.Sound;
 using SteelEngine.Physics;
 using SteelLife.ScreenManagement;
 

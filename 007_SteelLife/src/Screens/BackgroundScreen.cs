@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework.Graphics;
 
 using SteelEngine;
 using SteelEngine.Graphics;
-using SteelEngine.Sound;
 using SteelEngine.Core;
 
 using SteelLife.ScreenManagement;

@@ -6,7 +6,6 @@ using SteelLife.ScreenManagement;
 using SteelEngine.Core;
 using SteelEngine.Graphics;
 using SteelEngine.Physics;
-using SteelEngine.Physics.Collisions;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;

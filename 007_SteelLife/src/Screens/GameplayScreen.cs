@@ -5,7 +5,7 @@ using Microsoft.Xna.Framework.Input;
 using SteelEngine.Audio;
 using SteelEngine.Core;
 using SteelEngine.Graphics;
-using SteelEngine.Graphics.RenderSystem;
+using static SteelEngine.Graphics.RenderSystem;
 using SteelEngine.Physics;
 using SteelLife.AI;
 using SteelLife.Event;
@@ -562,7 +562,7 @@ namespace SteelLife.Screens
                 isFirstAnim = false;
                 // This lookup by key requires "textures/OutputCube" to have been registered
                 // through setSkySphere in Initialize.
-                GraphicsEngine.GetInstance().Manager.CurrentSkySphere = GraphicsEngine.GetInstance().Manager.SkySpheres["textures/OutputCube"];
+                GraphicsEngine.GetInstance().Manager.CurrentSkySphere = (TextureCube)GraphicsEngine.GetInstance().Manager.SkySpheres["textures/OutputCube"];
                 this.water.changeTexture("textures/OutputCube", content);
                 stageClearAnim = false;
                 stageClear.Position = new Vector2(-1280, 0);
@@ -1154,7 +1154,7 @@ namespace SteelLife.Screens
         protected void InputsUpdate()
         {
             //MOVE LEFT
-            float moveLeft = io.GetActionPushValue(PlayerIndex.One, InputDevices.Action.MoveLeft);
+            float moveLeft = io.GetActionPushValue(PlayerIndex.One, InputDevices.Action.LEFT);
             float percent = moveLeft;
             if (moveLeft != 0 && Math.Abs(percent) >= Single.Epsilon)
             {
@@ -1162,7 +1162,7 @@ namespace SteelLife.Screens
                 phsxEngine.Translate(player.ID, new Vector3(-percent * 10, 0, 0), 0.99f, moveId);
             }
             //MOVE RIGHT
-            float moveRight = io.GetActionPushValue(PlayerIndex.One, InputDevices.Action.MoveRight);
+            float moveRight = io.GetActionPushValue(PlayerIndex.One, InputDevices.Action.RIGHT);
             percent = moveRight;
             if (moveRight != 0 && Math.Abs(percent) >= Single.Epsilon)
             {
@@ -1170,7 +1170,7 @@ namespace SteelLife.Screens
                 phsxEngine.Translate(player.ID, new Vector3(percent * 10, 0, 0), 0.99f, moveId);
             }
             //MOVE DOWN 
-            float moveDown = io.GetActionPushValue(PlayerIndex.One, InputDevices.Action.MoveDown);
+            float moveDown = io.GetActionPushValue(PlayerIndex.One, InputDevices.Action.DOWN);
             percent = moveDown;
             if (moveDown != 0 && Math.Abs(percent) >= Single.Epsilon)
             {
@@ -1179,7 +1179,7 @@ namespace SteelLife.Screens
             }
 
             //MOVE UP
-            float moveUp = io.GetActionPushValue(PlayerIndex.One, InputDevices.Action.MoveUp);
+            float moveUp = io.GetActionPushValue(PlayerIndex.One, InputDevices.Action.UP);
             percent = moveUp;
             if (moveUp != 0 && Math.Abs(percent) >= Single.Epsilon)
             {
@@ -1190,7 +1190,7 @@ namespace SteelLife.Screens
 
             // IsActionPressedOnce fires one rocket per press, so holding the button does not
             // autofire.
-            if (io.IsActionPressedOnce(PlayerIndex.One, InputDevices.Action.Shoot)) Fire();
+            if (io.IsActionPressedOnce(PlayerIndex.One, InputDevices.Action.FIRE)) Fire();
         }
 
         private void Fire()

@@ -78,7 +78,7 @@ namespace SteelLife.Screens
              * faut aussi modifier le fadingbackground.
              */
             fadingBackgrd = new Menu.WindowComponent(true);
-            AddElement(fadingBackgrd, Vector2.Zero);
+            AddElement(fadingBackgrd, Vector2.Zero, Menu.WindowComponent.EAlignment.NONE);
             // The black overlay covers the whole back buffer; its alpha is driven each frame by
             // FadeBackBufferToBlack.
             graphicsEngine.Manager.Interfaces[fadingBackgrd.Id.ToString()]

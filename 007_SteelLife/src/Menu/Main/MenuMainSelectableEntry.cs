@@ -1,7 +1,5 @@
 using Microsoft.Xna.Framework;
-using SpriteSheetHandling;
 using SteelEngine.Graphics;
-using SteelGame.Graphics;
 using SteelLife.Screens;
 
 namespace SteelLife.Menu.Main {

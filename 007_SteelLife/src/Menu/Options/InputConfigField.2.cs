@@ -1,8 +1,3 @@
-using GraphicsEngine.Font;
-using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Input;
-using SteelEngine.Events;
-
 namespace SteelLife.Menu.Options
 {
     /// <summary>

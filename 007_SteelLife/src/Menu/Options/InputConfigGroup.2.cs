@@ -1,6 +1,3 @@
-using SteelEngine.Events;
-using SteelLife.Scene.Component;
-
 namespace SteelLife.Menu.Options
 {
     /// <summary>

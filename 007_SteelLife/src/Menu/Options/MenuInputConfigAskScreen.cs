@@ -58,14 +58,19 @@ namespace SteelLife.Menu.Options
             get { return isKey; }
         }
 
-        public Keys KeyPressed
+        public Keys Key
         {
             get { return keyPressed; }
         }
 
-        public Buttons ButtonPressed
+        public Buttons? Button
         {
-            get { return buttonPressed; }
+            get { return isKey ? (Buttons?)null : buttonPressed; }
+        }
+
+        public PlayerIndex PlayerIndex
+        {
+            get { return playerIndex; }
         }
     }
 

@@ -50,14 +50,14 @@ namespace SteelLife.Menu.Options
                 "Interface//Menu//Options//KeyboardGamepad//panel"),
                 new Vector2(0f, 316f), WindowComponent.EAlignment.CENTER_H);
             AddElement(new WindowComponent(false, "Interface//Menu//Options//title"),
-                new Vector2(56f, 27f));
+                new Vector2(56f, 27f), WindowComponent.EAlignment.NONE);
             // One group per bindable action; the count must match the index mapping in
             // AskKeyWrapper.
             for(int i = 0; i < 8; i++) {
                 InputConfigGroup group = new InputConfigGroup(
                     new InputConfigField("kb", null),
                     new InputConfigField("gamepad", null));
-                group.LoadContent(panel, new Vector2(647f, 217f));
+                group.LoadContent(panel, new Vector2(647f, 217f), WindowComponent.EAlignment.NONE);
                 MenuEntries.Add(group);
                 // Each handler captures its own index, so selecting an entry rebinds a fixed
                 // action.

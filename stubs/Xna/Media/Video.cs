@@ -1,0 +1,7 @@
+// Stand-in for XNA Framework 3.1: Video (only named as a kind of asset; none is loaded).
+namespace Microsoft.Xna.Framework.Media
+{
+    public class Video
+    {
+    }
+}

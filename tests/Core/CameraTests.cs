@@ -1,0 +1,43 @@
+using System;
+using Microsoft.Xna.Framework;
+using SteelEngine.Core;
+using Xunit;
+
+namespace SteelLife.Tests.Core
+{
+    public class CameraTests
+    {
+        internal static void AssertClose(Vector3 expected, Vector3 actual)
+        {
+            Assert.True(Vector3.Distance(expected, actual) < 1e-2f, "expected " + expected + ", got " + actual);
+        }
+
+        [Fact]
+        public void PerspectiveCameraUpdateLooksFromPositionAtTarget()
+        {
+            var cam = new PerspectiveCamera(4f / 3f);
+            cam.Position = new Vector3(3, 4, 10);
+            cam.Target = new Vector3(3, 4, 0);
+            cam.Update();
+
+            AssertClose(Vector3.Zero, Vector3.Transform(cam.Position, cam.ViewMatrix));
+            AssertClose(new Vector3(1, 0, -10), Vector3.Transform(new Vector3(4, 4, 0), cam.ViewMatrix));
+        }
+
+        [Theory]
+        [InlineData(false, 0f, 500f)]
+        [InlineData(true, 500f, 0f)]  // after DeepSwitch the camera looks down from above
+        public void SlidingCameraSlidesBySpeedTimesElapsedSeconds(bool deepSwitch, float y, float z)
+        {
+            var cam = new SlidingCamera(50, new Vector3(0, 0, 500), 4f / 3f, MathHelper.PiOver4, 1, 3000);
+            if (deepSwitch)
+                cam.DeepSwitch();
+            TimeSpan frame = TimeSpan.FromSeconds(1.25);
+            cam.Update(new GameTime(frame, frame, frame, frame));
+
+            AssertClose(new Vector3(62.5f, 0, 0), cam.Target);
+            AssertClose(new Vector3(62.5f, y, z), cam.Position);
+            AssertClose(new Vector3(0, 0, -500), Vector3.Transform(cam.Target, cam.ViewMatrix));
+        }
+    }
+}
