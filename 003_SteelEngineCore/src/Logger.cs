@@ -124,12 +124,14 @@ namespace SteelEngine.Core
                     break;
 
                 case ELogType.GUI:
-                    // ShowDialog runs the form's message loop on this new thread. The pause lets
-                    // the window handle exist before the first Write, because Invoke on a control
-                    // without a handle throws.
+                    // ShowDialog runs the form's message loop on this new thread. Create waits
+                    // until the window handle exists before the first Write, because Invoke on a
+                    // control without a handle throws; the form is made here so both threads share it.
+                    GUI gui = GUI.GetInstance();
                     Thread thread = new Thread(Logger.GUI.Run);
                     thread.Start();
-                    Thread.Sleep(500);
+                    while (!gui.IsHandleCreated)
+                        Thread.Sleep(50);
                     break;
 
                 case ELogType.Graphic:

@@ -1,10 +1,12 @@
 using System;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
 using SteelEngine.Core;
 using Xunit;
 
 namespace SteelLife.Tests.Core
 {
+    [Collection("XNA globals")] // the rotating camera reads the shared mouse
     public class CameraTests
     {
         internal static void AssertClose(Vector3 expected, Vector3 actual)
@@ -38,6 +40,18 @@ namespace SteelLife.Tests.Core
             AssertClose(new Vector3(62.5f, 0, 0), cam.Target);
             AssertClose(new Vector3(62.5f, y, z), cam.Position);
             AssertClose(new Vector3(0, 0, -500), Vector3.Transform(cam.Target, cam.ViewMatrix));
+        }
+
+        [Fact]
+        public void CameraRotateAroundTurnsAroundItsTargetWithTheMouse()
+        {
+            var cam = new CameraRotateAround(800, 600); // 10 units along +Z, mouse in the centre
+            Mouse.SetPosition(390, 300);                // 10 pixels left: CAMERA_LEFT, 10 degrees
+            cam.Update();
+
+            float angle = MathHelper.ToRadians(-10);
+            AssertClose(new Vector3(10 * (float)Math.Sin(angle), 0, 10 * (float)Math.Cos(angle)), cam.Position);
+            AssertClose(new Vector3(0, 0, -10), Vector3.Transform(cam.Target, cam.ViewMatrix));
         }
     }
 }

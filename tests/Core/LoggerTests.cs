@@ -7,6 +7,8 @@ using Xunit;
 
 namespace SteelLife.Tests.Core
 {
+    // Logger is one instance for the whole process, and the tests redirect the console.
+    [Collection("XNA globals")]
     public class LoggerTests : IDisposable
     {
         // Create keeps the first logger for good, so each test clears it before creating its own.

@@ -24,7 +24,7 @@ namespace SteelLife.Tests.Maths
             var corners = new Vector3[8];
             for (int i = 0; i < 8; i++)
                 corners[i] = new Vector3((i & 1) == 0 ? min.X : max.X, (i & 2) == 0 ? min.Y : max.Y, (i & 4) == 0 ? min.Z : max.Z);
-            Matrix transform = Matrix.CreateRotationZ(MathHelper.PiOver2) * Matrix.CreateTranslation(10, 5, 7);
+            Matrix transform = Matrix.CreateRotationZ(MathHelper.PiOver2) * Matrix.CreateTranslation(new Vector3(10, 5, 7));
 
             Vector2[] box = Collision.GetTransformedCorners2D(corners, transform, 0, 1);
 
@@ -43,7 +43,7 @@ namespace SteelLife.Tests.Maths
             Assert.Equal(new[] { -1f, 2f }, new[] { min, max });
 
             var points = new[] { Vector3.Zero, new Vector3(1, 2, 3), new Vector3(-4, 0, 0) };
-            Collision.GetInterval(points, Vector3.UnitX, out min, out max);
+            Collision.GetInterval(points, new Vector3(1, 0, 0), out min, out max);
             Assert.Equal(new[] { -4f, 1f }, new[] { min, max });
         }
 
@@ -65,7 +65,7 @@ namespace SteelLife.Tests.Maths
         [InlineData(1f, -1f)]
         public void BouncingCoefIsOneWhileABodyStands(float speed1, float expected)
         {
-            Assert.Equal(expected, Collision.GetBouncingCoef(1, 3, new Vector2(speed1, 0), Vector2.UnitX), 4);
+            Assert.Equal(expected, Collision.GetBouncingCoef(1, 3, new Vector2(speed1, 0), new Vector2(1, 0)), 4);
         }
 
         [Theory]

@@ -58,7 +58,6 @@ namespace Microsoft.Xna.Framework.Graphics
         public static Color Crimson { get { return new Color(220, 20, 60, 255); } }
         public static Color DarkGray { get { return new Color(169, 169, 169, 255); } }
         public static Color Gray { get { return new Color(128, 128, 128, 255); } }
-        public static Color Green { get { return new Color(0, 128, 0, 255); } }
         public static Color Indigo { get { return new Color(75, 0, 130, 255); } }
         public static Color Red { get { return new Color(255, 0, 0, 255); } }
         public static Color TransparentBlack { get { return new Color(0, 0, 0, 0); } }

@@ -1,6 +1,5 @@
 // Stand-in for XNA Framework 3.1: Microsoft.Xna.Framework.Vector2 (only what the project calls).
 using System;
-using System.Globalization;
 
 namespace Microsoft.Xna.Framework
 {
@@ -104,12 +103,6 @@ namespace Microsoft.Xna.Framework
         public override int GetHashCode()
         {
             return X.GetHashCode() ^ (Y.GetHashCode() * 397);
-        }
-
-        public override string ToString()
-        {
-            CultureInfo c = CultureInfo.CurrentCulture;
-            return string.Format(c, "{{X:{0} Y:{1}}}", X.ToString(c), Y.ToString(c));
         }
     }
 }

@@ -1,0 +1,1 @@
+// Placeholder: the renderer is a stand-in, no shader is written.
