@@ -112,7 +112,8 @@ namespace SteelLife.Screens
             shields = new Dictionary<uint, int>();
             hud = new HUD.HUD((int)GDeviceManager.GraphicsDevice.Viewport.Width, (int)GDeviceManager.GraphicsDevice.Viewport.Height, 100, 100);
             phsxEngine = Engine.GetDebugInstance(GDeviceManager.GraphicsDevice, content);
-            io = new InputDevices(GDeviceManager.GraphicsDevice.Viewport.Width, GDeviceManager.GraphicsDevice.Viewport.Height);
+            // Play reads the bindings the input configuration set in the options.
+            io = SLOptions.GetInstance().Io;
 
             explosionParticles = new ExplosionParticleSystem(SteelLife.GetInstance(), content);
             explosionSmokeParticles = new ExplosionSmokeParticleSystem(SteelLife.GetInstance(), content);
