@@ -15,6 +15,8 @@ namespace SteelLife.Tests.Game
     /// </summary>
     public static class GameHarness
     {
+        static StringWriter output;
+
         public static void InNewGame(string keys, CrossAppDomainDelegate body)
         {
             AppDomainSetup setup = new AppDomainSetup();
@@ -35,7 +37,8 @@ namespace SteelLife.Tests.Game
         static void Start()
         {
             Console.SetIn(new StringReader((string)AppDomain.CurrentDomain.GetData("keys")));
-            Console.SetOut(new StringWriter());
+            output = new StringWriter();
+            Console.SetOut(output);
             SteelLife game = SteelLife.GetInstance();
             // Game.Run would initialize the game, then tick in real time; the tests tick at once.
             typeof(Microsoft.Xna.Framework.Game).GetMethod("Initialize", BindingFlags.NonPublic | BindingFlags.Instance)
@@ -43,6 +46,14 @@ namespace SteelLife.Tests.Game
         }
 
         public static SteelLife Game { get { return SteelLife.GetInstance(); } }
+
+        /// <summary>
+        /// What the program has written to the console so far.
+        /// </summary>
+        public static string Output()
+        {
+            return output.ToString();
+        }
 
         /// <summary>
         /// Ticks n frames, or fewer if the game exits; returns whether it exited.

@@ -1,0 +1,121 @@
+using System.Collections.Generic;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using SteelEngine.Core;
+using SteelEngine.Graphics;
+using SteelLife.Menu;
+using SteelLife.Menu.Main;
+using SteelLife.Menu.Options;
+using SteelLife.Screens;
+using Xunit;
+
+namespace SteelLife.Tests.Game
+{
+    public class MenuTests
+    {
+        static int Selected()
+        {
+            return GameHarness.Field<int>(GameHarness.Top<MenuScreen>(), "selectedEntry");
+        }
+
+        static string RowText(int row)
+        {
+            InputConfigGroup group = (InputConfigGroup)GameHarness.Field<List<WindowComponent>>(GameHarness.Top<MenuInputConfigScreen>(), "menuEntries")[row];
+            return GameHarness.Field<OverlayContainer>(group.KeyboardField, "component").Texts[0].Text;
+        }
+
+        [Fact]
+        public void MainMenuUpAndDownWrapOverTheFourEntriesOneStepAPress()
+        {
+            GameHarness.InNewGame(" 2\nUp\n\nDown\n\nDown\n\nUp\n\nDown 5\n", () =>
+            {
+                GameHarness.Frames(3);
+                Assert.Equal(3, Selected()); // up from new wraps to quit
+                GameHarness.Frames(2);
+                Assert.Equal(0, Selected()); // down from quit wraps to new
+                GameHarness.Frames(2);
+                Assert.Equal(1, Selected());
+                GameHarness.Frames(2);
+                Assert.Equal(0, Selected());
+                GameHarness.Frames(6);
+                Assert.Equal(1, Selected()); // a held key moves once
+            });
+        }
+
+        [Fact]
+        public void MainMenuContinueDoesNothingThenOptionsOpensTheOptionsMenu()
+        {
+            GameHarness.InNewGame(" 2\nDown\n\nEnter\n 2\nDown\n\nEnter\n 2\n", () =>
+            {
+                GameHarness.Frames(2);
+                MenuMainScreen menu = GameHarness.Top<MenuMainScreen>();
+                Assert.False(GameHarness.Frames(5));
+                Assert.Same(menu, GameHarness.Top<MenuMainScreen>());
+                Assert.Equal(2, GameHarness.Screens().Count);
+
+                GameHarness.Frames(5);
+                Assert.NotNull(GameHarness.Top<MenuOptionsScreen>());
+                Assert.DoesNotContain(menu, GameHarness.Screens());
+            });
+        }
+
+        [Fact]
+        public void MainMenuQuitEndsTheProgram()
+        {
+            GameHarness.InNewGame(" 2\nUp\n\nEnter\n", () =>
+            {
+                Assert.False(GameHarness.Frames(4));
+                Assert.True(GameHarness.Frames(1));
+            });
+        }
+
+        [Fact]
+        public void MainMenuNewStartsTheGameplayScreen()
+        {
+            GameHarness.InNewGame(" 2\nEnter\n", () =>
+            {
+                GameHarness.Frames(4);
+                Assert.NotNull(GameHarness.Top<GameplayScreen>());
+                Assert.Null(GameHarness.Screens().Find(s => s is MenuMainScreen));
+            });
+        }
+
+        [Fact]
+        public void ConfigurationBindsTheNextKeyToTheRowThenEscapeGoesBackToOptionsAndMainMenu()
+        {
+            // Enter is held 3 frames: the "press any key" screen waits for it to be released.
+            GameHarness.InNewGame(" 2\nDown\n\nDown\n\nEnter\n 2\nEnter\n 2\nEnter 3\n 2\nW\n 2\nEscape\n 2\nEscape\n 2\n", () =>
+            {
+                GameHarness.Frames(7);
+                Assert.NotNull(GameHarness.Top<MenuOptionsScreen>());
+                GameHarness.Frames(3);
+                Assert.NotNull(GameHarness.Top<MenuInputConfigScreen>());
+                GameHarness.Frames(5);
+                Assert.NotNull(GameHarness.Top<MenuInputConfigAskScreen>());
+
+                GameHarness.Frames(3);
+                Assert.NotNull(GameHarness.Top<MenuInputConfigScreen>());
+                Assert.Equal(Keys.W, SLOptions.GetInstance().Io.GetKey(PlayerIndex.One, InputDevices.Action.UP));
+                Assert.Equal("W", RowText(0));
+
+                GameHarness.Frames(3);
+                Assert.NotNull(GameHarness.Top<MenuOptionsScreen>());
+                Assert.False(GameHarness.Frames(3));
+                Assert.NotNull(GameHarness.Top<MenuMainScreen>());
+            });
+        }
+
+        [Fact]
+        public void ConfigurationKeyForAnActionWithoutBindingLeavesItAndPrintsTheError()
+        {
+            // Row 4 is ACTION, which has no key.
+            GameHarness.InNewGame(" 2\nDown\n\nDown\n\nEnter\n 2\nEnter\n 2\nDown\n\nDown\n\nDown\n\nDown\n\nEnter\n 2\nK\n 2\n", () =>
+            {
+                GameHarness.Frames(28);
+                Assert.NotNull(GameHarness.Top<MenuInputConfigScreen>());
+                Assert.Equal((Keys)0, SLOptions.GetInstance().Io.GetKey(PlayerIndex.One, InputDevices.Action.ACTION));
+                Assert.Contains("Error keyboard!", GameHarness.Output());
+            });
+        }
+    }
+}
