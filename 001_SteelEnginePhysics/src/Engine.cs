@@ -212,9 +212,9 @@ namespace SteelEngine.Physics
                     totalVelocity += f.f;
                 }
 
-                // Only the Milliseconds component of the elapsed time is used, so a frame of 16 ms
-                // moves pos by totalVelocity * 0.016.
-                pos += totalVelocity * (float)nextTime.ElapsedGameTime.Milliseconds / 1000f;
+                // The whole elapsed time is used, so a frame of 16 ms moves pos by
+                // totalVelocity * 0.016.
+                pos += totalVelocity * (float)nextTime.ElapsedGameTime.TotalMilliseconds / 1000f;
 
                 for(int i = 0; i < forces.Count; ++i)
                 {
@@ -226,10 +226,9 @@ namespace SteelEngine.Physics
                     {
                         f.f *= f.attenuation;
 
-                        // RemoveAt inside the index loop shifts the next force into slot i, and
-                        // that force is not visited until the next update.
+                        // RemoveAt shifts the next force into slot i, so i steps back to visit it.
                         if(f.IsNegligibleFor(forces))
-                            forces.RemoveAt(i);
+                            forces.RemoveAt(i--);
                     }
                 }
             }
@@ -1172,8 +1171,9 @@ namespace SteelEngine.Physics
         }
 
         /// <summary>
-        /// When enabled, the buoyancy force is seeded with the gravity vector for the body's mass,
-        /// not with ApplyBuoyancy, and it is never refreshed from the immersed volume.
+        /// When enabled, the buoyancy force is seeded with the opposite of the gravity vector for
+        /// the body's mass, not with ApplyBuoyancy, and it is never refreshed from the immersed
+        /// volume.
         /// </summary>
         public void SetBuoyancy(uint id, bool b)
         {
@@ -1184,7 +1184,7 @@ namespace SteelEngine.Physics
                 Force buoyancyForce;
 
                 if(b == true && !ent.TryGetForce(IDGenerator.BUOYANCY_ID, out buoyancyForce))
-                    ent.AddForce(new Force(ApplyGravity(ent.Mass), IDGenerator.BUOYANCY_ID, 1f));
+                    ent.AddForce(new Force(-1f * ApplyGravity(ent.Mass), IDGenerator.BUOYANCY_ID, 1f));
                 else if(b == false && ent.TryGetForce(IDGenerator.BUOYANCY_ID, out buoyancyForce))
                     ent.RemoveAllForce(IDGenerator.BUOYANCY_ID);
 

@@ -771,7 +771,7 @@ namespace SteelEngine.Graphics
 
                 foreach (OverlayContainer overlay in interfaces.Values)
                 {
-                    DrawInterface(spriteBatch, overlay, overlay.Position);
+                    DrawInterface(spriteBatch, overlay, Vector2.Zero);
                 }
                 spriteBatch.End();
             }
@@ -779,8 +779,8 @@ namespace SteelEngine.Graphics
 
         private void DrawInterface(SpriteBatch spriteBatch, OverlayContainer inter, Vector2 pos)
         {
-            // A panel is placed at pos plus its own Position. The top level passes
-            // overlay.Position as pos, so a root panel is offset by its Position twice.
+            // A panel is placed at pos plus its own Position. The top level passes zero as pos,
+            // so a root panel sits at its Position.
             if (inter.IsVisible)
             {
                 // The source rectangle covers Width×RepeatX by Height×RepeatY texels, so the

@@ -67,7 +67,7 @@ namespace SteelEngine.Graphics
         public Triangle(Vector3 parPosition, float parWidth, float parHeight, float parDepth, Color color, Mode parMode)
         {
             nVertices = 6;
-            nPrimitives = 9;
+            nPrimitives = 8;
 
             initPos = parPosition;
 

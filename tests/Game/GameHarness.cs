@@ -26,11 +26,32 @@ namespace SteelLife.Tests.Game
             {
                 domain.SetData("keys", keys);
                 domain.DoCallBack(Start);
-                domain.DoCallBack(body);
+                domain.DoCallBack(new Checked { Body = body }.Run);
             }
             finally
             {
                 AppDomain.Unload(domain);
+            }
+        }
+
+        /// <summary>
+        /// xunit's exceptions can't cross back from the domain, so a failure comes back as its text.
+        /// </summary>
+        [Serializable]
+        class Checked
+        {
+            public CrossAppDomainDelegate Body;
+
+            public void Run()
+            {
+                try
+                {
+                    Body();
+                }
+                catch (Exception e)
+                {
+                    throw new Exception(e.ToString());
+                }
             }
         }
 

@@ -169,9 +169,9 @@ namespace SteelEngine.Physics.Debug
             for (float hOffset = -hWidth + lhCell; hOffset <= hWidth - lhCell;
                                                                         hOffset += gridCellSide)
             {
-                vertices[index] = new VertexPositionColor(new Vector3(hOffset, 0.0f, hLength),
+                vertices[index] = new VertexPositionColor(new Vector3(hOffset, hLength, 0.0f),
                                                                              gridColor);
-                vertices[index + 1] = new VertexPositionColor(new Vector3(hOffset, 0.0f, -hLength),
+                vertices[index + 1] = new VertexPositionColor(new Vector3(hOffset, -hLength, 0.0f),
                                                                                  gridColor);
                 index += 2;
             }
@@ -179,9 +179,9 @@ namespace SteelEngine.Physics.Debug
             for (float vOffset = -hLength + lvCell; vOffset <= hLength - lvCell;
                                                                          vOffset += gridCellSide)
             {
-                vertices[index] = new VertexPositionColor(new Vector3(-hWidth, 0.0f, vOffset),
+                vertices[index] = new VertexPositionColor(new Vector3(-hWidth, vOffset, 0.0f),
                                                                                  gridColor);
-                vertices[index + 1] = new VertexPositionColor(new Vector3(hWidth, 0.0f, vOffset),
+                vertices[index + 1] = new VertexPositionColor(new Vector3(hWidth, vOffset, 0.0f),
                                                                                  gridColor);
                 index += 2;
             }

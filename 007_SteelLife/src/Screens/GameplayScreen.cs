@@ -855,7 +855,6 @@ namespace SteelLife.Screens
                 // These audio calls run on every throttled step while the screen is active.
                 AudioEngine.GetSoundInstance("undeground1").Stop(true);
                 AudioEngine.GetSoundInstance("usine1").Play();
-                CheckInWindow();
                 if (!bossChecked) CheckBoss(currentBossPos);
                 // The banner keeps animating on each step while stageClearAnim is true.
                 // AnimStageClear clears the flag once the second wave spawns.
@@ -867,6 +866,8 @@ namespace SteelLife.Screens
                 // entities inside the frustum.
                 visibleCharacters = GetVisibleEntities(enManager.NPCs);
                 UpdatePositions(visibleCharacters, gameTime);
+                // After UpdatePositions has read the player's position from physics.
+                CheckInWindow();
                 ai.UpdateBehavior(player,cam,visibleCharacters, enManager, content);
 
                 phsxEngine.Update(gameTime);
@@ -924,6 +925,8 @@ namespace SteelLife.Screens
                 player.Model.PositionX = MAX_X;
                 this.phsxEngine.Translate(this.player.ID, new Vector3(-10f, 0f, 0f), 0.99f, this.moveId);
             }
+            // The snapped position goes to the physics body, which UpdatePositions reads it from.
+            phsxEngine.SetTranslation(player.ID, player.Model.Position);
         }
 
         /// <summary>
