@@ -222,7 +222,13 @@ namespace SteelLife.Tests.Game
                             killedAt = step;
                     }
                     if (killedAt > 0 && step == killedAt + 40)
+                    {
                         Assert.True((int)particles.GetValue(fire) > 0, "the explosions burst into particles");
+                        // Smoke and trails run with the game too, so their particles retire.
+                        FieldInfo time = typeof(ParticleSystem).GetField("currentTime", BindingFlags.NonPublic | BindingFlags.Instance);
+                        foreach (string system in new[] { "explosionSmokeParticles", "projectileTrailParticles" })
+                            Assert.True((float)time.GetValue(F<ParticleSystem>(gs, system)) > 0, system);
+                    }
 
                     if (rams != rammed)
                     {

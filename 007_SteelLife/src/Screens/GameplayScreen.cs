@@ -122,8 +122,11 @@ namespace SteelLife.Screens
             explosionSmokeParticles.DrawOrder = 100;
             projectileTrailParticles.DrawOrder = 200;
             explosionParticles.DrawOrder = 300;
-            // Only the explosion system is added to the game's component collection here.
+            // The three systems join the game's components, which update them and draw them in
+            // that order.
             SteelLife.GetInstance().Components.Add(explosionParticles);
+            SteelLife.GetInstance().Components.Add(explosionSmokeParticles);
+            SteelLife.GetInstance().Components.Add(projectileTrailParticles);
             
         }
 
