@@ -349,6 +349,9 @@ namespace SteelLife.Tests.Game
                 float x = scroll();
                 GameHarness.Frames(5);
                 Assert.Equal(x, scroll());
+                // The game shows darkened under the pause menu.
+                ScreenManagement.GameScreen pause = GameHarness.Screens().Last();
+                Assert.Equal(pause.TransitionAlpha * 2 / 3, GameHarness.Field<Menu.WindowComponent>(pause, "fadingBackgrd").MixedColor.A);
                 GameHarness.Frames(6);
                 Assert.Same(gs, GameHarness.Top<GameplayScreen>());
                 Assert.True(scroll() > x);

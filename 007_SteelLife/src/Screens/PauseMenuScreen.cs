@@ -209,9 +209,9 @@ namespace SteelLife.Screens
         }
         private void FadeBackBufferToBlack(int alpha) {
             // Only the alpha changes; the overlay keeps its existing color.
-            fadingBackgrd.MixedColor = new Color((float)fadingBackgrd.MixedColor.R,
-                (float)fadingBackgrd.MixedColor.G, (float)fadingBackgrd.MixedColor.B,
-                (float)alpha);
+            fadingBackgrd.MixedColor = new Color((byte)fadingBackgrd.MixedColor.R,
+                (byte)fadingBackgrd.MixedColor.G, (byte)fadingBackgrd.MixedColor.B,
+                (byte)alpha);
         }
         #endregion
     }
