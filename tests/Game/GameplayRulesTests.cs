@@ -240,6 +240,27 @@ namespace SteelLife.Tests.Game
         }
 
         [Fact]
+        public void BossVolleyDrawsEachOfItsThreeRocketsWhereItIs()
+        {
+            GameHarness.InNewGame(NewGame, () =>
+            {
+                GameplayScreen gs = Play();
+                AI.AI ai = GameHarness.Field<AI.AI>(gs, "ai");
+                NPC boss = Boss(gs);
+                var known = new HashSet<uint>(Entities(gs).NPCs.Keys);
+                boss.States.CurrentBehavior = StateMachine.Behaviors.BossDashAndPush;
+                boss.GameEntity.Weapon.CurrentFrequency = 0.5f;
+
+                ai.UpdateBehavior(GameHarness.Field<Player>(gs, "player"), GameHarness.Field<SlidingCamera>(gs, "cam"), new List<Character> { boss }, Entities(gs), GameHarness.Game.Content);
+
+                List<NPC> volley = Entities(gs).NPCs.Values.OfType<NPC>().Where(n => !known.Contains(n.ID)).ToList();
+                Assert.Equal(new[] { -40f, 0f, 40f }, volley.Select(n => n.Model.Position.Y - boss.Model.Position.Y).OrderBy(y => y));
+                foreach (NPC rocket in volley)
+                    Assert.Equal(rocket.Model.Position, GraphicsEngine.GetInstance().getObject(rocket.ID).Position);
+            });
+        }
+
+        [Fact]
         public void GetVisibleEntitiesRemovesWhatLeftBehindAboveOrBelowAndKeepsWhatIsAhead()
         {
             GameHarness.InNewGame(NewGame, () =>

@@ -265,9 +265,7 @@ namespace SteelLife.AI
                 proj3.Model.Position = new Vector3(ennemy.Model.PositionX, ennemy.Model.PositionY - 40, ennemy.Model.PositionZ);
                 proj3.Model.Scale = new Vector3(0.1f, 0.1f, 0.1f);
                 enManager.AddNPC(proj3);
-                // The graphics entity is created at the first rocket's position, not this rocket's
-                // own.
-                GraphicsEngine.GetInstance().AddEntity(proj3.ID, "Models/rocketM", proj.Model.Position, new Vector3(1, 1, 1), 0.05f);
+                GraphicsEngine.GetInstance().AddEntity(proj3.ID, "Models/rocketM", proj3.Model.Position, new Vector3(1, 1, 1), 0.05f);
                 engine.AddEntity(proj3.ID, GraphicsEngine.GetInstance().getObject(player.ID).getModel(), proj3.Model.Position, proj3.Model.Rotation, proj3.Model.Scale, 10);
                 engine.SetElasticity(proj3.ID, 0.0f);
                 engine.SetGravity(proj3.ID, false);
