@@ -102,11 +102,17 @@ namespace SteelLife.Tests.Game
         }
 
         /// <summary>
-        /// A private field of an object of the program, read by name.
+        /// A private field of an object of the program, read by name (base classes included).
         /// </summary>
         public static T Field<T>(object o, string name)
         {
-            return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public).GetValue(o);
+            for (Type t = o.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance);
+                if (f != null)
+                    return (T)f.GetValue(o);
+            }
+            throw new MissingFieldException(o.GetType().Name, name);
         }
     }
 }

@@ -194,7 +194,6 @@ namespace SteelLife.Tests.Game
                 HUD.HUD hud = F<HUD.HUD>(gs, "hud");
                 MethodInfo healthBar = typeof(AbstractHUD).GetMethod("GetHealthOverlay", BindingFlags.NonPublic | BindingFlags.Instance);
                 ParticleSystem fire = F<ParticleSystem>(gs, "explosionParticles");
-                FieldInfo particles = typeof(ParticleSystem).GetField("activeParticles", BindingFlags.NonPublic | BindingFlags.Instance);
                 NPC mine = Entities(gs).NPCs.Values.OfType<NPC>().Single(n => n.Model.Position == new Vector3(1700, -120, 0));
                 Assert.Equal(20, ((OverlayContainer)healthBar.Invoke(hud, null)).RepeatX);
 
@@ -223,11 +222,10 @@ namespace SteelLife.Tests.Game
                     }
                     if (killedAt > 0 && step == killedAt + 40)
                     {
-                        Assert.True((int)particles.GetValue(fire) > 0, "the explosions burst into particles");
+                        Assert.True(GameHarness.Field<int>(fire, "activeParticles") > 0, "the explosions burst into particles");
                         // Smoke and trails run with the game too, so their particles retire.
-                        FieldInfo time = typeof(ParticleSystem).GetField("currentTime", BindingFlags.NonPublic | BindingFlags.Instance);
                         foreach (string system in new[] { "explosionSmokeParticles", "projectileTrailParticles" })
-                            Assert.True((float)time.GetValue(F<ParticleSystem>(gs, system)) > 0, system);
+                            Assert.True(GameHarness.Field<float>(F<ParticleSystem>(gs, system), "currentTime") > 0, system);
                     }
 
                     if (rams != rammed)

@@ -4,6 +4,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using SteelEngine.Graphics;
+using SteelLife.Tests.Game;
 using Xunit;
 
 namespace SteelLife.Tests.EngineGraphics
@@ -44,25 +45,11 @@ namespace SteelLife.Tests.EngineGraphics
         }
 
         /// <summary>
-        /// A private field of an object of the project, read by name (base classes included).
-        /// </summary>
-        public static T Field<T>(object o, string name)
-        {
-            for (Type t = o.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance);
-                if (f != null)
-                    return (T)f.GetValue(o);
-            }
-            throw new MissingFieldException(o.GetType().Name, name);
-        }
-
-        /// <summary>
         /// The value an effect parameter was last given (the stand-in keeps it).
         /// </summary>
         public static object Param(Effect effect, string name)
         {
-            return Field<object>(effect.Parameters[name], "value");
+            return GameHarness.Field<object>(effect.Parameters[name], "value");
         }
 
         public static void Close(Matrix expected, object actual)
@@ -95,6 +82,6 @@ namespace SteelLife.Tests.EngineGraphics
             settings.Duration = TimeSpan.FromSeconds(1);
         }
 
-        public int Active { get { return Gfx.Field<int>(this, "activeParticles"); } }
+        public int Active { get { return GameHarness.Field<int>(this, "activeParticles"); } }
     }
 }

@@ -7,6 +7,7 @@ using Microsoft.Xna.Framework.Graphics;
 using SteelEngine.Physics;
 using SteelEngine.Physics.Debug;
 using SteelLife.Tests.EngineGraphics;
+using SteelLife.Tests.Game;
 using Xunit;
 
 namespace SteelLife.Tests.EnginePhysics
@@ -171,7 +172,7 @@ namespace SteelLife.Tests.EnginePhysics
         {
             Engine p = P;
             GraphicsDevice device = Gfx.Device;
-            Display display = Gfx.Field<Display>(p, "displayDbg_");
+            Display display = GameHarness.Field<Display>(p, "displayDbg_");
             BasicEffect gizmo = (BasicEffect)Gfx.Content.Load<Model>("Models/gizmo").Meshes[0].Effects[0];
             p.DrawGizmo(Matrix.Identity, Matrix.Identity, new Vector3(1, 2, 3), Vector3.Zero, 2f);
             Gfx.Close(Matrix.CreateScale(2) * Matrix.CreateTranslation(1, 2, -97), gizmo.World);
@@ -180,12 +181,12 @@ namespace SteelLife.Tests.EnginePhysics
             device.RenderState.CullMode = CullMode.CullClockwiseFace;
             device.RenderState.FillMode = FillMode.Solid;
             p.DrawOBB(Matrix.Identity, Matrix.Identity, 461);
-            Gfx.Close(Matrix.CreateTranslation(7, 8, 9), Gfx.Field<BasicEffect>(display, "vbRenderer_").World);
+            Gfx.Close(Matrix.CreateTranslation(7, 8, 9), GameHarness.Field<BasicEffect>(display, "vbRenderer_").World);
             Assert.Equal(FillMode.WireFrame, device.RenderState.FillMode);
             Assert.Equal(CullMode.CullClockwiseFace, device.RenderState.CullMode);
 
             p.Draw3DGrid(device, 10, 6, 2);
-            VertexBuffer vb = Gfx.Field<VertexBuffer>(display, "vb_");
+            VertexBuffer vb = GameHarness.Field<VertexBuffer>(display, "vb_");
             VertexPositionColor[] grid = new VertexPositionColor[vb.SizeInBytes / VertexPositionColor.SizeInBytes];
             vb.GetData(0, grid, 0, grid.Length, VertexPositionColor.SizeInBytes);
             Assert.Equal(8 + 2 * 5 + 2 * 3, grid.Length); // the frame, 5 lines across, 3 along
