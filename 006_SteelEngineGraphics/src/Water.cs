@@ -40,7 +40,6 @@ namespace Graphics
         private Texture2D bumpMap;
         private VertexDeclaration vertexDeclaration;
         private float time;
-        private DeferredRenderer renderer;
 
         /// <summary>
         /// The game is not kept: the device comes from RenderSystem, as for the other shapes.
@@ -51,7 +50,6 @@ namespace Graphics
             Width = 128;
             Height = 64;
             cellSize = 10f;
-            renderer = new DeferredRenderer();
         }
 
         /// <summary>
@@ -159,6 +157,7 @@ namespace Graphics
         {
             MyEffect.Parameters["fTime"].SetValue(time);
             RenderSystem.GDeviceManager.GraphicsDevice.VertexDeclaration = vertexDeclaration;
+            DeferredRenderer renderer = GraphicsEngine.GetInstance().Renderer.DefRender;
             renderer.SetWater(this, view, projection);
             renderer.DrawWater();
         }
