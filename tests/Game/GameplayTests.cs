@@ -370,7 +370,7 @@ namespace SteelLife.Tests.Game
 
                 GameHarness.Frames(8);
                 Assert.Equal("ExitConfirmationScreen", top());
-                GameHarness.Frames(3);
+                Assert.True(GameHarness.Frames(3));
                 Assert.DoesNotContain(gs, GameHarness.Screens());
                 Assert.False(GameplayScreen.isOn);
             });

@@ -109,6 +109,10 @@ namespace SteelLife.ScreenManagement
                         coveredByOtherScreen = true;
                 }
             }
+
+            // With its last screen removed the game has nothing left to run.
+            if (screens.Count == 0)
+                Game.Exit();
         }
 
         public override void Draw(GameTime gameTime)
