@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using SteelEngine.Core;
@@ -84,7 +86,11 @@ namespace SteelLife.Tests.Game
         public void ConfigurationBindsTheNextKeyToTheRowThenEscapeGoesBackToOptionsAndMainMenu()
         {
             // Enter is held 3 frames: the "press any key" screen waits for it to be released.
-            GameHarness.InNewGame(" 2\nDown\n\nDown\n\nEnter\n 2\nEnter\n 2\nEnter 3\n 2\nW\n 2\nEscape\n 2\nEscape\n 2\n", () =>
+            // W goes to row 0 (up), then F to row 6 (fire); a new game then fires on F alone.
+            string keys = " 2\nDown\n\nDown\n\nEnter\n 2\nEnter\n 2\nEnter 3\n 2\nW\n"
+                + string.Concat(Enumerable.Repeat("\nDown\n", 6)) + "Enter 3\n 2\nF\n"
+                + " 2\nEscape\n 2\nEscape\n 2\nEnter\n 25\nSpace 5\n 5\nF\n 5\n";
+            GameHarness.InNewGame(keys, () =>
             {
                 GameHarness.Frames(7);
                 Assert.NotNull(GameHarness.Top<MenuOptionsScreen>());
@@ -98,10 +104,22 @@ namespace SteelLife.Tests.Game
                 Assert.Equal(Keys.W, SLOptions.GetInstance().Io.GetKey(PlayerIndex.One, InputDevices.Action.UP));
                 Assert.Equal("W", RowText(0));
 
+                GameHarness.Frames(18);
+                Assert.Equal(Keys.F, SLOptions.GetInstance().Io.GetKey(PlayerIndex.One, InputDevices.Action.FIRE));
+                Assert.Equal("F", RowText(6));
+
                 GameHarness.Frames(3);
                 Assert.NotNull(GameHarness.Top<MenuOptionsScreen>());
                 Assert.False(GameHarness.Frames(3));
                 Assert.NotNull(GameHarness.Top<MenuMainScreen>());
+
+                GameHarness.Frames(3);
+                GameplayScreen gs = GameHarness.Top<GameplayScreen>();
+                Func<int> rockets = () => GameHarness.Field<EntityManager>(gs, "enManager").NPCs.Values.Count(c => c.Name == "friendProj");
+                GameHarness.Frames(35);
+                Assert.Equal(0, rockets());
+                GameHarness.Frames(6);
+                Assert.Equal(1, rockets());
             });
         }
 

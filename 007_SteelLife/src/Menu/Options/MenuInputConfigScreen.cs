@@ -85,7 +85,7 @@ namespace SteelLife.Menu.Options
         }
         private EventHandler<PlayerIndexEventArgs> AskKeyWrapper(int keyIndex) {
             return (sender, args) => {
-                // Index order is up, right, left, down, action, boost, shoot, and any other index
+                // Index order is up, right, left, down, action, boost, fire, and any other index
                 // maps to capacity.
                 if (keyIndex == 0)
                     logic.Action = InputDevices.Action.UP;
@@ -100,7 +100,7 @@ namespace SteelLife.Menu.Options
                 else if (keyIndex == 5)
                     logic.Action = InputDevices.Action.BOOST;
                 else if (keyIndex == 6)
-                    logic.Action = InputDevices.Action.SHOOT;
+                    logic.Action = InputDevices.Action.FIRE;
                 else
                     logic.Action = InputDevices.Action.CAPACITY;
                 // Action must be set before AskKey because the captured input is bound to
