@@ -2,7 +2,7 @@
 // by name; Begin and End do nothing.
 namespace Microsoft.Xna.Framework.Graphics
 {
-    public class Effect
+    public class Effect : GraphicsResource
     {
         internal Effect(GraphicsDevice graphicsDevice)
         {

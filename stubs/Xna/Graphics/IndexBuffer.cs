@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 
 namespace Microsoft.Xna.Framework.Graphics
 {
-    public class IndexBuffer
+    public class IndexBuffer : GraphicsResource
     {
         private readonly byte[] bytes;
 

@@ -1,7 +1,7 @@
 // Stand-in for XNA Framework 3.1: SpriteBatch. Begin, End and the draw calls draw nothing.
 namespace Microsoft.Xna.Framework.Graphics
 {
-    public class SpriteBatch
+    public class SpriteBatch : GraphicsResource
     {
         public SpriteBatch(GraphicsDevice graphicsDevice)
         {

@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 
 namespace Microsoft.Xna.Framework.Graphics
 {
-    public class VertexBuffer
+    public class VertexBuffer : GraphicsResource
     {
         private readonly byte[] bytes;
 

@@ -3,7 +3,7 @@ using System;
 
 namespace Microsoft.Xna.Framework.Graphics
 {
-    public class VertexDeclaration
+    public class VertexDeclaration : GraphicsResource
     {
         private readonly VertexElement[] elements;
 
