@@ -139,7 +139,7 @@ namespace SteelMaths
         { // Version physique de VectIntersectsPlane
             Debug.Assert(elasticity >= 0 && elasticity <= 1);
 
-            if (VectIntersectsPlane(dir, plane))
+            if (!VectIntersectsPlane(dir, plane))
                 return Vector3.Zero;
 
             return dir - (1 + elasticity) * plane.Normal * plane.DotNormal(dir);

@@ -60,6 +60,14 @@ namespace SteelLife.Tests.Maths
             AssertClose(new Vector2(0, expectedY), bounce);
         }
 
+        [Fact]
+        public void BounceOnPlaneReflectsADirectionThatHitsIt()
+        {
+            // Falling at 45 degrees on a floor; elasticity 0.5 sends back half the normal speed.
+            Plane floor = new Plane { Normal = Vector3.Up, D = 0 };
+            AssertClose(new Vector3(1, 0.5f, 0), Collision.BounceOnPlane(new Vector3(1, -1, 0), floor, 0.5f));
+        }
+
         [Theory]
         [InlineData(0f, 1f)]
         [InlineData(1f, -1f)]
