@@ -464,11 +464,11 @@ namespace SteelMaths
 			public Expression Parse (String str)
 			{
 			    Lexer lex = new Lexer(str);
-			    // A null result still returns when all text was consumed; any leftover text
-			    // throws.
+			    // A null result (empty text, an open parenthesis, a trailing operator) or any
+			    // leftover text throws.
 			    Expression ret = SumRule(lex);
 			
-			    if(lex.IsFinished())
+			    if(ret != null && lex.IsFinished())
 			        return ret;
 				else
 					throw new Exception ("Error in equation string!");

@@ -38,6 +38,9 @@ namespace SteelLife.Tests.Maths
         [Theory]
         [InlineData("t)")]
         [InlineData("1..2")]
+        [InlineData("")]
+        [InlineData("(t")]
+        [InlineData("t+")]
         public void GeneralEquationRejectsTextItCannotParse(string formula)
         {
             Assert.Throws<Exception>(() => new GeneralEquation(formula));
