@@ -88,7 +88,8 @@ namespace SteelMaths
             // For example, with elasticity 0.5 the normal component is scaled by 1.5 before the
             // result is negated.
             Vector2 tempVelocity = (1 + elasticity) * temp;
-            Vector2 f = -Vector2.Dot(axis, tempVelocity) * axis * colFriction;
+            // Friction takes colFriction of the speed along the line (negated with the rest).
+            Vector2 f = Vector2.Dot(axis, velocity) * axis * colFriction;
             Vector2 b = -Vector2.Dot(axisNormal, tempVelocity) * axisNormal * normAbsorption;
 
             return -(tempVelocity + f + b);

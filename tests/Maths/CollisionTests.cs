@@ -61,6 +61,14 @@ namespace SteelLife.Tests.Maths
         }
 
         [Fact]
+        public void BounceOnLineSlowsTheSpeedAlongTheLineByColFriction()
+        {
+            // Half the sliding speed is taken; the normal speed comes back as without friction.
+            Vector2 bounce = Collision.BounceOnLine(new Vector2(1, -1), new Vector2(1, 0), 1f, 1f, 0.5f, 0f);
+            AssertClose(new Vector2(-0.5f, 2), bounce);
+        }
+
+        [Fact]
         public void BounceOnPlaneReflectsADirectionThatHitsIt()
         {
             // Falling at 45 degrees on a floor; elasticity 0.5 sends back half the normal speed.
