@@ -241,7 +241,7 @@ namespace SteelMaths
 				private bool IsNumber(String s)
 				{
 					bool dotFound = false;
-					if (s.Length == 0)
+					if (s.Length == 0 || s == ".")
 						return false;
 					
 					for (int i = 0; i < s.Length; ++i)
@@ -284,8 +284,8 @@ namespace SteelMaths
 				private Token NumberRule (bool createToken) 
 				{
 					int pos = 0;
-					// Takes the longest run of digits and dots; more than one dot makes the run an
-					// ERROR token instead of being split.
+					// Takes the longest run of digits and dots; more than one dot, or a dot alone,
+					// makes the run an ERROR token instead of being split.
 					while (pos < str_.Length && (IsDigit (str_[pos]) || str_[pos] == '.'))
 						pos++;
 
