@@ -148,9 +148,8 @@ namespace SteelMaths
 			    if((object)a == null || (object)b == null)
 			        return false;
 			
-			    // Children compare through Equals, which casts to the left child's type, so
-			    // children of different expression kinds throw InvalidCastException instead of
-			    // returning false.
+			    // Children compare through Equals, so children of different expression kinds are
+			    // not equal.
 			    return a.op_ == b.op_
 			    	&& a.x_.Equals(b.x_)
 					&& a.y_.Equals(b.y_);
@@ -163,12 +162,12 @@ namespace SteelMaths
 
 			public override bool Equals (object o)
 			{
-				return this == ((BinOpExpression)o);
+				return this == (o as BinOpExpression);
 			}
 			
 			public override int GetHashCode ()
 			{
-				return base.GetHashCode ();
+				return op_.GetHashCode () ^ x_.GetHashCode () ^ y_.GetHashCode ();
 			}
 		}
 
@@ -221,10 +220,9 @@ namespace SteelMaths
 			    if((object)a == null || (object)b == null)
 			        return false;
 			
-			    // Unlike the binary case, the operand is compared by reference, so two separately
-			    // parsed equal operands are not equal.
+			    // As in the binary case, the operand compares through Equals.
 			    return a.op_ == b.op_
-			    	&& (object)a.x_ == (object)b.x_;
+			    	&& a.x_.Equals(b.x_);
 			}
 
 			public static bool operator !=(UniOpExpression a, UniOpExpression b)
@@ -234,12 +232,12 @@ namespace SteelMaths
 
 			public override bool Equals (object o)
 			{
-				return this == ((UniOpExpression)o);
+				return this == (o as UniOpExpression);
 			}
 			
 			public override int GetHashCode ()
 			{
-				return base.GetHashCode ();
+				return op_.GetHashCode () ^ x_.GetHashCode ();
 			}
 		}
 
@@ -318,12 +316,13 @@ namespace SteelMaths
 
 			public override bool Equals (object o)
 			{
-				return this == ((ValueExpression)o);
+				return this == (o as ValueExpression);
 			}
 			
+			// NUMBER nodes are equal within 0.0001, so only the kind is hashed.
 			public override int GetHashCode ()
 			{
-				return base.GetHashCode ();
+				return dataType_.GetHashCode ();
 			}
 		}
 
