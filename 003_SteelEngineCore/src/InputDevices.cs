@@ -250,24 +250,25 @@ namespace SteelEngine.Core
 
         /// <summary>
         /// Runs the default constructor first and then points all four players at the one given pad
-        /// dictionary; padsPushed_ keeps the default buttons, so a pad binding outside the defaults
-        /// throws in IsButtonPressedOnce.
+        /// dictionary; padsPushed_ is built again from it, so every bound button has a pushed state.
         /// </summary>
         public InputDevices(int screenWidth, int screenHeight, Dictionary<Action, Buttons> padMapping) :
             this(screenWidth, screenHeight)
         {
             for (int i = 0; i < padsMapping_.Length; i++)
                 padsMapping_[i] = padMapping;
+            InitPadPushed();
         }
 
         /// <summary>
-        /// As above for the keyboard: keybPushed_ is built from the default keys before this
+        /// As above for the keyboard: keybPushed_ is built again from the given keys after this
         /// replacement.
         /// </summary>
         public InputDevices(int screenWidth, int screenHeight, Dictionary<Action, Keys> keybMapping) :
             this(screenWidth, screenHeight)
         {
             keybMapping_[(int)PlayerIndex.One] = keybMapping;
+            InitKeybPushed();
         }
 
         public InputDevices(int screenWidth, int screenHeight, Dictionary<Action, Keys> keybMapping, Dictionary<Action, Buttons> padMapping)
@@ -288,6 +289,10 @@ namespace SteelEngine.Core
             padsMapping_ = new Dictionary<Action, Buttons>[4];
             for (int i = 0; i < 4; i++)
                 padsMapping_[i] = padMapping;
+
+            mousePushed_ = new Dictionary<MouseButton, bool>[4];
+            keybPushed_ = new Dictionary<Keys, bool>[4];
+            padsPushed_ = new Dictionary<Buttons, bool>[4];
 
             InitKeybPushed();
             InitMousePushed();
@@ -327,6 +332,10 @@ namespace SteelEngine.Core
                 for (int i = 0; i < 4; i++)
                     padsMapping_[i] = DEF_PAD_MAPPING_;
             }
+
+            mousePushed_ = new Dictionary<MouseButton, bool>[4];
+            keybPushed_ = new Dictionary<Keys, bool>[4];
+            padsPushed_ = new Dictionary<Buttons, bool>[4];
 
             InitKeybPushed();
             InitMousePushed();
@@ -577,9 +586,8 @@ namespace SteelEngine.Core
             Buttons button;
             if (!padsMapping_[(int)playerIndex].TryGetValue(action, out button))
                 return false;
-            // The indexer holds because InitPadPushed added every bound button, but a binding
-            // changed later through SetButton to a button missing from padsPushed_ throws
-            // KeyNotFoundException here.
+            // The indexer holds because InitPadPushed added every bound button, and SetButton adds
+            // the button it binds.
             return IsButtonPressed(playerIndex, action) && !padsPushed_[(int)playerIndex][button];
         }
 
@@ -684,6 +692,7 @@ namespace SteelEngine.Core
             if (padsMapping_[p].TryGetValue(a, out button))
             {
                 padsMapping_[p][a] = b;
+                if (!padsPushed_[p].ContainsKey(b)) padsPushed_[p].Add(b, false);
                 return true;
             }
             else

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using Microsoft.Xna.Framework;
@@ -58,6 +59,30 @@ namespace SteelLife.Tests.Core
                 io.Update();
             }
             Assert.Equal(new[] { true, false, false, true }, seen);
+        }
+
+        [Fact]
+        public void ConstructorsGivenMappingsTrackTheirKeysForPressedOnce()
+        {
+            // A is none of the default keys.
+            var keys = new Dictionary<InputDevices.Action, Keys> { { InputDevices.Action.FIRE, Keys.A } };
+            var pads = new Dictionary<InputDevices.Action, Buttons> { { InputDevices.Action.FIRE, Buttons.X } };
+            var ios = new[]
+            {
+                new InputDevices(800, 600, keys),
+                new InputDevices(800, 600, keys, pads),
+                new InputDevices(800, 600, new[] { keys, null, null, null }, new[] { pads, pads, pads, pads }),
+            };
+            KeyLines("A 2\n");
+            foreach (bool once in new[] { true, false })
+            {
+                Keyboard.NextFrame();
+                foreach (var io in ios)
+                {
+                    Assert.Equal(once, io.IsActionPressedOnce(One, InputDevices.Action.FIRE));
+                    io.Update();
+                }
+            }
         }
 
         [Fact]
