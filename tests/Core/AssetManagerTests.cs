@@ -18,8 +18,10 @@ namespace SteelLife.Tests.Core
         {
             Directory.CreateDirectory(Path.Combine(root, "textures"));
             // a 1x1 PNG
-            File.WriteAllBytes(Path.Combine(root, "textures", "dot.png"), Convert.FromBase64String(
-                "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNkYPhfDwAChwGA60e6kgAAAABJRU5ErkJggg=="));
+            byte[] png = Convert.FromBase64String(
+                "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNkYPhfDwAChwGA60e6kgAAAABJRU5ErkJggg==");
+            File.WriteAllBytes(Path.Combine(root, "textures", "dot.png"), png);
+            File.WriteAllBytes(Path.Combine(root, "textures", "cube.png"), png);
         }
 
         public void Dispose()
@@ -32,13 +34,16 @@ namespace SteelLife.Tests.Core
         {
             AssetManager.Initialize(new ContentManager(new GameServiceContainer(), root));
             Texture2D dot = AssetManager.Load<Texture2D>("textures/dot");
+            TextureCube cube = AssetManager.Load<TextureCube>("textures/cube");
 
             Assert.Same(dot, AssetManager.Load<Texture2D>("textures/dot"));
             Assert.Throws<ContentLoadException>(() => AssetManager.Load<Texture2D>("textures/missing"));
 
-            // Unloading the type drops its cache and the manager's, so the file is read anew.
+            // Unloading the type drops the manager's cache, which holds every type, and so each
+            // type's cache: both files are read anew.
             AssetManager.Unload<Texture2D>();
             Assert.NotSame(dot, AssetManager.Load<Texture2D>("textures/dot"));
+            Assert.NotSame(cube, AssetManager.Load<TextureCube>("textures/cube"));
         }
     }
 }

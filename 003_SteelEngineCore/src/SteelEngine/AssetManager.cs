@@ -63,9 +63,13 @@ namespace SteelEngine
             GenericAssetManager<Song>.UnloadAll();
         }
 
+        /// <summary>
+        /// The ContentManager is shared, so unloading it for T releases every type's assets, and
+        /// every cache is cleared as in UnloadAll.
+        /// </summary>
         public static void Unload<T>()
         {
-            GenericAssetManager<T>.UnloadAll();
+            UnloadAll();
         }
     }
 
