@@ -131,10 +131,10 @@ namespace SteelEngine.Core
             }
             else
             {
-                // Top-down view swaps the target's Y and Z before adding the offset, so the camera
-                // sits above the plane the side view looks at. With target (5, 2, 7) and distance
-                // (0, 10, 0), the camera lands at (5, 7, 12).
-                Position = new Vector3(Target.X + Distance.X, Target.Z + Distance.Z, Target.Y + Distance.Y);
+                // Top-down view swaps the offset's Y and Z before adding it to the target, so the
+                // camera sits above the plane the side view looks at. With target (5, 2, 7) and
+                // distance (0, 0, 10), the camera lands at (5, 12, 7).
+                Position = new Vector3(Target.X + Distance.X, Target.Y + Distance.Z, Target.Z + Distance.Y);
                 // Looking straight down, Vector3.Up would be parallel to the view direction, so
                 // Forward serves as the up vector to keep the look-at matrix valid.
                 Up = Vector3.Forward;

@@ -27,17 +27,18 @@ namespace SteelLife.Tests.Core
         }
 
         [Theory]
-        [InlineData(false, 0f, 500f)]
-        [InlineData(true, 500f, 0f)]  // after DeepSwitch the camera looks down from above
+        [InlineData(false, 0f, 540f)]
+        [InlineData(true, 500f, 40f)]  // after DeepSwitch the camera looks down from above
         public void SlidingCameraSlidesBySpeedTimesElapsedSeconds(bool deepSwitch, float y, float z)
         {
             var cam = new SlidingCamera(50, new Vector3(0, 0, 500), 4f / 3f, MathHelper.PiOver4, 1, 3000);
+            cam.SetPosition(40);  // the target's Z
             if (deepSwitch)
                 cam.DeepSwitch();
             TimeSpan frame = TimeSpan.FromSeconds(1.25);
             cam.Update(new GameTime(frame, frame, frame, frame));
 
-            AssertClose(new Vector3(62.5f, 0, 0), cam.Target);
+            AssertClose(new Vector3(62.5f, 0, 40), cam.Target);
             AssertClose(new Vector3(62.5f, y, z), cam.Position);
             AssertClose(new Vector3(0, 0, -500), Vector3.Transform(cam.Target, cam.ViewMatrix));
         }
