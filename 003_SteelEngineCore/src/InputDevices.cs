@@ -386,10 +386,11 @@ namespace SteelEngine.Core
             string but_str = button.ToString();
 
             // The button's enum name picks the path: any name without "Thumb" is a plain digital
-            // button, and an unbound action (value 0) falls here and returns 0.
+            // button, and an unbound action (value 0) falls here and returns 0; value 0 is tested
+            // first, since IsButtonDown counts an empty mask as down.
             if (!but_str.Contains("Thumb"))
             {
-                if (state.IsButtonDown(button))
+                if ((int)button != 0 && state.IsButtonDown(button))
                     return 1.0f;
                 else return 0.0f;
             }
