@@ -84,7 +84,7 @@ namespace SteelEngine.Core
             if(modulus > 0)
             {
                 direction.Normalize();
-                this.position = direction * modulus;
+                this.position = this.Target + direction * modulus;
             }
         }
         private void UpdateViewMatrix()

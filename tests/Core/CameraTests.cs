@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using SteelEngine.Core;
@@ -53,6 +54,19 @@ namespace SteelLife.Tests.Core
             float angle = MathHelper.ToRadians(-10);
             AssertClose(new Vector3(10 * (float)Math.Sin(angle), 0, 10 * (float)Math.Cos(angle)), cam.Position);
             AssertClose(new Vector3(0, 0, -10), Vector3.Transform(cam.Target, cam.ViewMatrix));
+        }
+
+        [Fact]
+        public void CameraRotateAroundZoomsTowardsItsTarget()
+        {
+            var io = new InputDevices(800, 600, new Dictionary<InputDevices.Action, Keys> { { InputDevices.Action.CAMERA_ZOOM, Keys.Z } });
+            var cam = new CameraRotateAround(800, 600, MathHelper.PiOver4, 0.5f, 1000, new Vector3(1, 1, 0), 0.5f, io);
+            cam.Target = new Vector3(0, 0, 5);  // 5 units from the camera at (0, 0, 10)
+            InputDevicesTests.KeyLines("Z\n");
+            Keyboard.NextFrame();
+            cam.Update();
+
+            AssertClose(new Vector3(0, 0, 9.5f), cam.Position);
         }
     }
 }
