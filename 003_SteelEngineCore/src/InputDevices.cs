@@ -225,11 +225,11 @@ namespace SteelEngine.Core
             Mouse.SetPosition(screenWidth / 2, screenHeight / 2);
             originalMouseState_ = Mouse.GetState();
 
-            // Every player shares the same default pad dictionary, so SetButton for one player
-            // also changes the others and the static default itself.
+            // Every player gets its own copy of the default pad dictionary, so SetButton for one
+            // player changes neither the others nor the static default.
             padsMapping_ = new Dictionary<Action, Buttons>[4];
             for (int i = 0; i < 4; i++)
-                padsMapping_[i] = DEF_PAD_MAPPING_;
+                padsMapping_[i] = new Dictionary<Action, Buttons>(DEF_PAD_MAPPING_);
 
             mouseMapping_ = new Dictionary<Action, MouseButton>[4];
             // Only the first player gets mouse and keyboard bindings, and the other slots stay
@@ -237,7 +237,7 @@ namespace SteelEngine.Core
             mouseMapping_[0] = DEF_MOUSE_MAPPING_;
 
             keybMapping_ = new Dictionary<Action, Keys>[4];
-            keybMapping_[(int)PlayerIndex.One] = DEF_KEYB_MAPPING_;
+            keybMapping_[(int)PlayerIndex.One] = new Dictionary<Action, Keys>(DEF_KEYB_MAPPING_);
 
             mousePushed_ = new Dictionary<MouseButton, bool>[4];
             keybPushed_ = new Dictionary<Keys, bool>[4];
@@ -249,14 +249,15 @@ namespace SteelEngine.Core
         }
 
         /// <summary>
-        /// Runs the default constructor first and then points all four players at the one given pad
-        /// dictionary; padsPushed_ is built again from it, so every bound button has a pushed state.
+        /// Runs the default constructor first and then gives all four players a copy of the one
+        /// given pad dictionary; padsPushed_ is built again from it, so every bound button has a
+        /// pushed state.
         /// </summary>
         public InputDevices(int screenWidth, int screenHeight, Dictionary<Action, Buttons> padMapping) :
             this(screenWidth, screenHeight)
         {
             for (int i = 0; i < padsMapping_.Length; i++)
-                padsMapping_[i] = padMapping;
+                padsMapping_[i] = new Dictionary<Action, Buttons>(padMapping);
             InitPadPushed();
         }
 
@@ -288,7 +289,7 @@ namespace SteelEngine.Core
 
             padsMapping_ = new Dictionary<Action, Buttons>[4];
             for (int i = 0; i < 4; i++)
-                padsMapping_[i] = padMapping;
+                padsMapping_[i] = new Dictionary<Action, Buttons>(padMapping);
 
             mousePushed_ = new Dictionary<MouseButton, bool>[4];
             keybPushed_ = new Dictionary<Keys, bool>[4];
@@ -321,7 +322,7 @@ namespace SteelEngine.Core
             {
                 keybMapping_ = new Dictionary<Action, Keys>[4];
                 for (int i = 0; i < 4; i++)
-                    keybMapping_[i] = DEF_KEYB_MAPPING_;
+                    keybMapping_[i] = new Dictionary<Action, Keys>(DEF_KEYB_MAPPING_);
             }
 
             if (padsMapping.Length == 4)
@@ -330,7 +331,7 @@ namespace SteelEngine.Core
             {
                 padsMapping_ = new Dictionary<Action, Buttons>[4];
                 for (int i = 0; i < 4; i++)
-                    padsMapping_[i] = DEF_PAD_MAPPING_;
+                    padsMapping_[i] = new Dictionary<Action, Buttons>(DEF_PAD_MAPPING_);
             }
 
             mousePushed_ = new Dictionary<MouseButton, bool>[4];
@@ -343,8 +344,8 @@ namespace SteelEngine.Core
         }
 
         /// <summary>
-        /// Returns the shared static dictionary itself, so changes made through it affect every
-        /// player still using the defaults.
+        /// Returns the shared static dictionary itself; each player holds a copy of it, so changes
+        /// made through it reach no player already set up.
         /// </summary>
         public static Dictionary<Action, Buttons> GetDefaultPadMapping()
         {
@@ -358,9 +359,9 @@ namespace SteelEngine.Core
 
         public Buttons GetButton(PlayerIndex playerIndex, Action action)
         {
-            // Unlike the keyboard and mouse getters this does not check for null, so each pad slot
-            // must hold a dictionary; an unbound action yields button value 0.
-            return padsMapping_[(int)playerIndex].ContainsKey(action) ? padsMapping_[(int)playerIndex][action] : (Buttons)0;
+            // As in the keyboard and mouse getters, a null pad slot or an unbound action yields
+            // button value 0.
+            return (padsMapping_[(int)playerIndex] != null && padsMapping_[(int)playerIndex].ContainsKey(action)) ? padsMapping_[(int)playerIndex][action] : (Buttons)0;
         }
 
         public Keys GetKey(PlayerIndex playerIndex, Action action)
@@ -585,7 +586,7 @@ namespace SteelEngine.Core
         public bool IsButtonPressedOnce(PlayerIndex playerIndex, Action action)
         {
             Buttons button;
-            if (!padsMapping_[(int)playerIndex].TryGetValue(action, out button))
+            if (padsMapping_[(int)playerIndex] == null || !padsMapping_[(int)playerIndex].TryGetValue(action, out button))
                 return false;
             // The indexer holds because InitPadPushed added every bound button, and SetButton adds
             // the button it binds.
