@@ -157,6 +157,10 @@ namespace SteelEngine.Core
                     break;
 
                 case ELogType.GUI:
+                    // Closing the window ends its thread's message loop. When the window itself
+                    // is closing, this runs on that thread and there is nothing left to close.
+                    if (GUI.GetInstance().InvokeRequired)
+                        GUI.GetInstance().Invoke(new MethodInvoker(GUI.GetInstance().Close));
                     break;
 
                 case ELogType.Graphic:
