@@ -225,11 +225,11 @@ namespace SteelEngine.Core
             Mouse.SetPosition(screenWidth / 2, screenHeight / 2);
             originalMouseState_ = Mouse.GetState();
 
-            // Every player shares the same default pad dictionary, so SetButton for one player
-            // also changes the others and the static default itself.
+            // Every player gets its own copy of the default pad dictionary, so SetButton for one
+            // player changes neither the others nor the static default.
             padsMapping_ = new Dictionary<Action, Buttons>[4];
             for (int i = 0; i < 4; i++)
-                padsMapping_[i] = DEF_PAD_MAPPING_;
+                padsMapping_[i] = new Dictionary<Action, Buttons>(DEF_PAD_MAPPING_);
 
             mouseMapping_ = new Dictionary<Action, MouseButton>[4];
             // Only the first player gets mouse and keyboard bindings, and the other slots stay
@@ -237,7 +237,7 @@ namespace SteelEngine.Core
             mouseMapping_[0] = DEF_MOUSE_MAPPING_;
 
             keybMapping_ = new Dictionary<Action, Keys>[4];
-            keybMapping_[(int)PlayerIndex.One] = DEF_KEYB_MAPPING_;
+            keybMapping_[(int)PlayerIndex.One] = new Dictionary<Action, Keys>(DEF_KEYB_MAPPING_);
 
             mousePushed_ = new Dictionary<MouseButton, bool>[4];
             keybPushed_ = new Dictionary<Keys, bool>[4];
@@ -249,25 +249,27 @@ namespace SteelEngine.Core
         }
 
         /// <summary>
-        /// Runs the default constructor first and then points all four players at the one given pad
-        /// dictionary; padsPushed_ keeps the default buttons, so a pad binding outside the defaults
-        /// throws in IsButtonPressedOnce.
+        /// Runs the default constructor first and then gives all four players a copy of the one
+        /// given pad dictionary; padsPushed_ is built again from it, so every bound button has a
+        /// pushed state.
         /// </summary>
         public InputDevices(int screenWidth, int screenHeight, Dictionary<Action, Buttons> padMapping) :
             this(screenWidth, screenHeight)
         {
             for (int i = 0; i < padsMapping_.Length; i++)
-                padsMapping_[i] = padMapping;
+                padsMapping_[i] = new Dictionary<Action, Buttons>(padMapping);
+            InitPadPushed();
         }
 
         /// <summary>
-        /// As above for the keyboard: keybPushed_ is built from the default keys before this
+        /// As above for the keyboard: keybPushed_ is built again from the given keys after this
         /// replacement.
         /// </summary>
         public InputDevices(int screenWidth, int screenHeight, Dictionary<Action, Keys> keybMapping) :
             this(screenWidth, screenHeight)
         {
             keybMapping_[(int)PlayerIndex.One] = keybMapping;
+            InitKeybPushed();
         }
 
         public InputDevices(int screenWidth, int screenHeight, Dictionary<Action, Keys> keybMapping, Dictionary<Action, Buttons> padMapping)
@@ -287,7 +289,11 @@ namespace SteelEngine.Core
 
             padsMapping_ = new Dictionary<Action, Buttons>[4];
             for (int i = 0; i < 4; i++)
-                padsMapping_[i] = padMapping;
+                padsMapping_[i] = new Dictionary<Action, Buttons>(padMapping);
+
+            mousePushed_ = new Dictionary<MouseButton, bool>[4];
+            keybPushed_ = new Dictionary<Keys, bool>[4];
+            padsPushed_ = new Dictionary<Buttons, bool>[4];
 
             InitKeybPushed();
             InitMousePushed();
@@ -316,7 +322,7 @@ namespace SteelEngine.Core
             {
                 keybMapping_ = new Dictionary<Action, Keys>[4];
                 for (int i = 0; i < 4; i++)
-                    keybMapping_[i] = DEF_KEYB_MAPPING_;
+                    keybMapping_[i] = new Dictionary<Action, Keys>(DEF_KEYB_MAPPING_);
             }
 
             if (padsMapping.Length == 4)
@@ -325,8 +331,12 @@ namespace SteelEngine.Core
             {
                 padsMapping_ = new Dictionary<Action, Buttons>[4];
                 for (int i = 0; i < 4; i++)
-                    padsMapping_[i] = DEF_PAD_MAPPING_;
+                    padsMapping_[i] = new Dictionary<Action, Buttons>(DEF_PAD_MAPPING_);
             }
+
+            mousePushed_ = new Dictionary<MouseButton, bool>[4];
+            keybPushed_ = new Dictionary<Keys, bool>[4];
+            padsPushed_ = new Dictionary<Buttons, bool>[4];
 
             InitKeybPushed();
             InitMousePushed();
@@ -334,8 +344,8 @@ namespace SteelEngine.Core
         }
 
         /// <summary>
-        /// Returns the shared static dictionary itself, so changes made through it affect every
-        /// player still using the defaults.
+        /// Returns the shared static dictionary itself; each player holds a copy of it, so changes
+        /// made through it reach no player already set up.
         /// </summary>
         public static Dictionary<Action, Buttons> GetDefaultPadMapping()
         {
@@ -349,9 +359,9 @@ namespace SteelEngine.Core
 
         public Buttons GetButton(PlayerIndex playerIndex, Action action)
         {
-            // Unlike the keyboard and mouse getters this does not check for null, so each pad slot
-            // must hold a dictionary; an unbound action yields button value 0.
-            return padsMapping_[(int)playerIndex].ContainsKey(action) ? padsMapping_[(int)playerIndex][action] : (Buttons)0;
+            // As in the keyboard and mouse getters, a null pad slot or an unbound action yields
+            // button value 0.
+            return (padsMapping_[(int)playerIndex] != null && padsMapping_[(int)playerIndex].ContainsKey(action)) ? padsMapping_[(int)playerIndex][action] : (Buttons)0;
         }
 
         public Keys GetKey(PlayerIndex playerIndex, Action action)
@@ -377,10 +387,11 @@ namespace SteelEngine.Core
             string but_str = button.ToString();
 
             // The button's enum name picks the path: any name without "Thumb" is a plain digital
-            // button, and an unbound action (value 0) falls here and returns 0.
+            // button, and an unbound action (value 0) falls here and returns 0; value 0 is tested
+            // first, since IsButtonDown counts an empty mask as down.
             if (!but_str.Contains("Thumb"))
             {
-                if (state.IsButtonDown(button))
+                if ((int)button != 0 && state.IsButtonDown(button))
                     return 1.0f;
                 else return 0.0f;
             }
@@ -575,11 +586,10 @@ namespace SteelEngine.Core
         public bool IsButtonPressedOnce(PlayerIndex playerIndex, Action action)
         {
             Buttons button;
-            if (!padsMapping_[(int)playerIndex].TryGetValue(action, out button))
+            if (padsMapping_[(int)playerIndex] == null || !padsMapping_[(int)playerIndex].TryGetValue(action, out button))
                 return false;
-            // The indexer holds because InitPadPushed added every bound button, but a binding
-            // changed later through SetButton to a button missing from padsPushed_ throws
-            // KeyNotFoundException here.
+            // The indexer holds because InitPadPushed added every bound button, and SetButton adds
+            // the button it binds.
             return IsButtonPressed(playerIndex, action) && !padsPushed_[(int)playerIndex][button];
         }
 
@@ -684,6 +694,7 @@ namespace SteelEngine.Core
             if (padsMapping_[p].TryGetValue(a, out button))
             {
                 padsMapping_[p][a] = b;
+                if (!padsPushed_[p].ContainsKey(b)) padsPushed_[p].Add(b, false);
                 return true;
             }
             else
