@@ -290,14 +290,15 @@ namespace SteelEngine.Graphics
         }
 
         /// <summary>
-        /// Only ids in the node table are passed to the manager; group ids and unknown ids do
-        /// nothing.
+        /// Only ids in the node table are passed to the manager, and then leave the table, so the
+        /// id is free again; group ids and unknown ids do nothing.
         /// </summary>
         public void DeleteObject(uint parId)
         {
             if (nodes.ContainsKey(parId))
             {
                 this.manager.DeleteNode(parId,getObject(parId));
+                nodes.Remove(parId);
             }
         }
         /// <summary>

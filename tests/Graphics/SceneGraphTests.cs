@@ -37,11 +37,15 @@ namespace SteelLife.Tests.EngineGraphics
             Assert.IsType<Sphere>(g.getObject(104).Mo);
             Assert.Equal(new[] { g.getObject(103), g.getObject(105) }, group.Nodes);
 
+            SceneNode deleted = g.getObject(101);
             g.DeleteObject(103);
             g.DeleteObject(101);
             Assert.Equal(new[] { g.getObject(105) }, group.Nodes);
-            Assert.DoesNotContain(g.getObject(101), g.Manager.Root.Nodes);
+            Assert.DoesNotContain(deleted, g.Manager.Root.Nodes);
             Assert.Contains(g.getObject(104), g.Manager.Root.Nodes);
+            Assert.Null(g.getObject(101)); // the id is free again
+            g.AddEntity(101, "Models/mine", Vector3.Zero, Vector3.Zero, 1f);
+            Assert.Contains(g.getObject(101), g.Manager.Root.Nodes);
         }
 
         [Fact]
