@@ -191,12 +191,12 @@ namespace SteelEngine.Graphics
 
             // Copies the lit scene from sceneRT to the back buffer. Depth testing is on and the
             // depth texture is passed, so the restore effect has scene depth available during the
-            // copy.
+            // copy. Immediate mode draws the sprite inside the effect pass, not at End.
             RenderSystem.GDeviceManager.GraphicsDevice.SetRenderTarget(0, null);
 
 
             SpriteBatch batch = new SpriteBatch( RenderSystem.GDeviceManager.GraphicsDevice);
-            batch.Begin(SpriteBlendMode.None, SpriteSortMode.Deferred, SaveStateMode.None);
+            batch.Begin(SpriteBlendMode.None, SpriteSortMode.Immediate, SaveStateMode.None);
             RenderSystem.GDeviceManager.GraphicsDevice.RenderState.DepthBufferEnable = true;
             restoreEffect.Parameters["DepthTexture"].SetValue(depthRT.GetTexture());
             restoreEffect.Begin();
