@@ -13,11 +13,13 @@ namespace SteelEngine.Graphics
 
     public Grid(float size, int nbCells)
     {
+      // nbCells cells take nbCells + 1 points a side; from here on nbCells counts those points.
+      nbCells++;
       // One vertex per grid point, nbCells per side, stored row by row. Point (i, j) is at index j
-      // + i*nbCells, with x = j*d and z = i*d. With size 10 and nbCells 5, d is 2.
+      // + i*nbCells, with x = j*d and z = i*d. With size 10 and 5 cells, d is 2.
       nVertices = nbCells * nbCells;
       vertices = new VertexPositionColor[nVertices];
-      float d = size / nbCells;
+      float d = size / (nbCells - 1);
       int a = 0;
       for (int i = 0; i < nbCells; i++)
       {
@@ -32,7 +34,8 @@ namespace SteelEngine.Graphics
       // The graphics device must already exist.
       VBuffer = new VertexBuffer(RenderSystem.GDeviceManager.GraphicsDevice, typeof(VertexPositionColor), nVertices, BufferUsage.WriteOnly);
       VBuffer.SetData(vertices);
-      nPrimitives = nbCells * nbCells * 2;
+      // Each row and each column of nbCells points has nbCells - 1 segments.
+      nPrimitives = nbCells * (nbCells - 1) * 2;
       // Line list, so two indices per segment. Index values are shorts, so nbCells*nbCells must
       // stay at or below 32767.
       short[] indexes = new short[nPrimitives * 2];

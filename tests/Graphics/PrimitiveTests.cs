@@ -24,7 +24,7 @@ namespace SteelLife.Tests.EngineGraphics
         [InlineData("Triangle", 6, 8, 3)]
         [InlineData("Sphere", 2 + 3 * 6, 2 * 6 * 3, 3)] // 4 stacks of 6 slices: 3 rings, 2 caps and 2 bands
         [InlineData("Torus", 5 * 5, 2 * 5 * 5, 3)]
-        [InlineData("Grid", 4 * 4, 2 * 4 * 3, 2)]       // 4 points a side
+        [InlineData("Grid", 5 * 5, 2 * 5 * 4, 2)]       // 4 cells: 5 points a side
         [InlineData("Obb", 8, 12, 3)]
         public void PrimitiveDrawsItsVerticesThroughItsIndices(string kind, int vertices, int primitives, int perPrimitive)
         {
