@@ -265,6 +265,7 @@ namespace SteelEngine.Graphics
                 ep.End();
             }
             effect.End();
+            GDeviceManager.GraphicsDevice.VertexDeclaration.Dispose();
             GDeviceManager.GraphicsDevice.RenderState.DepthBufferEnable = true;
         }
 
@@ -302,6 +303,7 @@ namespace SteelEngine.Graphics
                 ep.End();
             }
             effect.End();
+            GDeviceManager.GraphicsDevice.VertexDeclaration.Dispose();
             GDeviceManager.GraphicsDevice.RenderState.CullMode = previousCullMode;
             GDeviceManager.GraphicsDevice.RenderState.DepthBufferEnable = true;
 
@@ -346,6 +348,7 @@ namespace SteelEngine.Graphics
                 ep.End();   
             }
             effect.End();
+            GDeviceManager.GraphicsDevice.VertexDeclaration.Dispose();
             GDeviceManager.GraphicsDevice.RenderState.DepthBufferEnable = true;
         }
 
@@ -391,6 +394,7 @@ namespace SteelEngine.Graphics
                 ep.End();
             }
             effect.End();
+            GDeviceManager.GraphicsDevice.VertexDeclaration.Dispose();
             GDeviceManager.GraphicsDevice.RenderState.DepthBufferEnable = true;
         }
 
@@ -428,6 +432,7 @@ namespace SteelEngine.Graphics
                 ep.End();
             }
             effect.End();
+            GDeviceManager.GraphicsDevice.VertexDeclaration.Dispose();
             GDeviceManager.GraphicsDevice.RenderState.DepthBufferEnable = true;
         }
 
@@ -464,6 +469,7 @@ namespace SteelEngine.Graphics
                 ep.End();
             }
             effect.End();
+            GDeviceManager.GraphicsDevice.VertexDeclaration.Dispose();
         }
 
         /// <summary>
@@ -497,6 +503,7 @@ namespace SteelEngine.Graphics
                 ep.End();
             }
             effect.End();
+            GDeviceManager.GraphicsDevice.VertexDeclaration.Dispose();
 
         }
 

@@ -81,6 +81,15 @@ namespace SteelLife.Tests.EngineGraphics
         }
 
         [Fact]
+        public void AShapeDrawDisposesTheVertexDeclarationItMade()
+        {
+            GraphicsEngine g = Gfx.NewScene();
+            g.AddTorus(320, Vector3.Zero, Vector3.Zero, 3, 1, 5, Color.Red);
+            g.Renderer.DrawEach(g.Manager.Root);
+            Assert.True(Gfx.Device.VertexDeclaration.IsDisposed);
+        }
+
+        [Fact]
         public void WithoutASkyTextureNoSkyIsDrawn()
         {
             GraphicsEngine g = Gfx.NewScene(); // a new scene has no sky texture
