@@ -209,6 +209,7 @@ namespace SteelEngine.Graphics
 
             restoreEffect.End();
             batch.End();
+            batch.Dispose();
         }
 
         /// <summary>

@@ -781,6 +781,7 @@ namespace SteelEngine.Graphics
                     DrawInterface(spriteBatch, overlay, Vector2.Zero);
                 }
                 spriteBatch.End();
+                spriteBatch.Dispose();
             }
         }
 
