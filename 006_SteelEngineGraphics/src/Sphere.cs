@@ -43,7 +43,8 @@ namespace SteelEngine.Graphics
 
             // Upper bound for the allocation only; reset to the filled count once generation ends.
             this.nVertices = (this.stacks + 1) * (this.slices + 1);
-            this.indices = new int[3 * this.stacks * (this.slices + 1) * 2];
+            // Two caps and stacks-2 bands of slices quads: 2*slices*(stacks-1) triangles.
+            this.indices = new int[3 * 2 * this.slices * (this.stacks - 1)];
             this.vertices = new VertexPositionNormalColor[this.nVertices];
 
 
