@@ -198,6 +198,7 @@ namespace SteelEngine.Graphics
             gbufferEffect = content.Load<Effect>("RenderGBuffer");
 
             skySphereEffect = content.Load<Effect>("SkySphere");
+            spriteBatch.Dispose();
             spriteBatch = new SpriteBatch(GDeviceManager.GraphicsDevice);
         }
 
