@@ -198,6 +198,7 @@ namespace SteelEngine.Graphics
             gbufferEffect = content.Load<Effect>("RenderGBuffer");
 
             skySphereEffect = content.Load<Effect>("SkySphere");
+            spriteBatch.Dispose();
             spriteBatch = new SpriteBatch(GDeviceManager.GraphicsDevice);
         }
 
@@ -265,6 +266,7 @@ namespace SteelEngine.Graphics
                 ep.End();
             }
             effect.End();
+            GDeviceManager.GraphicsDevice.VertexDeclaration.Dispose();
             GDeviceManager.GraphicsDevice.RenderState.DepthBufferEnable = true;
         }
 
@@ -302,6 +304,7 @@ namespace SteelEngine.Graphics
                 ep.End();
             }
             effect.End();
+            GDeviceManager.GraphicsDevice.VertexDeclaration.Dispose();
             GDeviceManager.GraphicsDevice.RenderState.CullMode = previousCullMode;
             GDeviceManager.GraphicsDevice.RenderState.DepthBufferEnable = true;
 
@@ -346,6 +349,7 @@ namespace SteelEngine.Graphics
                 ep.End();   
             }
             effect.End();
+            GDeviceManager.GraphicsDevice.VertexDeclaration.Dispose();
             GDeviceManager.GraphicsDevice.RenderState.DepthBufferEnable = true;
         }
 
@@ -391,6 +395,7 @@ namespace SteelEngine.Graphics
                 ep.End();
             }
             effect.End();
+            GDeviceManager.GraphicsDevice.VertexDeclaration.Dispose();
             GDeviceManager.GraphicsDevice.RenderState.DepthBufferEnable = true;
         }
 
@@ -428,6 +433,7 @@ namespace SteelEngine.Graphics
                 ep.End();
             }
             effect.End();
+            GDeviceManager.GraphicsDevice.VertexDeclaration.Dispose();
             GDeviceManager.GraphicsDevice.RenderState.DepthBufferEnable = true;
         }
 
@@ -464,6 +470,7 @@ namespace SteelEngine.Graphics
                 ep.End();
             }
             effect.End();
+            GDeviceManager.GraphicsDevice.VertexDeclaration.Dispose();
         }
 
         /// <summary>
@@ -497,6 +504,7 @@ namespace SteelEngine.Graphics
                 ep.End();
             }
             effect.End();
+            GDeviceManager.GraphicsDevice.VertexDeclaration.Dispose();
 
         }
 
@@ -774,6 +782,7 @@ namespace SteelEngine.Graphics
                     DrawInterface(spriteBatch, overlay, Vector2.Zero);
                 }
                 spriteBatch.End();
+                spriteBatch.Dispose();
             }
         }
 
