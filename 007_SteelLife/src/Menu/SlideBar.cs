@@ -60,7 +60,8 @@ namespace SteelLife.Menu
 
         public override void LoadContent(WindowComponent parent, Vector2 pos, WindowComponent.EAlignment align)
         {
-            base.LoadContent(parent, pos, align);
+            // Placed once the bar and selector exist, since Width and Height read them.
+            base.LoadContent(parent, pos, WindowComponent.EAlignment.NONE);
 
             // Textures are loaded before the bar and selector exist, so SelectorPos cannot place
             // the selector until this runs.
@@ -77,6 +78,7 @@ namespace SteelLife.Menu
 
             // Update position
             SelectorPos = selectorPos;
+            SetPosition(parent, pos, align);
 
  
         }
