@@ -124,6 +124,34 @@ namespace SteelLife.Tests.Game
         }
 
         [Fact]
+        public void ConfigurationRowIsTwoFieldsWideAndMenuPartsCentreByTheirSize()
+        {
+            GameHarness.InNewGame(" 2\nDown\n\nDown\n\nEnter\n 2\nEnter\n 2\n", () =>
+            {
+                GameHarness.Frames(10);
+                MenuInputConfigScreen screen = GameHarness.Top<MenuInputConfigScreen>();
+                WindowComponent backgrd = GameHarness.Field<WindowComponent>(screen, "backgrd");
+                // A row is its two fields side by side, each 542 x 89 at the menu's scale.
+                InputConfigGroup row = (InputConfigGroup)GameHarness.Field<List<WindowComponent>>(screen, "menuEntries")[0];
+                Assert.Equal(2 * 542 * row.MinScale, row.Width, 3);
+                Assert.Equal(89 * row.MinScale, row.Height, 3);
+
+                // A row and a slide bar loaded centred under the background.
+                WindowComponent[] parts =
+                {
+                    new InputConfigGroup(new InputConfigField("kb", null), new InputConfigField("gamepad", null)),
+                    new SlideBar(0, 10, 1, "Interface/HUD/heatBar", "Interface/HUD/lifebarUnit", null),
+                };
+                foreach (WindowComponent part in parts)
+                {
+                    part.LoadContent(backgrd, Vector2.Zero, WindowComponent.EAlignment.CENTER);
+                    Assert.Equal(new Vector2((backgrd.Width - part.Width) / 2, (backgrd.Height - part.Height) / 2), part.Position);
+                }
+                Assert.Equal(new Vector2(136, 30), new Vector2(parts[1].Width, parts[1].Height));
+            });
+        }
+
+        [Fact]
         public void ConfigurationKeyForAnActionWithoutBindingLeavesItAndPrintsTheError()
         {
             // Row 4 is ACTION, which has no key.

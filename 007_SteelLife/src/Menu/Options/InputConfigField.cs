@@ -21,7 +21,7 @@ using SteelLife.Screens;
 namespace SteelLife.Menu.Options
 {
     /// <summary>
-    /// Single text field. Its width and height come from the overlay registered under backgrdID.
+    /// Single text field. Its width and height are those of its own overlay, set in LoadContent.
     /// </summary>
     public class InputConfigField : WindowComponent
     {
@@ -44,13 +44,8 @@ namespace SteelLife.Menu.Options
         {
             get
             {
-                SceneManager manager = GraphicsEngine.GetInstance().Manager;
-                
-                OverlayContainer container;
-                // Returns 0 when there is no manager or no overlay under that key.
-                if (manager != null && manager.Interfaces.TryGetValue(backgrdID.ToString(), out container))
-                    return container.Width;
-                return 0;
+                // The field's own overlay, already sized by MinScale in LoadContent.
+                return component.Width;
             }            
         }
 
@@ -58,12 +53,7 @@ namespace SteelLife.Menu.Options
         {
             get
             {
-                SceneManager manager = GraphicsEngine.GetInstance().Manager;
-
-                OverlayContainer container;
-                if (manager != null && manager.Interfaces.TryGetValue(backgrdID.ToString(), out container))
-                    return container.Height;
-                return 0;
+                return component.Height;
             }
         }
 

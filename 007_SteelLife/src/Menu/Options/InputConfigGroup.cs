@@ -83,11 +83,13 @@ namespace SteelLife.Menu.Options
 
         public override void LoadContent(WindowComponent parent, Vector2 pos, EAlignment align)
         {
-            base.LoadContent(parent, pos, align);
+            // Placed once the fields are loaded, since Width and Height read them.
+            base.LoadContent(parent, pos, EAlignment.NONE);
 
             // Both fields load at a zero offset. Their horizontal placement is applied in Draw.
             keyboardField.LoadContent(this, Vector2.Zero, EAlignment.NONE);
             gamepadField.LoadContent(this, Vector2.Zero, EAlignment.NONE);
+            SetPosition(parent, pos, align);
         }
 
 
