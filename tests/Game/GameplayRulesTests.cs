@@ -236,6 +236,12 @@ namespace SteelLife.Tests.Game
                     Call(ai, "CheckSwitchState", boss);
                     Assert.True(s.Item2 == boss.States.CurrentBehavior, "life " + s.Item1 + ": " + boss.States.CurrentBehavior);
                 }
+
+                // A hit from above half to 15 under it still makes the half-life switch.
+                boss.States.CurrentBehavior = StateMachine.Behaviors.VerticalMoveAndShotInLine;
+                boss.Life = 35;
+                Call(ai, "CheckSwitchState", boss);
+                Assert.Equal(StateMachine.Behaviors.BossDashAndPush, boss.States.CurrentBehavior);
             });
         }
 

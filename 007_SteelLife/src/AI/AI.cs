@@ -157,9 +157,9 @@ namespace SteelLife.AI
                 switch (pair.Key)
                 {
                     case StateMachine.Conditions.FIFTY_POURCENT_LIFE:
-                        // Switches only inside a 10 point band just below half health; e.g. with
-                        // HP 30, life 5 to 15. A hit that skips the whole band never triggers it.
-                        if (ennemy.States.CurrentBehavior != pair.Value && ennemy.Life <= ennemy.GameEntity.HP / 2 && ennemy.Life >= (ennemy.GameEntity.HP / 2) - 10)
+                        // Switches at half health or below, unless a condition has already
+                        // switched the enemy, so it never undoes a later switch.
+                        if (ennemy.States.CurrentBehavior != pair.Value && ennemy.Life <= ennemy.GameEntity.HP / 2 && !ennemy.States.Map.ContainsValue(ennemy.States.CurrentBehavior))
                             ennemy.States.CurrentBehavior = pair.Value;
                         break;
 
