@@ -246,6 +246,25 @@ namespace SteelLife.Tests.Game
         }
 
         [Fact]
+        public void ALaserCostOrPowerKeptByItsCallerStaysAsGivenAfterLaterCalls()
+        {
+            GameHarness.InNewGame(NewGame, () =>
+            {
+                GameplayScreen gs = Play();
+                Gameplay.GameWeapon laser = Boss(gs).GameEntity.Weapon, other = Ships(gs)[0].GameEntity.Weapon;
+                Gameplay.MecanicCaracteristics cost = laser.GetMecanicInitialCost();
+                Gameplay.WeaponCaracteristics power = laser.GetWeaponPower(0);
+
+                laser.GetMecanicUpgradeCost();
+                other.GetWeaponPower(3);
+
+                Assert.Equal(new[] { 20, 1, 0 }, new[] { cost.weight, cost.slot, cost.money });
+                Assert.Equal(0.5f, power.frequency);
+                Assert.Equal(500, power.damage);
+            });
+        }
+
+        [Fact]
         public void BossVolleyDrawsEachOfItsThreeRocketsWhereItIs()
         {
             GameHarness.InNewGame(NewGame, () =>

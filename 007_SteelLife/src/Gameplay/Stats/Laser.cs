@@ -26,7 +26,8 @@ namespace SteelLife.Gameplay.Stats
         /// <returns></returns>
         public override MecanicCaracteristics GetMecanicInitialCost()
         {
-            // mc is shared and static. Each call rewrites its fields before returning it.
+            // Each call fills a new object, so a result kept by a caller never changes.
+            mc = new MecanicCaracteristics();
             mc.weight = 20;
             mc.slot = 1;
             mc.money = 0;
@@ -40,6 +41,7 @@ namespace SteelLife.Gameplay.Stats
         /// <returns></returns>
         public override MecanicCaracteristics GetMecanicUpgradeCost()
         {
+            mc = new MecanicCaracteristics();
             mc.weight = 3;
             mc.slot = 2;
             mc.money = 1500;
@@ -56,6 +58,7 @@ namespace SteelLife.Gameplay.Stats
         {
             // Only levels 0 to 4 are supported; any other level throws NotSupportedException.
             // Range stays -1 at every level, and frequency goes from 0.5 to 1 at level 3.
+            wc = new WeaponCaracteristics();
             switch (level)
             {
                 case 0:
@@ -96,7 +99,7 @@ namespace SteelLife.Gameplay.Stats
         }
 
         /// <summary>
-        /// Shared by every Laser instance.
+        /// The last results given, by any Laser instance; each call replaces them.
         /// </summary>
         private static MecanicCaracteristics mc = new MecanicCaracteristics();
         private static WeaponCaracteristics wc = new WeaponCaracteristics();
