@@ -135,6 +135,9 @@ namespace SteelLife.Screens
             base.Terminate();
             isOn = false;
             this.hud.Terminate();
+            SteelLife.GetInstance().Components.Remove(explosionParticles);
+            SteelLife.GetInstance().Components.Remove(explosionSmokeParticles);
+            SteelLife.GetInstance().Components.Remove(projectileTrailParticles);
         }
 
         public override bool Initialize()
@@ -955,7 +958,7 @@ namespace SteelLife.Screens
         /// <summary>
         /// Returns the NPCs whose bounding sphere intersects the camera frustum. An entity that is
         /// outside the frustum and past the left plane, or above or below the vertical planes, is
-        /// deleted from the entity manager and the graphics engine. Entities still ahead to the
+        /// deleted from the entity manager, the graphics engine and physics. Entities still ahead to the
         /// right are kept but not returned.
         /// </summary>
         public List<Character> GetVisibleEntities(Dictionary<uint, Character> entities)
@@ -986,6 +989,7 @@ namespace SteelLife.Screens
             {
                 enManager.RemoveNPC(id);
                 GraphicsEngine.GetInstance().DeleteObject(id);
+                phsxEngine.RemoveEntity(id);
             }
             return visibleEntities;
         }
