@@ -30,10 +30,9 @@ namespace SteelLife.AI
         }
 
         /// <summary>
-        /// Dash phase for the boss (0, 1, 2). It is shared by all enemies on this AI, not kept per
-        /// enemy.
+        /// Dash phase (0, 1, 2) of each enemy dashing, by enemy ID.
         /// </summary>
-        int timerCount;
+        Dictionary<uint, int> timerCount;
 
         /// <summary>
         /// Path node holding cost g, heuristic h, total f and the parent link.
@@ -87,7 +86,7 @@ namespace SteelLife.AI
 
         public AI()
         {
-            timerCount = 0;
+            timerCount = new Dictionary<uint, int>();
         }
 
         public void UpdateBehavior(Player player, SlidingCamera cam, List<Character> entities, EntityManager enManager, ContentManager content)
@@ -213,21 +212,23 @@ namespace SteelLife.AI
             // after 7 s left 500 again before resetting. Net movement is zero.
             if (!Timer.GetInstance(ennemy.ID.ToString()).IsRunning)
                 Timer.GetInstance(ennemy.ID.ToString()).Start();
+            int phase;
+            timerCount.TryGetValue(ennemy.ID, out phase);
 
             if (Timer.GetInstance(ennemy.ID.ToString()).ElapsedMilliseconds > 7000)
             {
                 engine.Translate(ennemy.ID, new Vector3(-500, 0, 0), 1, ennemy.ID);
-                timerCount = 0;
+                timerCount[ennemy.ID] = 0;
                 Timer.GetInstance(ennemy.ID.ToString()).Reset();
             }
-            else if (Timer.GetInstance(ennemy.ID.ToString()).ElapsedMilliseconds > 6000 && timerCount == 1)
+            else if (Timer.GetInstance(ennemy.ID.ToString()).ElapsedMilliseconds > 6000 && phase == 1)
             {
-                timerCount = 2;
+                timerCount[ennemy.ID] = 2;
                 engine.Translate(ennemy.ID, new Vector3(1000, 0, 0), 1, ennemy.ID);
             }
-            else if (Timer.GetInstance(ennemy.ID.ToString()).ElapsedMilliseconds > 5000 && timerCount == 0)
+            else if (Timer.GetInstance(ennemy.ID.ToString()).ElapsedMilliseconds > 5000 && phase == 0)
             {
-                timerCount = 1;
+                timerCount[ennemy.ID] = 1;
                 engine.Translate(ennemy.ID, new Vector3(-500, 0, 0), 1, ennemy.ID);
             }
 
