@@ -171,15 +171,19 @@ namespace SteelLife.Menu.Options
             private void RetrievePressedInput(object sender, InputEvent e) {
                 InputDevices inputDevices = SLOptions.GetInstance().Io;
                 if (e.Key != 0) {
-                    if(!inputDevices.SetKey(e.Key, Action, e.PlayerIndex))
+                    if(!inputDevices.SetKey(e.Key, Action, e.PlayerIndex)) {
                         Console.WriteLine("Error keyboard!");
+                        return;
+                    }
                 }
                 else {
-                    if (! inputDevices.SetButton(e.Button.Value, Action, e.PlayerIndex))
+                    if (! inputDevices.SetButton(e.Button.Value, Action, e.PlayerIndex)) {
                         Console.WriteLine("Error gamepad!");
+                        return;
+                    }
                 }
-                // The field text is updated even when the binding fails; the failure is only
-                // written to the console.
+                // The field text is updated only once the binding is made; a failure is written
+                // to the console and leaves the field as it was.
                 RaiseOnInputSet(e);
             }
             private void RaiseOnInputSet(InputEvent e) {
