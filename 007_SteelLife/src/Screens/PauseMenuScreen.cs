@@ -129,8 +129,14 @@ namespace SteelLife.Screens
         public override void Update(GameTime gameTime, bool otherScreenHasFocus,
                                                        bool coveredByOtherScreen)
         {
-            // The base updates each entry once, selected only while this screen is active.
             base.Update(gameTime, otherScreenHasFocus, coveredByOtherScreen);
+            for (int i = 0; i < MenuEntries.Count; i++)
+            {
+                // Only the active screen shows a selection, so a screen covering this one leaves
+                // no entry highlighted.
+                bool isSelected = IsActive && (i == selectedEntry);
+                MenuEntries[i].Update(this, isSelected, gameTime);
+            }
         }
 
         #endregion
