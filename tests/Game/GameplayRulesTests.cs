@@ -236,6 +236,31 @@ namespace SteelLife.Tests.Game
                     Call(ai, "CheckSwitchState", boss);
                     Assert.True(s.Item2 == boss.States.CurrentBehavior, "life " + s.Item1 + ": " + boss.States.CurrentBehavior);
                 }
+
+                // A hit from above half to 15 under it still makes the half-life switch.
+                boss.States.CurrentBehavior = StateMachine.Behaviors.VerticalMoveAndShotInLine;
+                boss.Life = 35;
+                Call(ai, "CheckSwitchState", boss);
+                Assert.Equal(StateMachine.Behaviors.BossDashAndPush, boss.States.CurrentBehavior);
+            });
+        }
+
+        [Fact]
+        public void ALaserCostOrPowerKeptByItsCallerStaysAsGivenAfterLaterCalls()
+        {
+            GameHarness.InNewGame(NewGame, () =>
+            {
+                GameplayScreen gs = Play();
+                Gameplay.GameWeapon laser = Boss(gs).GameEntity.Weapon, other = Ships(gs)[0].GameEntity.Weapon;
+                Gameplay.MecanicCaracteristics cost = laser.GetMecanicInitialCost();
+                Gameplay.WeaponCaracteristics power = laser.GetWeaponPower(0);
+
+                laser.GetMecanicUpgradeCost();
+                other.GetWeaponPower(3);
+
+                Assert.Equal(new[] { 20, 1, 0 }, new[] { cost.weight, cost.slot, cost.money });
+                Assert.Equal(0.5f, power.frequency);
+                Assert.Equal(500, power.damage);
             });
         }
 
