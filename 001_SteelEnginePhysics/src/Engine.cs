@@ -497,8 +497,8 @@ namespace SteelEngine.Physics
 
         /// <summary>
         /// Spatial split over two of the three axes, chosen by the dimension indexes. A leaf holds
-        /// up to MAX_ENTITIES bodies, and on overflow it splits into four quadrants. MAX_DEPTH is
-        /// not checked anywhere in the shown code.
+        /// up to MAX_ENTITIES bodies, and on overflow it splits into four quadrants, unless it lies
+        /// MAX_DEPTH levels below the root: there it keeps every body it gets.
         /// </summary>
         protected class QuadTree
         {
@@ -511,6 +511,7 @@ namespace SteelEngine.Physics
 
             protected QuadTree[] children;
             protected QuadTree parent;
+            protected uint depth;
 
             protected float xMin, xMax;
             protected float yMin, yMax;
@@ -538,6 +539,7 @@ namespace SteelEngine.Physics
 
                 center = new Vector2((xMin + xMax) / 2f, (yMin + yMax) / 2f);
                 this.parent = parent;
+                this.depth = parent == null ? 0 : parent.depth + 1;
             }
 
             /// <summary>
@@ -549,7 +551,7 @@ namespace SteelEngine.Physics
             {
                 if(children == null)
                 {
-                    if(entities.Count >= MAX_ENTITIES)
+                    if(entities.Count >= MAX_ENTITIES && depth < MAX_DEPTH)
                     {
                         children = new QuadTree[4];
 
@@ -667,18 +669,17 @@ namespace SteelEngine.Physics
             {
                 float smallestRadius = Math.Min(Collision.GetHeight(transformedCorners), Collision.GetWidth(transformedCorners));
 
-                Vector2 rectCenterUpAxis = new Vector2(rectCenter.X, 0);
-                Vector2 rectCenterRightAxis = new Vector2(0, rectCenter.Y);
+                Vector2 rectCenterUpAxis = new Vector2(rectCenter.X, center.Y);
+                Vector2 rectCenterRightAxis = new Vector2(center.X, rectCenter.Y);
 
-                // This uses & where | would combine the two bits. As written, the x bit is ANDed
-                // with the shifted y bit, so the result is always 0.
-                uint area = (uint)(((rectCenter.X > center.X ? 1 : 0) & ((rectCenter.Y < center.Y ? 1 : 0) << 1)));
-                uint areaH = ~(area & 2) << 2 | (area & 1);
-                uint areaV = ~(area & 1) | ((area & 2) << 2);
+                // The quadrant of the center: bit 1 for the right half, bit 0 for the lower half.
+                uint area = (uint)(((rectCenter.X > center.X ? 1 : 0) << 1) | (rectCenter.Y < center.Y ? 1 : 0));
+                uint areaH = (~area & 2) | (area & 1);
+                uint areaV = (~area & 1) | (area & 2);
 
                 uint areaHV = ~area;
 
-                if(rectCenter.Length() < smallestRadius)
+                if(Vector2.Distance(rectCenter, center) < smallestRadius)
                 {
                     for(int i = 0; i < 4; i++)
                         isInArea[i] = true;
@@ -695,7 +696,7 @@ namespace SteelEngine.Physics
             {
                 foreach(Vector2 p in corners)
                 {
-                    uint area = (uint)(((p.X > center.X ? 1 : 0) & ((p.Y < center.Y ? 1 : 0) << 1)));
+                    uint area = (uint)(((p.X > center.X ? 1 : 0) << 1) | (p.Y < center.Y ? 1 : 0));
                     isInArea[area] = true;
                 }
             }
@@ -713,9 +714,9 @@ namespace SteelEngine.Physics
                         notCornersInAreas.Add(i);
                 }
 
-                // The ~ of an XOR between two small indexes is never 0, so this returns whenever
-                // exactly 2 quadrants hold corners.
-                if(cornersInAreas.Count == 2 && (~(cornersInAreas[0] ^ cornersInAreas[1]) != 0))//equal (at 2 bits)
+                // Two quadrants that share a side (indexes equal on one of the 2 bits) hold the
+                // whole box, so only two opposite quadrants need the test.
+                if(cornersInAreas.Count == 2 && ((~(cornersInAreas[0] ^ cornersInAreas[1]) & 3) != 0))//equal (at 2 bits)
                     return;
 
                 // The test axes are two edges of the projected box plus the two world axes, which
@@ -809,10 +810,10 @@ namespace SteelEngine.Physics
                     bool[] isInArea = GetAreaIndexes(ent);   //obten indexes qui contiennent l'entité
                     for(int i = 0; i < isInArea.Count(); ++i)//pour chaque
                     {
-                        if(isInArea[i])//si l'entité est dans l'aire j
+                        if(isInArea[i] && children != null)//si l'entité est dans l'aire j
                         {
-                            // UpdateTransformation runs only on leaves, where children is null, so
-                            // this line throws when a quadrant is flagged.
+                            // UpdateTransformation runs only on leaves, which have no quadrants to
+                            // delete from, so there the body just keeps its new transform.
                             children[i].Delete(ent);      //l'enleve de l'aire j
                         }
                     }

@@ -1,6 +1,9 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
@@ -165,6 +168,72 @@ namespace SteelLife.Tests.EnginePhysics
             GameTime t = new GameTime(TimeSpan.Zero, TimeSpan.Zero, TimeSpan.FromMilliseconds(500), TimeSpan.Zero);
             Close(new Vector3(1000, -250, 0), P.Move(t, "2*t", " - t / 2 "));
             Close(new Vector3(1000, 7, 3), P.Move(t, "2*t", "7", "3", true));
+        }
+
+        static readonly Type QuadTree = typeof(Engine).GetNestedType("QuadTree", BindingFlags.NonPublic);
+
+        /// <summary>
+        /// A quadtree over the XY square 0..200, its center at (100, 100).
+        /// </summary>
+        static object Tree()
+        {
+            return Activator.CreateInstance(QuadTree, 0u, 1u, 0f, 200f, 0f, 200f, null);
+        }
+
+        static object Body(uint id, Vector3 pos, Vector3 rot, Vector3 scale)
+        {
+            return Activator.CreateInstance(typeof(Engine).GetNestedType("PhysicEntity", BindingFlags.NonPublic), id, UnitBox, pos, rot, scale, 1f);
+        }
+
+        static object Call(object tree, string method, params object[] args)
+        {
+            try
+            {
+                return QuadTree.GetMethod(method, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).Invoke(tree, args);
+            }
+            catch (TargetInvocationException e)
+            {
+                throw e.InnerException;
+            }
+        }
+
+        static int Depth(object tree)
+        {
+            Array children = GameHarness.Field<Array>(tree, "children");
+            return children == null ? 0 : 1 + children.Cast<object>().Max(c => Depth(c));
+        }
+
+        [Theory]
+        [InlineData(150f, 150f, 1f, 1f, 0f, "0010")]        // a square body right and up of the center
+        [InlineData(100.5f, 150f, 1f, 1f, 0f, "1010")]      // across the vertical line: the left quadrant too
+        [InlineData(150f, 50f, 2f, 0.5f, 0f, "0001")]       // a long body, placed by its corners: right and down
+        [InlineData(100f, 100f, 10f, 0.5f, MathHelper.PiOver4, "1111")] // a long body along the diagonal, through the center
+        public void QuadTreeFlagsTheQuadrantsABodyTouches(float x, float y, float sx, float sy, float rotZ, string flags)
+        {
+            object body = Body(470, new Vector3(x, y, 0), new Vector3(0, 0, rotZ), new Vector3(sx, sy, 1));
+            bool[] isInArea = (bool[])Call(Tree(), "GetAreaIndexes", body); // left up, left down, right up, right down
+            Assert.Equal(flags, string.Concat(isInArea.Select(b => b ? "1" : "0")));
+        }
+
+        [Fact]
+        public void QuadTreeUpdateFollowsABodyThatMovedInItsLeaf()
+        {
+            object tree = Tree(), body = Body(480, new Vector3(150, 150, 0), Vector3.Zero, Vector3.One);
+            Call(tree, "Add", body);
+            IDictionary moved = (IDictionary)Activator.CreateInstance(typeof(Dictionary<,>).MakeGenericType(typeof(uint), body.GetType()));
+            moved.Add(480u, Body(480, new Vector3(160, 150, 0), Vector3.Zero, Vector3.One));
+
+            Call(tree, "Update", moved);
+            Close(new Vector3(160, 150, 0), GameHarness.Field<Vector3>(body, "pos"));
+        }
+
+        [Fact]
+        public void QuadTreeSplitsAFullLeafNoDeeperThanItsDepthLimit()
+        {
+            object tree = Tree();
+            for (uint i = 0; i < 5; i++)
+                Call(tree, "Add", Body(490 + i, new Vector3(150, 150, 0), Vector3.Zero, Vector3.One)); // on one spot: one quadrant at every depth
+            Assert.Equal(4, Depth(tree));
         }
 
         [Fact]
