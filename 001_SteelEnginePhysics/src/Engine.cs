@@ -880,9 +880,8 @@ namespace SteelEngine.Physics
         }
 
         /// <summary>
-        /// Returns the part of the model's axis-aligned box that lies below waterLvl on Y. Only the
-        /// min and max corners are transformed, so after a rotation the box can be inverted or too
-        /// small.
+        /// Returns the part of the model's axis-aligned box that lies below waterLvl on Y. All eight
+        /// corners are transformed, so a rotated box is still bounded from min to max.
         /// </summary>
         public BoundingBox GetImmergedVolume(Model model, Vector3 pos, Vector3 rot, Vector3 scale, float waterLvl)
         {
@@ -893,8 +892,7 @@ namespace SteelEngine.Physics
                      * Matrix.CreateRotationZ(rot.Z)
                      * Matrix.CreateTranslation(pos);
 
-            b.Min = Vector3.Transform(b.Min, m);
-            b.Max = Vector3.Transform(b.Max, m);
+            b = BoundingBox.CreateFromPoints(new OBB(b).Corners.Select(c => Vector3.Transform(c, m)));
 
             // The box is entirely above the water, so an empty box at the origin is returned,
             // which ApplyBuoyancy turns into zero volume.
@@ -1475,8 +1473,8 @@ namespace SteelEngine.Physics
 #region Sructure Colliding Methods
 
         /// <summary>
-        /// These overloads transform only the Min and Max corners, so after a rotation or a
-        /// negative scale Min can exceed Max and Intersects may return wrong results.
+        /// These overloads transform all eight corners of each box, so after a rotation or a
+        /// negative scale the box still bounds them from Min to Max.
         /// </summary>
         public bool IsColliding(BoundingBox bbox1, Vector3 pos1, Vector3 rot1, Vector3 scale1, BoundingBox bbox2, Vector3 pos2, Vector3 rot2, Vector3 scale2)
         {
@@ -1484,10 +1482,8 @@ namespace SteelEngine.Physics
             Matrix transform2 = Matrix.CreateScale(scale2) * Matrix.CreateRotationX(rot2.X) * Matrix.CreateRotationY(rot2.Y) * Matrix.CreateRotationZ(rot2.Z) * Matrix.CreateTranslation(pos2);
 
 
-            bbox1.Min = Vector3.Transform(bbox1.Min, transform1);
-            bbox1.Max = Vector3.Transform(bbox1.Max, transform1);
-            bbox2.Min = Vector3.Transform(bbox2.Min, transform2);
-            bbox2.Max = Vector3.Transform(bbox2.Max, transform2);
+            bbox1 = BoundingBox.CreateFromPoints(new OBB(bbox1).Corners.Select(c => Vector3.Transform(c, transform1)));
+            bbox2 = BoundingBox.CreateFromPoints(new OBB(bbox2).Corners.Select(c => Vector3.Transform(c, transform2)));
 
             return bbox1.Intersects(bbox2);
         }
@@ -1498,8 +1494,7 @@ namespace SteelEngine.Physics
             Matrix transform2 = Matrix.CreateScale(scale2) * Matrix.CreateRotationX(rot2.X) * Matrix.CreateRotationY(rot2.Y) * Matrix.CreateRotationZ(rot2.Z) * Matrix.CreateTranslation(pos2);
 
 
-            bbox.Min = Vector3.Transform(bbox.Min, transform1);
-            bbox.Max = Vector3.Transform(bbox.Max, transform1);
+            bbox = BoundingBox.CreateFromPoints(new OBB(bbox).Corners.Select(c => Vector3.Transform(c, transform1)));
             bsph.Center = Vector3.Transform(bsph.Center, transform2);
             // Non-uniform scale is averaged into a single radius factor. For example, scale (1, 2,
             // 3) multiplies the radius by 2.
@@ -1542,8 +1537,7 @@ namespace SteelEngine.Physics
                 BoundingBox tmp = GetMeshBoundingBox(mesh);
 
 
-                tmp.Max = Vector3.Transform(tmp.Max, bonesTransforms[mesh.ParentBone.Index]);
-                tmp.Min = Vector3.Transform(tmp.Min, bonesTransforms[mesh.ParentBone.Index]);
+                tmp = BoundingBox.CreateFromPoints(new OBB(tmp).Corners.Select(c => Vector3.Transform(c, bonesTransforms[mesh.ParentBone.Index])));
 
                 if(tmp.Min.X < minPoint.X)
                     minPoint.X = tmp.Min.X;

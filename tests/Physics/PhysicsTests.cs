@@ -162,6 +162,24 @@ namespace SteelLife.Tests.EnginePhysics
         }
 
         [Fact]
+        public void TurnedBoxesAreBoundedByAllTheirCorners()
+        {
+            Model model = Mesh(new Vector3(-1, -2, -3), new Vector3(4, 5, 6), new Vector3(0, 1, 0));
+            typeof(ModelBone).GetProperty("Transform").SetValue(model.Root, Matrix.CreateRotationZ(MathHelper.PiOver2)); // XNA's bone transform is settable
+            BoundingBox box = Engine.GetModelBoundingBox(model);
+            Close(new Vector3(-5, -1, -3), box.Min);
+            Close(new Vector3(2, 4, 6), box.Max);
+
+            Vector3 quarterZ = new Vector3(0, 0, MathHelper.PiOver2);
+            box = P.GetImmergedVolume(UnitBox, new Vector3(5, -10, 0), quarterZ, new Vector3(2, 2, 2));
+            Close(new Vector3(3, -12, -2), box.Min);
+            Close(new Vector3(7, -8, 2), box.Max);
+
+            BoundingBox unit = new BoundingBox(new Vector3(-1), Vector3.One);
+            Assert.True(P.IsColliding(unit, Vector3.Zero, quarterZ, Vector3.One, unit, new Vector3(1.5f, 0, 0), Vector3.Zero, Vector3.One));
+        }
+
+        [Fact]
         public void MoveEvaluatesTheTrajectoriesAtTheGameTime()
         {
             // the equations read t in milliseconds
