@@ -267,10 +267,17 @@ namespace SteelLife.Tests.EnginePhysics
             p.AddEntity(461, UnitBox, new Vector3(7, 8, 9), Vector3.Zero, Vector3.One, 1);
             device.RenderState.CullMode = CullMode.CullClockwiseFace;
             device.RenderState.FillMode = FillMode.Solid;
+            BasicEffect shared = GameHarness.Field<BasicEffect>(display, "vbRenderer_");
             p.DrawOBB(Matrix.Identity, Matrix.Identity, 461);
-            Gfx.Close(Matrix.CreateTranslation(7, 8, 9), GameHarness.Field<BasicEffect>(display, "vbRenderer_").World);
-            Assert.Equal(FillMode.WireFrame, device.RenderState.FillMode);
+            BasicEffect effect = GameHarness.Field<BasicEffect>(display, "vbRenderer_");
+            Gfx.Close(Matrix.CreateTranslation(7, 8, 9), effect.World);
+            Assert.True(effect.VertexColorEnabled); // the grid and boxes drawn next keep their colours
+            Assert.True(shared.IsDisposed && device.VertexDeclaration.IsDisposed && device.Indices.IsDisposed);
+            Assert.Equal(FillMode.Solid, device.RenderState.FillMode); // wireframe for the box only
             Assert.Equal(CullMode.CullClockwiseFace, device.RenderState.CullMode);
+
+            p.DrawAABB(Matrix.Identity, Matrix.Identity, UnitBox, Vector3.Zero, Vector3.Zero, Vector3.One);
+            Assert.True(device.Indices.IsDisposed);
 
             p.Draw3DGrid(device, 10, 6, 2);
             VertexBuffer vb = GameHarness.Field<VertexBuffer>(display, "vb_");
@@ -279,6 +286,8 @@ namespace SteelLife.Tests.EnginePhysics
             Assert.Equal(8 + 2 * 5 + 2 * 3, grid.Length); // the frame, 5 lines across, 3 along
             Assert.All(grid, v => Assert.Equal(0f, v.Position.Z)); // one flat grid
             Assert.All(grid, v => Assert.InRange(v.Position.Y, -3f, 3f));
+            p.Draw3DGrid(device, 10, 6, 1);
+            Assert.True(vb.IsDisposed); // the grid of the former size
 
             try
             {

@@ -206,7 +206,9 @@ namespace SteelEngine.Physics.Debug
                 VertexPositionColor[] vertices = Build3DGrid(gridWidth, gridDepth,
                                                                                       gridCellSide);
                 // The buffer is WriteOnly because it is filled once through SetData and never read
-                // back.
+                // back. The buffer of the former size is released first.
+                if (vb_ != null)
+                    vb_.Dispose();
                 vb_ = new VertexBuffer(gfxDevice, vertices.Length
                                                           * VertexPositionColor.SizeInBytes,
                                                      BufferUsage.WriteOnly);
@@ -323,6 +325,9 @@ namespace SteelEngine.Physics.Debug
             }
             vbRenderer_.End();
             gfxDevice.RenderState.CullMode = cullMode;
+            vb.Dispose();
+            facesIndBuff.Dispose();
+            edgesIndBuff.Dispose();
         }
 
         /// <summary>
@@ -363,8 +368,9 @@ namespace SteelEngine.Physics.Debug
             int[] edgesInd;
             GraphicsDevice gfxDevice = SteelEngine.Graphics.RenderSystem.GDeviceManager.GraphicsDevice;
             gfxDevice = SteelEngine.Graphics.RenderSystem.GDeviceManager.GraphicsDevice;
-            // Only the cull mode is saved and restored here.
+            // The cull and fill modes are saved here and restored at the end.
             CullMode cullMode = gfxDevice.RenderState.CullMode;
+            FillMode fillMode = gfxDevice.RenderState.FillMode;
 
             BuildOBB(bb, out bbVb, out facesInd, out edgesInd);
 
@@ -384,7 +390,9 @@ namespace SteelEngine.Physics.Debug
                                                                                         BufferUsage.None);
             edgesIndBuff.SetData(edgesInd);
 
+            vbRenderer_.Dispose();
             vbRenderer_ = new BasicEffect(SteelEngine.Graphics.RenderSystem.GDeviceManager.GraphicsDevice, null);
+            vbRenderer_.VertexColorEnabled = true;
             vbRenderer_.Begin();
             vbRenderer_.View = viewMat;
             vbRenderer_.Projection = projMat;
@@ -410,6 +418,12 @@ namespace SteelEngine.Physics.Debug
             }
             vbRenderer_.End();
             gfxDevice.RenderState.CullMode = cullMode;
+            gfxDevice.RenderState.FillMode = fillMode;
+            // The declaration and buffers are made anew on each call, so they are released here.
+            gfxDevice.VertexDeclaration.Dispose();
+            vb.Dispose();
+            facesIndBuff.Dispose();
+            edgesIndBuff.Dispose();
         }
 
     }
