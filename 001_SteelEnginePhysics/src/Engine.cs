@@ -497,8 +497,8 @@ namespace SteelEngine.Physics
 
         /// <summary>
         /// Spatial split over two of the three axes, chosen by the dimension indexes. A leaf holds
-        /// up to MAX_ENTITIES bodies, and on overflow it splits into four quadrants. MAX_DEPTH is
-        /// not checked anywhere in the shown code.
+        /// up to MAX_ENTITIES bodies, and on overflow it splits into four quadrants, unless it lies
+        /// MAX_DEPTH levels below the root: there it keeps every body it gets.
         /// </summary>
         protected class QuadTree
         {
@@ -511,6 +511,7 @@ namespace SteelEngine.Physics
 
             protected QuadTree[] children;
             protected QuadTree parent;
+            protected uint depth;
 
             protected float xMin, xMax;
             protected float yMin, yMax;
@@ -538,6 +539,7 @@ namespace SteelEngine.Physics
 
                 center = new Vector2((xMin + xMax) / 2f, (yMin + yMax) / 2f);
                 this.parent = parent;
+                this.depth = parent == null ? 0 : parent.depth + 1;
             }
 
             /// <summary>
@@ -549,7 +551,7 @@ namespace SteelEngine.Physics
             {
                 if(children == null)
                 {
-                    if(entities.Count >= MAX_ENTITIES)
+                    if(entities.Count >= MAX_ENTITIES && depth < MAX_DEPTH)
                     {
                         children = new QuadTree[4];
 
@@ -667,18 +669,17 @@ namespace SteelEngine.Physics
             {
                 float smallestRadius = Math.Min(Collision.GetHeight(transformedCorners), Collision.GetWidth(transformedCorners));
 
-                Vector2 rectCenterUpAxis = new Vector2(rectCenter.X, 0);
-                Vector2 rectCenterRightAxis = new Vector2(0, rectCenter.Y);
+                Vector2 rectCenterUpAxis = new Vector2(rectCenter.X, center.Y);
+                Vector2 rectCenterRightAxis = new Vector2(center.X, rectCenter.Y);
 
-                // This uses & where | would combine the two bits. As written, the x bit is ANDed
-                // with the shifted y bit, so the result is always 0.
-                uint area = (uint)(((rectCenter.X > center.X ? 1 : 0) & ((rectCenter.Y < center.Y ? 1 : 0) << 1)));
-                uint areaH = ~(area & 2) << 2 | (area & 1);
-                uint areaV = ~(area & 1) | ((area & 2) << 2);
+                // The quadrant of the center: bit 1 for the right half, bit 0 for the lower half.
+                uint area = (uint)(((rectCenter.X > center.X ? 1 : 0) << 1) | (rectCenter.Y < center.Y ? 1 : 0));
+                uint areaH = (~area & 2) | (area & 1);
+                uint areaV = (~area & 1) | (area & 2);
 
                 uint areaHV = ~area;
 
-                if(rectCenter.Length() < smallestRadius)
+                if(Vector2.Distance(rectCenter, center) < smallestRadius)
                 {
                     for(int i = 0; i < 4; i++)
                         isInArea[i] = true;
@@ -695,7 +696,7 @@ namespace SteelEngine.Physics
             {
                 foreach(Vector2 p in corners)
                 {
-                    uint area = (uint)(((p.X > center.X ? 1 : 0) & ((p.Y < center.Y ? 1 : 0) << 1)));
+                    uint area = (uint)(((p.X > center.X ? 1 : 0) << 1) | (p.Y < center.Y ? 1 : 0));
                     isInArea[area] = true;
                 }
             }
@@ -713,9 +714,9 @@ namespace SteelEngine.Physics
                         notCornersInAreas.Add(i);
                 }
 
-                // The ~ of an XOR between two small indexes is never 0, so this returns whenever
-                // exactly 2 quadrants hold corners.
-                if(cornersInAreas.Count == 2 && (~(cornersInAreas[0] ^ cornersInAreas[1]) != 0))//equal (at 2 bits)
+                // Two quadrants that share a side (indexes equal on one of the 2 bits) hold the
+                // whole box, so only two opposite quadrants need the test.
+                if(cornersInAreas.Count == 2 && ((~(cornersInAreas[0] ^ cornersInAreas[1]) & 3) != 0))//equal (at 2 bits)
                     return;
 
                 // The test axes are two edges of the projected box plus the two world axes, which
@@ -809,10 +810,10 @@ namespace SteelEngine.Physics
                     bool[] isInArea = GetAreaIndexes(ent);   //obten indexes qui contiennent l'entité
                     for(int i = 0; i < isInArea.Count(); ++i)//pour chaque
                     {
-                        if(isInArea[i])//si l'entité est dans l'aire j
+                        if(isInArea[i] && children != null)//si l'entité est dans l'aire j
                         {
-                            // UpdateTransformation runs only on leaves, where children is null, so
-                            // this line throws when a quadrant is flagged.
+                            // UpdateTransformation runs only on leaves, which have no quadrants to
+                            // delete from, so there the body just keeps its new transform.
                             children[i].Delete(ent);      //l'enleve de l'aire j
                         }
                     }
@@ -879,9 +880,8 @@ namespace SteelEngine.Physics
         }
 
         /// <summary>
-        /// Returns the part of the model's axis-aligned box that lies below waterLvl on Y. Only the
-        /// min and max corners are transformed, so after a rotation the box can be inverted or too
-        /// small.
+        /// Returns the part of the model's axis-aligned box that lies below waterLvl on Y. All eight
+        /// corners are transformed, so a rotated box is still bounded from min to max.
         /// </summary>
         public BoundingBox GetImmergedVolume(Model model, Vector3 pos, Vector3 rot, Vector3 scale, float waterLvl)
         {
@@ -892,8 +892,7 @@ namespace SteelEngine.Physics
                      * Matrix.CreateRotationZ(rot.Z)
                      * Matrix.CreateTranslation(pos);
 
-            b.Min = Vector3.Transform(b.Min, m);
-            b.Max = Vector3.Transform(b.Max, m);
+            b = BoundingBox.CreateFromPoints(new OBB(b).Corners.Select(c => Vector3.Transform(c, m)));
 
             // The box is entirely above the water, so an empty box at the origin is returned,
             // which ApplyBuoyancy turns into zero volume.
@@ -1474,8 +1473,8 @@ namespace SteelEngine.Physics
 #region Sructure Colliding Methods
 
         /// <summary>
-        /// These overloads transform only the Min and Max corners, so after a rotation or a
-        /// negative scale Min can exceed Max and Intersects may return wrong results.
+        /// These overloads transform all eight corners of each box, so after a rotation or a
+        /// negative scale the box still bounds them from Min to Max.
         /// </summary>
         public bool IsColliding(BoundingBox bbox1, Vector3 pos1, Vector3 rot1, Vector3 scale1, BoundingBox bbox2, Vector3 pos2, Vector3 rot2, Vector3 scale2)
         {
@@ -1483,10 +1482,8 @@ namespace SteelEngine.Physics
             Matrix transform2 = Matrix.CreateScale(scale2) * Matrix.CreateRotationX(rot2.X) * Matrix.CreateRotationY(rot2.Y) * Matrix.CreateRotationZ(rot2.Z) * Matrix.CreateTranslation(pos2);
 
 
-            bbox1.Min = Vector3.Transform(bbox1.Min, transform1);
-            bbox1.Max = Vector3.Transform(bbox1.Max, transform1);
-            bbox2.Min = Vector3.Transform(bbox2.Min, transform2);
-            bbox2.Max = Vector3.Transform(bbox2.Max, transform2);
+            bbox1 = BoundingBox.CreateFromPoints(new OBB(bbox1).Corners.Select(c => Vector3.Transform(c, transform1)));
+            bbox2 = BoundingBox.CreateFromPoints(new OBB(bbox2).Corners.Select(c => Vector3.Transform(c, transform2)));
 
             return bbox1.Intersects(bbox2);
         }
@@ -1497,8 +1494,7 @@ namespace SteelEngine.Physics
             Matrix transform2 = Matrix.CreateScale(scale2) * Matrix.CreateRotationX(rot2.X) * Matrix.CreateRotationY(rot2.Y) * Matrix.CreateRotationZ(rot2.Z) * Matrix.CreateTranslation(pos2);
 
 
-            bbox.Min = Vector3.Transform(bbox.Min, transform1);
-            bbox.Max = Vector3.Transform(bbox.Max, transform1);
+            bbox = BoundingBox.CreateFromPoints(new OBB(bbox).Corners.Select(c => Vector3.Transform(c, transform1)));
             bsph.Center = Vector3.Transform(bsph.Center, transform2);
             // Non-uniform scale is averaged into a single radius factor. For example, scale (1, 2,
             // 3) multiplies the radius by 2.
@@ -1541,8 +1537,7 @@ namespace SteelEngine.Physics
                 BoundingBox tmp = GetMeshBoundingBox(mesh);
 
 
-                tmp.Max = Vector3.Transform(tmp.Max, bonesTransforms[mesh.ParentBone.Index]);
-                tmp.Min = Vector3.Transform(tmp.Min, bonesTransforms[mesh.ParentBone.Index]);
+                tmp = BoundingBox.CreateFromPoints(new OBB(tmp).Corners.Select(c => Vector3.Transform(c, bonesTransforms[mesh.ParentBone.Index])));
 
                 if(tmp.Min.X < minPoint.X)
                     minPoint.X = tmp.Min.X;
