@@ -84,15 +84,15 @@ namespace SteelMaths
             // The axis is normalized here, so callers may pass any non-zero length.
             axis.Normalize();
             Vector2 axisNormal = GetAxisNormal(axis, velocity);
-            Vector2 temp = Vector2.Dot(velocity, axisNormal) * axisNormal;
+            Vector2 normalVelocity = Vector2.Dot(velocity, axisNormal) * axisNormal;
             // For example, with elasticity 0.5 the normal component is scaled by 1.5 before the
             // result is negated.
-            Vector2 tempVelocity = (1 + elasticity) * temp;
+            Vector2 tempVelocity = (1 + elasticity) * normalVelocity;
             // Friction takes colFriction of the speed along the line (negated with the rest).
-            Vector2 f = Vector2.Dot(axis, velocity) * axis * colFriction;
-            Vector2 b = -Vector2.Dot(axisNormal, tempVelocity) * axisNormal * normAbsorption;
+            Vector2 friction = Vector2.Dot(axis, velocity) * axis * colFriction;
+            Vector2 absorption = -Vector2.Dot(axisNormal, tempVelocity) * axisNormal * normAbsorption;
 
-            return -(tempVelocity + f + b);
+            return -(tempVelocity + friction + absorption);
         }
 
         public static float GetBouncingCoef(float mass1, float mass2, Vector2 velocity1, Vector2 velocity2)
