@@ -150,10 +150,10 @@ namespace SteelMaths
         {
             var res = new Vector2();
             // Indices must be 0, 1 or 2, or indexing this array throws.
-            var tmp = new float[] { v.X, v.Y, v.Z };
+            var components = new float[] { v.X, v.Y, v.Z };
 
-            res.X = tmp[xDimInd];
-            res.Y = tmp[yDimInd];
+            res.X = components[xDimInd];
+            res.Y = components[yDimInd];
 
             return res;
         }
