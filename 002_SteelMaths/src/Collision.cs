@@ -30,10 +30,8 @@ namespace SteelMaths
             Debug.Assert(corners.Length == 8);
 
             var res = new Vector2[4];
-            var btmLeft3D = corners[7];
-            var topRight3D = corners[0];
-            var btmLeft2D = Vector3ToVector2(btmLeft3D, xDimInd, yDimInd);
-            var topRight2D = Vector3ToVector2(topRight3D, xDimInd, yDimInd);
+            var btmLeft2D = Vector3ToVector2(corners[7], xDimInd, yDimInd);
+            var topRight2D = Vector3ToVector2(corners[0], xDimInd, yDimInd);
             // 4 corners
 
             Matrix transform2 = Matrix3DToMatrix2D(transform, xDimInd, yDimInd);
