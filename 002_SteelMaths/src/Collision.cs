@@ -204,7 +204,6 @@ namespace SteelMaths
 
         public static Matrix Matrix3DToMatrix2D(Matrix m, uint xDimInd, uint yDimInd)
         {
-            Matrix res = new Matrix();
             Vector3 s, t;
             Quaternion r;
 
@@ -218,9 +217,7 @@ namespace SteelMaths
             r.Y = 0;
             t = new Vector3(Vector3ToVector2(t, xDimInd, yDimInd), 0);
 
-            res = Matrix.CreateScale(s) * Matrix.CreateFromQuaternion(r) * Matrix.CreateTranslation(t);
-
-            return res;
+            return Matrix.CreateScale(s) * Matrix.CreateFromQuaternion(r) * Matrix.CreateTranslation(t);
         }
     }
 }
