@@ -34,7 +34,7 @@ namespace SteelMaths
             var topRight2D = Vector3ToVector2(corners[0], xDimInd, yDimInd);
             // 4 corners
 
-            Matrix transform2 = Matrix3DToMatrix2D(transform, xDimInd, yDimInd);
+            Matrix transform2D = Matrix3DToMatrix2D(transform, xDimInd, yDimInd);
 
             // Index bit 0 selects X and bit 1 selects Y, so the order is 0 top-right, 1
             // bottom-left X with top Y, 2 top X with bottom Y, 3 bottom-left.
@@ -42,7 +42,7 @@ namespace SteelMaths
             {
                 float xPos = (i % 2) != 0 ? btmLeft2D.X : topRight2D.X;
                 float yPos = (i % 4) >= 2 ? btmLeft2D.Y : topRight2D.Y;
-                res[i] = Vector2.Transform(new Vector2(xPos, yPos), transform2);
+                res[i] = Vector2.Transform(new Vector2(xPos, yPos), transform2D);
             }
 
             return res;
