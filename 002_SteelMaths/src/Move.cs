@@ -41,7 +41,7 @@ namespace SteelMaths
         {
             var newPos = pos;
             var res = Quaternion.Identity;
-            var temp = Quaternion.Identity;
+            var axisRotation = Quaternion.Identity;
 
             float moveX = MathHelper.ToRadians(rotSpeed.X);
             float moveY = MathHelper.ToRadians(rotSpeed.Y);
@@ -52,16 +52,16 @@ namespace SteelMaths
             // returns pos unchanged.
             if (Math.Abs(moveX) > float.Epsilon)
             {
-                Quaternion.CreateFromAxisAngle(ref right, moveX, out temp);
-                Quaternion.Concatenate(ref res, ref temp, out res);
+                Quaternion.CreateFromAxisAngle(ref right, moveX, out axisRotation);
+                Quaternion.Concatenate(ref res, ref axisRotation, out res);
             }
 
             if (Math.Abs(moveY) > float.Epsilon)
             {
-                Quaternion.CreateFromAxisAngle(ref up, moveY, out temp);
+                Quaternion.CreateFromAxisAngle(ref up, moveY, out axisRotation);
                 // The operand order here is the reverse of the call above, so the two rotations
                 // are combined in opposite roles.
-                Quaternion.Concatenate(ref temp, ref res, out res);
+                Quaternion.Concatenate(ref axisRotation, ref res, out res);
             }
 
             newPos = Vector3.Transform(newPos, res);
