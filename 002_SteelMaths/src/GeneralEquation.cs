@@ -14,8 +14,7 @@ namespace SteelMaths
 		
 		public GeneralEquation (String str) : base()
 		{
-			GeneralParser parser = new GeneralParser ();
-			expr_ = parser.Parse (str);
+			expr_ = new GeneralParser ().Parse (str);
 		}
 
 		public override float ComputePos (Microsoft.Xna.Framework.GameTime t)
@@ -442,8 +441,7 @@ namespace SteelMaths
 				    {
 				        // The closing token is consumed before it is checked; on a mismatch the
 				        // rule returns null.
-				        Token tok = lex.GetToken(true);
-				        if(tok.type == TokenType.RPARENS)
+				        if(lex.GetToken(true).type == TokenType.RPARENS)
 				            return x;
 				    }
 				}
