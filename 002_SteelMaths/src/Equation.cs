@@ -373,9 +373,7 @@ namespace SteelMaths
 		{
 			public static Dictionary <String, System.Delegate> GetExprDelegates ()
 			{
-				Type mainT = typeof (GeneralEquation);
-				
-				Type exprT = mainT.GetNestedType("Expression", 
+				Type exprT = typeof (GeneralEquation).GetNestedType("Expression", 
 					BindingFlags.NonPublic | BindingFlags.Public);
 				Type binOp = exprT.GetNestedType("BinOperatorDelegate",
 					BindingFlags.NonPublic | BindingFlags.Public);
@@ -418,8 +416,7 @@ namespace SteelMaths
 			/// when none does.
 			/// </summary>
 			public static object enumValueOf(string value, Type enumType) {
-			    string[] names = Enum.GetNames(enumType);
-			    foreach (string name in names) {
+			    foreach (string name in Enum.GetNames(enumType)) {
 			        if (stringValueOf((Enum)Enum.Parse(enumType, name)).Equals(value))
 			            return Enum.Parse(enumType, name);
 			    }
