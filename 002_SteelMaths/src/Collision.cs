@@ -30,13 +30,11 @@ namespace SteelMaths
             Debug.Assert(corners.Length == 8);
 
             var res = new Vector2[4];
-            var btmLeft3D = corners[7];
-            var topRight3D = corners[0];
-            var btmLeft2D = Vector3ToVector2(btmLeft3D, xDimInd, yDimInd);
-            var topRight2D = Vector3ToVector2(topRight3D, xDimInd, yDimInd);
+            var btmLeft2D = Vector3ToVector2(corners[7], xDimInd, yDimInd);
+            var topRight2D = Vector3ToVector2(corners[0], xDimInd, yDimInd);
             // 4 corners
 
-            Matrix transform2 = Matrix3DToMatrix2D(transform, xDimInd, yDimInd);
+            Matrix transform2D = Matrix3DToMatrix2D(transform, xDimInd, yDimInd);
 
             // Index bit 0 selects X and bit 1 selects Y, so the order is 0 top-right, 1
             // bottom-left X with top Y, 2 top X with bottom Y, 3 bottom-left.
@@ -44,7 +42,7 @@ namespace SteelMaths
             {
                 float xPos = (i % 2) != 0 ? btmLeft2D.X : topRight2D.X;
                 float yPos = (i % 4) >= 2 ? btmLeft2D.Y : topRight2D.Y;
-                res[i] = Vector2.Transform(new Vector2(xPos, yPos), transform2);
+                res[i] = Vector2.Transform(new Vector2(xPos, yPos), transform2D);
             }
 
             return res;
@@ -84,15 +82,15 @@ namespace SteelMaths
             // The axis is normalized here, so callers may pass any non-zero length.
             axis.Normalize();
             Vector2 axisNormal = GetAxisNormal(axis, velocity);
-            Vector2 temp = Vector2.Dot(velocity, axisNormal) * axisNormal;
+            Vector2 normalVelocity = Vector2.Dot(velocity, axisNormal) * axisNormal;
             // For example, with elasticity 0.5 the normal component is scaled by 1.5 before the
             // result is negated.
-            Vector2 tempVelocity = (1 + elasticity) * temp;
+            Vector2 tempVelocity = (1 + elasticity) * normalVelocity;
             // Friction takes colFriction of the speed along the line (negated with the rest).
-            Vector2 f = Vector2.Dot(axis, velocity) * axis * colFriction;
-            Vector2 b = -Vector2.Dot(axisNormal, tempVelocity) * axisNormal * normAbsorption;
+            Vector2 friction = Vector2.Dot(axis, velocity) * axis * colFriction;
+            Vector2 absorption = -Vector2.Dot(axisNormal, tempVelocity) * axisNormal * normAbsorption;
 
-            return -(tempVelocity + f + b);
+            return -(tempVelocity + friction + absorption);
         }
 
         public static float GetBouncingCoef(float mass1, float mass2, Vector2 velocity1, Vector2 velocity2)
@@ -150,10 +148,10 @@ namespace SteelMaths
         {
             var res = new Vector2();
             // Indices must be 0, 1 or 2, or indexing this array throws.
-            var tmp = new float[] { v.X, v.Y, v.Z };
+            var components = new float[] { v.X, v.Y, v.Z };
 
-            res.X = tmp[xDimInd];
-            res.Y = tmp[yDimInd];
+            res.X = components[xDimInd];
+            res.Y = components[yDimInd];
 
             return res;
         }
@@ -206,7 +204,6 @@ namespace SteelMaths
 
         public static Matrix Matrix3DToMatrix2D(Matrix m, uint xDimInd, uint yDimInd)
         {
-            Matrix res = new Matrix();
             Vector3 s, t;
             Quaternion r;
 
@@ -220,9 +217,7 @@ namespace SteelMaths
             r.Y = 0;
             t = new Vector3(Vector3ToVector2(t, xDimInd, yDimInd), 0);
 
-            res = Matrix.CreateScale(s) * Matrix.CreateFromQuaternion(r) * Matrix.CreateTranslation(t);
-
-            return res;
+            return Matrix.CreateScale(s) * Matrix.CreateFromQuaternion(r) * Matrix.CreateTranslation(t);
         }
     }
 }
