@@ -30,7 +30,7 @@ namespace SteelLife
         {
             // Throws while Model is null, as it is after the parameterless constructor, until a
             // Model is assigned.
-            get { return ((SceneComponent)Model).Name; }
+            get { return Model.Name; }
         }
 
         /// <summary>
@@ -58,7 +58,7 @@ namespace SteelLife
         {
             // The name is stored on the model, so the model must exist before the name is set.
             this.Model = new SLModel();
-            ((SceneComponent)this.Model).Name = name;
+            this.Model.Name = name;
             this.orientation = 0.0f;
             this.id = IDGenerator.GenerateID();
         }
