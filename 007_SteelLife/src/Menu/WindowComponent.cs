@@ -188,10 +188,10 @@ namespace SteelLife.Menu
             {
                 // The root is stretched to fill the back buffer. Example: a 640x480 texture on a
                 // 1280x720 buffer gives scale (2, 1.5) and minScale 1.5.
-                scale = new Vector2(screenWidth / (float)tex.Width,
-                                    screenHeight / (float)tex.Height);
+                scale = new Vector2(screenWidth / tex.Width,
+                                    screenHeight / tex.Height);
 
-                minScale = (float)Math.Min(scale.X,
+                minScale = Math.Min(scale.X,
                                             scale.Y);
             }
             else
