@@ -65,12 +65,12 @@ namespace SteelLife.Menu
 
             // Textures are loaded before the bar and selector exist, so SelectorPos cannot place
             // the selector until this runs.
-            Texture2D tmp = AssetManager.Load<Texture2D>(slideBarFilename);
+            Texture2D texture = AssetManager.Load<Texture2D>(slideBarFilename);
             
-            this.slideBar = new OverlayContainer(Vector2.Zero, tmp.Width, tmp.Height, tmp, scale, Color.White);
+            this.slideBar = new OverlayContainer(Vector2.Zero, texture.Width, texture.Height, texture, scale, Color.White);
 
-            tmp = AssetManager.Load<Texture2D>(selectorFilename);
-            this.selector = new OverlayContainer(Vector2.Zero, tmp.Width, tmp.Height, tmp, scale, Color.White);
+            texture = AssetManager.Load<Texture2D>(selectorFilename);
+            this.selector = new OverlayContainer(Vector2.Zero, texture.Width, texture.Height, texture, scale, Color.White);
 
             // The bar is added before the selector so the selector is drawn over it.
             component.addChild(this.slideBar);
@@ -87,19 +87,19 @@ namespace SteelLife.Menu
         {
             base.Draw(screen, position, isSelected, gameTime);
 
-            float offset = 0.0f;
-            float offset2 = 0.0f;
+            float selectorOffset = 0.0f;
+            float barOffset = 0.0f;
 
             // Centres the shorter of the two images vertically against the taller one; e.g. bar 20
             // high and selector 30 high gives the bar an offset of 5.
             if (slideBar.Height > selector.Height)
-                offset = (slideBar.Height - selector.Height) / 2.0f;
+                selectorOffset = (slideBar.Height - selector.Height) / 2.0f;
             else
-                offset2 = (selector.Height - slideBar.Height) / 2.0f;
+                barOffset = (selector.Height - slideBar.Height) / 2.0f;
 
 
-            selector.Position = new Vector2(selector.Position.X, offset * selector.Scale.Y);
-            slideBar.Position = new Vector2(slideBar.Position.X, offset2 * slideBar.Scale.Y);
+            selector.Position = new Vector2(selector.Position.X, selectorOffset * selector.Scale.Y);
+            slideBar.Position = new Vector2(slideBar.Position.X, barOffset * slideBar.Scale.Y);
         }
 
         /// <summary>
@@ -108,19 +108,19 @@ namespace SteelLife.Menu
         /// </summary>
         public override void onLeft()
         {
-            float val = SelectorPos;
+            float previousPos = SelectorPos;
             SelectorPos = Math.Max(selectorPos - step, min);
 
-            if(Math.Abs(val - SelectorPos) > float.Epsilon)
+            if(Math.Abs(previousPos - SelectorPos) > float.Epsilon)
                  onUpdate(selectorPos);
         }
         
         public override void onRight()
         {
-            float val = SelectorPos;
+            float previousPos = SelectorPos;
             SelectorPos = Math.Min(selectorPos + step, max);
 
-            if (Math.Abs(val - SelectorPos) > float.Epsilon)
+            if (Math.Abs(previousPos - SelectorPos) > float.Epsilon)
                  onUpdate(selectorPos);
         }
 
