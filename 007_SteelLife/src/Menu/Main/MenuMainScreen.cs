@@ -67,10 +67,8 @@ namespace SteelLife.Menu.Main
         {
             ExitScreen();
 
-            GraphicsEngine gfxEngine = GraphicsEngine.GetInstance();
-            
             // Hides every registered overlay so that none of them shows over the gameplay screen.
-            foreach(OverlayContainer o in gfxEngine.Manager.Interfaces.Values)
+            foreach(OverlayContainer o in GraphicsEngine.GetInstance().Manager.Interfaces.Values)
             {
                 o.IsVisible = false;
             }
@@ -163,8 +161,7 @@ namespace SteelLife.Menu.Main
             Vector2 roller = new Vector2(43, 841);
             for (int i = 0; i < 2; ++i)
             {
-                WindowComponent x = MenuEntries[cpt];
-                x.Draw(this, roller, false, gameTime);                
+                MenuEntries[cpt].Draw(this, roller, false, gameTime);
                 // After the first pass, the second following entry is drawn lower.
                 roller.Y = 1087;
 
