@@ -117,10 +117,9 @@ namespace SteelLife.Menu.Options
             if (input.IsMenuCancel(ControllingPlayer, out playerIndex)) {
                 // Remove from the screen manager.
                 ScreenManager.RemoveScreen(this);
-                GraphicsEngine graphicsEngine = GraphicsEngine.GetInstance();
                 // Every registered overlay is hidden, not just this screen's, before all screens
                 // are replaced by the options menu.
-                foreach (OverlayContainer container in graphicsEngine.Manager.Interfaces.Values)
+                foreach (OverlayContainer container in GraphicsEngine.GetInstance().Manager.Interfaces.Values)
                 {
                     container.IsVisible = false;
                 }
