@@ -14,18 +14,18 @@ namespace SteelLife.Menu.Main {
         }
 
         public override void Draw(MenuScreen screen, Vector2 position, bool isSelected, GameTime gameTime) {
-            OverlayContainer c = isSelected ? activeImg : inactiveImg;
+            OverlayContainer image = isSelected ? activeImg : inactiveImg;
             activeImg.IsVisible = isSelected;
             inactiveImg.IsVisible = !isSelected;
             // Only the selected image is shifted by half its size so it centres on the position;
             // the inactive image keeps the position as its top-left corner.
             if (isSelected) {
-                position.X = position.X - c.Width/2f;
-                position.Y = position.Y - c.Height/2f;
+                position.X = position.X - image.Width/2f;
+                position.Y = position.Y - image.Height/2f;
             }
 
             // Scaling happens after centring, so the half-size offset is scaled too.
-            c.Position = position*minScale;
+            image.Position = position*minScale;
         }
     }
 }
