@@ -85,13 +85,13 @@ namespace SteelLife.Menu.Options
             }
         }
 
-        public void SetText(string p)
+        public void SetText(string newText)
         {
             // Does nothing before LoadContent has added the text.
             if (component.Texts.Count == 0)
                 return;
 
-            component.Texts[0].Text = p;
+            component.Texts[0].Text = newText;
         }
     }
 }
