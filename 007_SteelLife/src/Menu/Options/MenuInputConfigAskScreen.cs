@@ -29,10 +29,10 @@ namespace SteelLife.Menu.Options
         /// <summary>
         /// Créer un nouvel InputEvent pour un touche enfoncé sur un clavier
         /// </summary>
-        /// <param name="k">Touche du clavier</param>
-        public InputEvent(Keys k, PlayerIndex playerIndex)
+        /// <param name="key">Touche du clavier</param>
+        public InputEvent(Keys key, PlayerIndex playerIndex)
         {
-            keyPressed = k;
+            keyPressed = key;
             isKey = true;
             this.playerIndex = playerIndex;
         }
