@@ -80,8 +80,8 @@ namespace SteelLife.Menu
                 inactiveTex.Width - correction, inactiveTex.Height - correction, inactiveTex, new Vector2(MinScale), Color.White);
 
             // pour définir la position des deux images
-            Vector2 offsetActive = new Vector2(0, 0);
-            Vector2 offsetInactive = new Vector2(0, 0);
+            Vector2 offsetActive = Vector2.Zero;
+            Vector2 offsetInactive = Vector2.Zero;
             
             // The narrower image is shifted by half the size difference so the centres line up.
             // For example, widths 100 and 80 shift the narrower one by 10.

@@ -96,7 +96,7 @@ namespace SteelLife.Menu.Options
         public override void Draw(MenuScreen screen, Vector2 position, bool isSelected, GameTime gameTime)
         {
             component.Position = position;
-            keyboardField.Draw(screen, new Vector2(0, 0), isSelected, gameTime);
+            keyboardField.Draw(screen, Vector2.Zero, isSelected, gameTime);
             // The gamepad field is drawn 550 units right, scaled by scale.X. The keyboard field is
             // 542 units wide at MinScale.
             gamepadField.Draw(screen, new Vector2(550 * scale.X, 0), isSelected, gameTime);
