@@ -44,7 +44,7 @@ namespace SteelLifeScene.Logical
             HD_720p,
             HD_1080p
         }
-        private EResolution relation;
+        private EResolution resolution;
 
         /// <summary>
         /// The grid labels this Aspect Ratio, but it stores a resolution choice.
@@ -52,8 +52,8 @@ namespace SteelLifeScene.Logical
         [Category("SLCamera"), Description("Aspect Ratio"), DisplayName("Aspect Ratio")]
         public EResolution AspectRatio
         {
-            get { return relation; }
-            set { relation = value; }
+            get { return resolution; }
+            set { resolution = value; }
         }
 
         /// <summary>
