@@ -72,11 +72,11 @@ namespace Tools
             msg = msg.Replace("\t", "    ");
             // FormKD splits an accented letter into its base letter plus a combining mark, so "é"
             // becomes "e" and U+0301, and only the mark is lost below.
-            string tmp = msg.Normalize(NormalizationForm.FormKD);
+            string normalized = msg.Normalize(NormalizationForm.FormKD);
             // Empty fallbacks drop each non-ASCII character outright instead of writing '?'.
             Encoding removal = Encoding.GetEncoding("us-ascii", new EncoderReplacementFallback(string.Empty), new DecoderReplacementFallback(string.Empty));
-            byte[] bytes = new byte[removal.GetByteCount(tmp)];
-            int byteCount = removal.GetBytes(tmp, 0, tmp.Length, bytes, 0);
+            byte[] bytes = new byte[removal.GetByteCount(normalized)];
+            int byteCount = removal.GetBytes(normalized, 0, normalized.Length, bytes, 0);
             return removal.GetString(bytes);
         }
         #endregion
