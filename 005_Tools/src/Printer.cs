@@ -76,7 +76,7 @@ namespace Tools
             // Empty fallbacks drop each non-ASCII character outright instead of writing '?'.
             Encoding removal = Encoding.GetEncoding("us-ascii", new EncoderReplacementFallback(string.Empty), new DecoderReplacementFallback(string.Empty));
             byte[] bytes = new byte[removal.GetByteCount(normalized)];
-            int byteCount = removal.GetBytes(normalized, 0, normalized.Length, bytes, 0);
+            removal.GetBytes(normalized, 0, normalized.Length, bytes, 0);
             return removal.GetString(bytes);
         }
         #endregion
