@@ -5,15 +5,15 @@ namespace SteelEngine.Graphics
 {
 	public class Primitive : MovableObject
 	{
-        private VertexBuffer g;
+        private VertexBuffer vBuffer;
 
         /// <summary>
         /// VertexB exposes this buffer publicly, so subclasses and callers share the same buffer.
         /// </summary>
         protected VertexBuffer VBuffer
         {
-            get { return g; }
-            set { g = value; }
+            get { return vBuffer; }
+            set { vBuffer = value; }
         }
 		
         public Primitive()
