@@ -20,15 +20,15 @@ namespace SteelEngine.Graphics
       nVertices = nbCells * nbCells;
       vertices = new VertexPositionColor[nVertices];
       float d = size / (nbCells - 1);
-      int a = 0;
+      int next = 0;
       for (int i = 0; i < nbCells; i++)
       {
         for (int j = 0; j < nbCells; j++)
         {
-          vertices[a] = new VertexPositionColor();
-          vertices[a].Position = new Vector3(j * d, 0, i * d);
-          vertices[a].Color = Color.Yellow;
-          a++;
+          vertices[next] = new VertexPositionColor();
+          vertices[next].Position = new Vector3(j * d, 0, i * d);
+          vertices[next].Color = Color.Yellow;
+          next++;
         }
       }
       // The graphics device must already exist.
@@ -39,7 +39,7 @@ namespace SteelEngine.Graphics
       // Line list, so two indices per segment. Index values are shorts, so nbCells*nbCells must
       // stay at or below 32767.
       short[] indexes = new short[nPrimitives * 2];
-      a = 0;
+      next = 0;
       for (int i = 0; i < nbCells; i++)
       {
         for (int j = 0; j < nbCells; j++)
@@ -50,25 +50,25 @@ namespace SteelEngine.Graphics
           {
             if (i < nbCells - 1)
             {
-              indexes[a] = (short)(j + (i * nbCells));
-              indexes[a + 1] = (short)(indexes[a] + nbCells);
-              indexes[a + 2] = indexes[a];
-              indexes[a + 3] = (short)(indexes[a] + 1);
-              a += 4;
+              indexes[next] = (short)(j + (i * nbCells));
+              indexes[next + 1] = (short)(indexes[next] + nbCells);
+              indexes[next + 2] = indexes[next];
+              indexes[next + 3] = (short)(indexes[next] + 1);
+              next += 4;
             }
             else
             {
-              indexes[a] = (short)(j + (i * nbCells));
-              indexes[a + 1] = (short)(indexes[a] + 1);
-              a += 2;
+              indexes[next] = (short)(j + (i * nbCells));
+              indexes[next + 1] = (short)(indexes[next] + 1);
+              next += 2;
             }
           }
           else
             if (i < nbCells - 1)
             {
-              indexes[a] = (short)(j + (i * nbCells));
-              indexes[a + 1] = (short)(indexes[a] + nbCells);
-              a += 2;
+              indexes[next] = (short)(j + (i * nbCells));
+              indexes[next + 1] = (short)(indexes[next] + nbCells);
+              next += 2;
             }
         }
       }

@@ -105,18 +105,18 @@ namespace Graphics
 
             // Two triangles per cell.
             int[] indexes = new int[(Width - 1) * (Height - 1) * 6];
-            int a = 0;
+            int next = 0;
             for (int z = 0; z < Height - 1; z++)
             {
                 for (int x = 0; x < Width - 1; x++)
                 {
                     int i = x + z * Width;
-                    indexes[a++] = i;
-                    indexes[a++] = i + Width;
-                    indexes[a++] = i + 1;
-                    indexes[a++] = i + 1;
-                    indexes[a++] = i + Width;
-                    indexes[a++] = i + Width + 1;
+                    indexes[next++] = i;
+                    indexes[next++] = i + Width;
+                    indexes[next++] = i + 1;
+                    indexes[next++] = i + 1;
+                    indexes[next++] = i + Width;
+                    indexes[next++] = i + Width + 1;
                 }
             }
             Ib = new IndexBuffer(device, typeof(int), indexes.Length, BufferUsage.WriteOnly);
