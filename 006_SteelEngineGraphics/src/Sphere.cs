@@ -63,9 +63,9 @@ namespace SteelEngine.Graphics
                     float theta = j * MathHelper.TwoPi / this.slices;
                     // The vector (cos theta cos phi, sin phi, sin theta cos phi) has unit length,
                     // so it is the normal and, scaled by radius, the position.
-                    float sinTheta = (float)Math.Cos(theta) * cosPhi;
-                    float cosTheta = (float)Math.Sin(theta) * cosPhi;
-                    Vector3 normal = new Vector3(sinTheta, sinPhi, cosTheta);
+                    float x = (float)Math.Cos(theta) * cosPhi;
+                    float z = (float)Math.Sin(theta) * cosPhi;
+                    Vector3 normal = new Vector3(x, sinPhi, z);
                     this.vertices[p] = new VertexPositionNormalColor(normal * this.radius, normal, this.color);
                     p++;
                 }
