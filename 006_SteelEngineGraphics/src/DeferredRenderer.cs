@@ -105,14 +105,14 @@ namespace SteelEngine.Graphics
 
             // Very common format to use for the color buffer is a 4-byte by-plane color format with 8 bits
             // for each red green blue and alpha channel
-            SurfaceFormat hdr = SurfaceFormat.Color;
+            SurfaceFormat colorFormat = SurfaceFormat.Color;
 
             // The normal buffer uses the same 8 bits per channel color format.
             SurfaceFormat normalFormat = SurfaceFormat.Color;
 
 
-            colorRT = new RenderTarget2D(RenderSystem.GDeviceManager.GraphicsDevice, width, height, 1, hdr);
-            sceneRT = new RenderTarget2D(RenderSystem.GDeviceManager.GraphicsDevice, width, height, 1, hdr);
+            colorRT = new RenderTarget2D(RenderSystem.GDeviceManager.GraphicsDevice, width, height, 1, colorFormat);
+            sceneRT = new RenderTarget2D(RenderSystem.GDeviceManager.GraphicsDevice, width, height, 1, colorFormat);
 
             normalRT = new RenderTarget2D(RenderSystem.GDeviceManager.GraphicsDevice, width, height, 1, normalFormat);
 
@@ -120,7 +120,7 @@ namespace SteelEngine.Graphics
             depthRT = new RenderTarget2D(RenderSystem.GDeviceManager.GraphicsDevice, width, height, 1, SurfaceFormat.Single);
 
             // Light RT will be output of our deferred light pass and be input to the final combine pass
-            lightRT = new RenderTarget2D(RenderSystem.GDeviceManager.GraphicsDevice, width, height, 1, hdr);
+            lightRT = new RenderTarget2D(RenderSystem.GDeviceManager.GraphicsDevice, width, height, 1, colorFormat);
 
             // Different shaders we will need
             clearBufferEffect = content.Load<Effect>("ClearGBuffer");
