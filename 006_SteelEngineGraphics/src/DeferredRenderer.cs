@@ -349,9 +349,9 @@ namespace SteelEngine.Graphics
             {
                 if (node.Mo.GetType() == typeof(PointLight))
                 {
-                    PointLight dl = (PointLight)node.Mo;
+                    PointLight pl = (PointLight)node.Mo;
 
-                    DrawPointLight(node.Position, dl.Color, dl.LightRadius, dl.LightIntensity, cameraPosition, view, projection);
+                    DrawPointLight(node.Position, pl.Color, pl.LightRadius, pl.LightIntensity, cameraPosition, view, projection);
                 }
             }
 
