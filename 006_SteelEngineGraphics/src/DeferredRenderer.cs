@@ -85,10 +85,10 @@ namespace SteelEngine.Graphics
             
         }
 
-        public void SetWater(global::Graphics.Water w, Matrix v, Matrix proj)
+        public void SetWater(global::Graphics.Water w, Matrix view, Matrix proj)
         {
             water = w;
-            view = v;
+            this.view = view;
             projection = proj;
         }
         /// <summary>
