@@ -140,10 +140,10 @@ namespace SteelEngine.Graphics
             // we need to calculate an offset of 1/2 pixel in X and Y for our
             // texture lookup. We downcast to half on certain platforms for speed
             // we'll get the 1/width at full precision then pass it too the shader as a half 2
-            halfPixel.X = 0.5f / (float)RenderSystem.GDeviceManager.GraphicsDevice.PresentationParameters.BackBufferWidth;
+            halfPixel.X = 0.5f / RenderSystem.GDeviceManager.GraphicsDevice.PresentationParameters.BackBufferWidth;
             // For a 1280x720 back buffer this gives X = 0.5/1280 ≈ 0.00039 and Y = 0.5/720 ≈
             // 0.00069.
-            halfPixel.Y = 0.5f / (float)RenderSystem.GDeviceManager.GraphicsDevice.PresentationParameters.BackBufferHeight;
+            halfPixel.Y = 0.5f / RenderSystem.GDeviceManager.GraphicsDevice.PresentationParameters.BackBufferHeight;
         }
 
         /// <summary>
