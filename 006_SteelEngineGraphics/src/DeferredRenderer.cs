@@ -387,7 +387,7 @@ namespace SteelEngine.Graphics
         {
             // Scale one and an identity quaternion leave only the translation to the water
             // position.
-            Matrix world = Matrix.CreateScale(Vector3.One) * Matrix.CreateFromQuaternion(new Quaternion(0f, 0f, 0f,1)) * Matrix.CreateTranslation(water.MyPosition);
+            Matrix world = Matrix.CreateScale(Vector3.One) * Matrix.CreateFromQuaternion(Quaternion.Identity) * Matrix.CreateTranslation(water.MyPosition);
 
             // Combinaciones de matrices utilizadas por los shaders
             Matrix wvp = world * view * projection;
