@@ -33,15 +33,15 @@ namespace SteelEngine.Graphics
         }
 
         /// <summary>
-        /// v1 is the lower left corner and v2 the upper right one; (-1,-1) and (1,1) cover the
+        /// lowerLeft is the lower left corner and upperRight the upper right one; (-1,-1) and (1,1) cover the
         /// screen. Texture coordinates run from (0,0) at the top left to (1,1) at the bottom right.
         /// </summary>
-        public void Render(Vector2 v1, Vector2 v2)
+        public void Render(Vector2 lowerLeft, Vector2 upperRight)
         {
-            vertices[0] = new VertexPositionTexture(new Vector3(v2.X, v1.Y, 0), new Vector2(1, 1));
-            vertices[1] = new VertexPositionTexture(new Vector3(v1.X, v1.Y, 0), new Vector2(0, 1));
-            vertices[2] = new VertexPositionTexture(new Vector3(v1.X, v2.Y, 0), new Vector2(0, 0));
-            vertices[3] = new VertexPositionTexture(new Vector3(v2.X, v2.Y, 0), new Vector2(1, 0));
+            vertices[0] = new VertexPositionTexture(new Vector3(upperRight.X, lowerLeft.Y, 0), new Vector2(1, 1));
+            vertices[1] = new VertexPositionTexture(new Vector3(lowerLeft.X, lowerLeft.Y, 0), new Vector2(0, 1));
+            vertices[2] = new VertexPositionTexture(new Vector3(lowerLeft.X, upperRight.Y, 0), new Vector2(0, 0));
+            vertices[3] = new VertexPositionTexture(new Vector3(upperRight.X, upperRight.Y, 0), new Vector2(1, 0));
             vBuffer.SetData(vertices);
 
             RenderSystem.GDeviceManager.GraphicsDevice.VertexDeclaration = vertexDecl;
