@@ -311,7 +311,7 @@ namespace SteelEngine.Graphics
             return null;
         }
         
-        public void AddInterface(string id, OverlayContainer interfaces) { this.manager.AddInterface(id, interfaces); }
+        public void AddInterface(string id, OverlayContainer overlay) { this.manager.AddInterface(id, overlay); }
         public void DeleteInterface(string id) { this.manager.DeleteInterface(id); }
         public void LoadContent(ContentManager content)
         {
