@@ -331,9 +331,9 @@ namespace SteelEngine.Graphics
         /// Works like Draw, but also hands the particle system, game time and water to the
         /// renderer.
         /// </summary>
-        public void Draw(ParticleSystem ps, GameTime gm, global::Graphics.Water w)
+        public void Draw(ParticleSystem ps, GameTime gameTime, global::Graphics.Water w)
         {
-            this.renderer.Draw(manager.Root, manager.Interfaces,ps, gm,w);
+            this.renderer.Draw(manager.Root, manager.Interfaces,ps, gameTime,w);
         }
     }
 }
