@@ -98,7 +98,7 @@ namespace SteelEngine.Graphics
 
             //Dibujado del interior de cada cara del cubo
 
-            short[] ins = {0,1,  0,3,  0,6,
+            short[] indsFil = {0,1,  0,3,  0,6,
                             1,2, 1,7,
                              7,6, 6,5,
                              5,3, 5,4,
@@ -106,7 +106,7 @@ namespace SteelEngine.Graphics
 
             // Twelve edges, each listed once as a vertex pair.
             ibufferFil = new IndexBuffer(RenderSystem.GDeviceManager.GraphicsDevice, typeof(short), 24, BufferUsage.WriteOnly);
-            ibufferFil.SetData(ins);
+            ibufferFil.SetData(indsFil);
 
 
         }
