@@ -225,13 +225,10 @@ namespace SteelEngine.Graphics
         /// </summary>
         public static Rectangle GetTitleSafeArea(float percent)
         {
-            Rectangle retval = new Rectangle();
             // The result equals the current viewport bounds of the device, which must already
             // exist.
-            retval = new Rectangle(RenderSystem.GDeviceManager.GraphicsDevice.Viewport.X, RenderSystem.GDeviceManager.GraphicsDevice.Viewport.Y
+            return new Rectangle(RenderSystem.GDeviceManager.GraphicsDevice.Viewport.X, RenderSystem.GDeviceManager.GraphicsDevice.Viewport.Y
             , RenderSystem.GDeviceManager.GraphicsDevice.Viewport.Width, RenderSystem.GDeviceManager.GraphicsDevice.Viewport.Height);
-            
-            return retval;
         }
 
     
