@@ -235,9 +235,8 @@ namespace SteelEngine.Graphics
         public void DrawRectangle3d(SceneNode node)
         {
             Rectangle3d primitive = (Rectangle3d)node.Mo;
-            VertexBuffer vHandle = primitive.VertexB;
 
-            GDeviceManager.GraphicsDevice.Vertices[0].SetSource(vHandle, 0, VertexPositionColor.SizeInBytes);
+            GDeviceManager.GraphicsDevice.Vertices[0].SetSource(primitive.VertexB, 0, VertexPositionColor.SizeInBytes);
             GDeviceManager.GraphicsDevice.Indices = primitive.getIndexBuffer();
             GDeviceManager.GraphicsDevice.VertexDeclaration = new VertexDeclaration(GDeviceManager.GraphicsDevice ,VertexPositionColor.VertexElements);
 
@@ -274,11 +273,10 @@ namespace SteelEngine.Graphics
         {
             CullMode previousCullMode = GDeviceManager.GraphicsDevice.RenderState.CullMode;
             Obb primitive = (Obb)node.Mo;
-            VertexBuffer vHandle = primitive.VertexB;
             // Culling is turned off so both sides of the box faces show. The previous mode was
             // saved above and is put back at the end.
             GDeviceManager.GraphicsDevice.RenderState.CullMode = CullMode.None;
-            GDeviceManager.GraphicsDevice.Vertices[0].SetSource(vHandle, 0, VertexPositionColor.SizeInBytes);
+            GDeviceManager.GraphicsDevice.Vertices[0].SetSource(primitive.VertexB, 0, VertexPositionColor.SizeInBytes);
             GDeviceManager.GraphicsDevice.VertexDeclaration = new VertexDeclaration(GDeviceManager.GraphicsDevice, VertexPositionColor.VertexElements);
 
             Matrix rotOri = Matrix.CreateFromQuaternion(node.Rotation);
@@ -319,9 +317,8 @@ namespace SteelEngine.Graphics
         public void DrawTriangle(SceneNode node)
         {
             Triangle primitive = (Triangle)node.Mo;
-            VertexBuffer vHandle = primitive.VertexB;
 
-            GDeviceManager.GraphicsDevice.Vertices[0].SetSource(vHandle, 0, VertexPositionColor.SizeInBytes);
+            GDeviceManager.GraphicsDevice.Vertices[0].SetSource(primitive.VertexB, 0, VertexPositionColor.SizeInBytes);
             GDeviceManager.GraphicsDevice.Indices = primitive.getIndexBuffer();
 
             GDeviceManager.GraphicsDevice.VertexDeclaration = new VertexDeclaration(GDeviceManager.GraphicsDevice, VertexPositionColor.VertexElements);
@@ -364,11 +361,10 @@ namespace SteelEngine.Graphics
         public void DrawSphere(SceneNode node)
         {
             Sphere primitive = (Sphere)node.Mo;
-            VertexBuffer vHandle = primitive.VertexB;
 
             // Spheres and tori use vertices with normals, so their stride and declaration differ
             // from the position-and-colour shapes. These must match the type stored in VertexB.
-            GDeviceManager.GraphicsDevice.Vertices[0].SetSource(vHandle, 0, VertexPositionNormalColor.SizeInBytes);
+            GDeviceManager.GraphicsDevice.Vertices[0].SetSource(primitive.VertexB, 0, VertexPositionNormalColor.SizeInBytes);
             GDeviceManager.GraphicsDevice.Indices = primitive.getIndexBuffer();
 
             GDeviceManager.GraphicsDevice.VertexDeclaration = new VertexDeclaration(GDeviceManager.GraphicsDevice, VertexPositionNormalColor.VertexElements);
@@ -406,9 +402,8 @@ namespace SteelEngine.Graphics
         public void DrawTorus(SceneNode node)
         {
             Torus primitive = (Torus)node.Mo;
-            VertexBuffer vHandle = primitive.VertexB;
 
-            GDeviceManager.GraphicsDevice.Vertices[0].SetSource(vHandle, 0, VertexPositionNormalColor.SizeInBytes);
+            GDeviceManager.GraphicsDevice.Vertices[0].SetSource(primitive.VertexB, 0, VertexPositionNormalColor.SizeInBytes);
             GDeviceManager.GraphicsDevice.Indices = primitive.IBuffer;
 
             GDeviceManager.GraphicsDevice.VertexDeclaration = new VertexDeclaration(GDeviceManager.GraphicsDevice, VertexPositionNormalColor.VertexElements);
@@ -445,9 +440,7 @@ namespace SteelEngine.Graphics
         {
             Gizmo gz=(Gizmo)node.Mo;
 
-            VertexBuffer vHandle = gz.VertexB;
-
-            GDeviceManager.GraphicsDevice.Vertices[0].SetSource(vHandle, 0, VertexPositionColor.SizeInBytes);
+            GDeviceManager.GraphicsDevice.Vertices[0].SetSource(gz.VertexB, 0, VertexPositionColor.SizeInBytes);
             GDeviceManager.GraphicsDevice.Indices = gz.IBuffer;
 
             GDeviceManager.GraphicsDevice.VertexDeclaration = new VertexDeclaration(GDeviceManager.GraphicsDevice, VertexPositionColor.VertexElements);
@@ -481,9 +474,7 @@ namespace SteelEngine.Graphics
         {
             Grid gr=(Grid)node.Mo;
 
-            VertexBuffer vHandle = gr.VertexB;
-
-            GDeviceManager.GraphicsDevice.Vertices[0].SetSource(vHandle, 0, VertexPositionColor.SizeInBytes);
+            GDeviceManager.GraphicsDevice.Vertices[0].SetSource(gr.VertexB, 0, VertexPositionColor.SizeInBytes);
             GDeviceManager.GraphicsDevice.Indices = gr.IBuffer;
 
             GDeviceManager.GraphicsDevice.VertexDeclaration = new VertexDeclaration(GDeviceManager.GraphicsDevice, VertexPositionColor.VertexElements);
