@@ -53,7 +53,7 @@ namespace SteelEngine.Graphics
         {
             nVertices = 8;
             nPrimitives = 12;
-            vertices = new VertexPositionColor[8];
+            vertices = new VertexPositionColor[nVertices];
             // Any alpha below 255 marks the box as transparent. Only a fully opaque color leaves
             // it opaque.
             if (color.A < 255)
@@ -68,7 +68,7 @@ namespace SteelEngine.Graphics
                 vertices[i] = new VertexPositionColor( corners[i], color);
             }
             
-            VBuffer = new VertexBuffer(RenderSystem.GDeviceManager.GraphicsDevice, typeof(VertexPositionColor), 8, BufferUsage.WriteOnly);
+            VBuffer = new VertexBuffer(RenderSystem.GDeviceManager.GraphicsDevice, typeof(VertexPositionColor), nVertices, BufferUsage.WriteOnly);
             VBuffer.SetData(vertices);
 
             // Indexes pour les faces

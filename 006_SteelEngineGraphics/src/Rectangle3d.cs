@@ -60,7 +60,7 @@ namespace SteelEngine.Graphics
             else
                 this.isTransparent = false;
 
-            vertices = new VertexPositionColor[8];
+            vertices = new VertexPositionColor[nVertices];
             // Vertices 0-3 lie on the face at Z + depth and vertices 4-7 on the face at Z. The
             // index lists below depend on this numbering.
             vertices[0].Position = new Vector3(parPosition.X, parPosition.Y, parPosition.Z + parDepth); //frontal izquierda abajo
@@ -82,7 +82,7 @@ namespace SteelEngine.Graphics
             vertices[7].Color = color;
 
             // Holds exactly the eight corners. Both index buffers refer only to indices 0-7.
-            VBuffer = new VertexBuffer(RenderSystem.GDeviceManager.GraphicsDevice, typeof(VertexPositionColor), 8, BufferUsage.WriteOnly);
+            VBuffer = new VertexBuffer(RenderSystem.GDeviceManager.GraphicsDevice, typeof(VertexPositionColor), nVertices, BufferUsage.WriteOnly);
             VBuffer.SetData(vertices);
 
             //Dibujado del exterior del cubo

@@ -89,7 +89,7 @@ namespace SteelEngine.Graphics
             // Vertices 0-2 are the face at Z + depth (left base, apex, right base), and 3-5 the
             // face at Z in reverse order. With position at the origin, width 2, height 3 and depth
             // 1, the apexes are (1,3,1) and (1,3,0).
-            vertices = new VertexPositionColor[6];
+            vertices = new VertexPositionColor[nVertices];
 
             vertices[0].Position = new Vector3(parPosition.X, parPosition.Y, parPosition.Z + parDepth);
             vertices[0].Color = color;
@@ -109,7 +109,7 @@ namespace SteelEngine.Graphics
             vertices[5].Position = new Vector3(parPosition.X, parPosition.Y, parPosition.Z);
             vertices[5].Color = color;
 
-            VBuffer = new VertexBuffer(RenderSystem.GDeviceManager.GraphicsDevice, typeof(VertexPositionColor), 6, BufferUsage.WriteOnly);
+            VBuffer = new VertexBuffer(RenderSystem.GDeviceManager.GraphicsDevice, typeof(VertexPositionColor), nVertices, BufferUsage.WriteOnly);
             VBuffer.SetData(vertices);
             //IndexBuffer
             short[] ibData = new short[] { 0,1,2, 3,2,1, 3,1,4, 3,4,5, 5,4,1, 5,1,0, 5,0,2, 5,2,3  };
