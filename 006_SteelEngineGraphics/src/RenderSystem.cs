@@ -786,7 +786,7 @@ namespace SteelEngine.Graphics
                 // The source rectangle covers Width×RepeatX by Height×RepeatY texels, so the
                 // texture tiles. For example, Width 32 with RepeatX 3 samples 96 texels across.
                 spriteBatch.Draw(inter.SpriteTexture, pos + inter.Position, new Rectangle(0, 0, (int)inter.Width * inter.RepeatX,
-                    (int)inter.Height * inter.RepeatY), inter.MixedColor, 0.0f, new Vector2(0, 0),
+                    (int)inter.Height * inter.RepeatY), inter.MixedColor, 0.0f, Vector2.Zero,
                     inter.Scale, SpriteEffects.None, inter.Level);
                 if (inter.Texts != null)
                 {
