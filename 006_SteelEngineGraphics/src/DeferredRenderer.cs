@@ -85,10 +85,10 @@ namespace SteelEngine.Graphics
             
         }
 
-        public void SetWater(global::Graphics.Water w, Matrix v, Matrix proj)
+        public void SetWater(global::Graphics.Water w, Matrix view, Matrix proj)
         {
             water = w;
-            view = v;
+            this.view = view;
             projection = proj;
         }
         /// <summary>
@@ -105,14 +105,14 @@ namespace SteelEngine.Graphics
 
             // Very common format to use for the color buffer is a 4-byte by-plane color format with 8 bits
             // for each red green blue and alpha channel
-            SurfaceFormat hdr = SurfaceFormat.Color;
+            SurfaceFormat colorFormat = SurfaceFormat.Color;
 
             // The normal buffer uses the same 8 bits per channel color format.
             SurfaceFormat normalFormat = SurfaceFormat.Color;
 
 
-            colorRT = new RenderTarget2D(RenderSystem.GDeviceManager.GraphicsDevice, width, height, 1, hdr);
-            sceneRT = new RenderTarget2D(RenderSystem.GDeviceManager.GraphicsDevice, width, height, 1, hdr);
+            colorRT = new RenderTarget2D(RenderSystem.GDeviceManager.GraphicsDevice, width, height, 1, colorFormat);
+            sceneRT = new RenderTarget2D(RenderSystem.GDeviceManager.GraphicsDevice, width, height, 1, colorFormat);
 
             normalRT = new RenderTarget2D(RenderSystem.GDeviceManager.GraphicsDevice, width, height, 1, normalFormat);
 
@@ -120,7 +120,7 @@ namespace SteelEngine.Graphics
             depthRT = new RenderTarget2D(RenderSystem.GDeviceManager.GraphicsDevice, width, height, 1, SurfaceFormat.Single);
 
             // Light RT will be output of our deferred light pass and be input to the final combine pass
-            lightRT = new RenderTarget2D(RenderSystem.GDeviceManager.GraphicsDevice, width, height, 1, hdr);
+            lightRT = new RenderTarget2D(RenderSystem.GDeviceManager.GraphicsDevice, width, height, 1, colorFormat);
 
             // Different shaders we will need
             clearBufferEffect = content.Load<Effect>("ClearGBuffer");
@@ -140,10 +140,10 @@ namespace SteelEngine.Graphics
             // we need to calculate an offset of 1/2 pixel in X and Y for our
             // texture lookup. We downcast to half on certain platforms for speed
             // we'll get the 1/width at full precision then pass it too the shader as a half 2
-            halfPixel.X = 0.5f / (float)RenderSystem.GDeviceManager.GraphicsDevice.PresentationParameters.BackBufferWidth;
+            halfPixel.X = 0.5f / RenderSystem.GDeviceManager.GraphicsDevice.PresentationParameters.BackBufferWidth;
             // For a 1280x720 back buffer this gives X = 0.5/1280 ≈ 0.00039 and Y = 0.5/720 ≈
             // 0.00069.
-            halfPixel.Y = 0.5f / (float)RenderSystem.GDeviceManager.GraphicsDevice.PresentationParameters.BackBufferHeight;
+            halfPixel.Y = 0.5f / RenderSystem.GDeviceManager.GraphicsDevice.PresentationParameters.BackBufferHeight;
         }
 
         /// <summary>
@@ -349,9 +349,9 @@ namespace SteelEngine.Graphics
             {
                 if (node.Mo.GetType() == typeof(PointLight))
                 {
-                    PointLight dl = (PointLight)node.Mo;
+                    PointLight pl = (PointLight)node.Mo;
 
-                    DrawPointLight(node.Position, dl.Color, dl.LightRadius, dl.LightIntensity, cameraPosition, view, projection);
+                    DrawPointLight(node.Position, pl.Color, pl.LightRadius, pl.LightIntensity, cameraPosition, view, projection);
                 }
             }
 
@@ -387,7 +387,7 @@ namespace SteelEngine.Graphics
         {
             // Scale one and an identity quaternion leave only the translation to the water
             // position.
-            Matrix world = Matrix.CreateScale(Vector3.One) * Matrix.CreateFromQuaternion(new Quaternion(0f, 0f, 0f,1)) * Matrix.CreateTranslation(water.MyPosition);
+            Matrix world = Matrix.CreateScale(Vector3.One) * Matrix.CreateFromQuaternion(Quaternion.Identity) * Matrix.CreateTranslation(water.MyPosition);
 
             // Combinaciones de matrices utilizadas por los shaders
             Matrix wvp = world * view * projection;

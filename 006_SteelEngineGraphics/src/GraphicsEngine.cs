@@ -311,7 +311,7 @@ namespace SteelEngine.Graphics
             return null;
         }
         
-        public void AddInterface(string id, OverlayContainer interfaces) { this.manager.AddInterface(id, interfaces); }
+        public void AddInterface(string id, OverlayContainer overlay) { this.manager.AddInterface(id, overlay); }
         public void DeleteInterface(string id) { this.manager.DeleteInterface(id); }
         public void LoadContent(ContentManager content)
         {
@@ -331,9 +331,9 @@ namespace SteelEngine.Graphics
         /// Works like Draw, but also hands the particle system, game time and water to the
         /// renderer.
         /// </summary>
-        public void Draw(ParticleSystem ps, GameTime gm, global::Graphics.Water w)
+        public void Draw(ParticleSystem ps, GameTime gameTime, global::Graphics.Water w)
         {
-            this.renderer.Draw(manager.Root, manager.Interfaces,ps, gm,w);
+            this.renderer.Draw(manager.Root, manager.Interfaces,ps, gameTime,w);
         }
     }
 }

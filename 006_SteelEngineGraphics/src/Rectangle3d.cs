@@ -60,7 +60,7 @@ namespace SteelEngine.Graphics
             else
                 this.isTransparent = false;
 
-            vertices = new VertexPositionColor[8];
+            vertices = new VertexPositionColor[nVertices];
             // Vertices 0-3 lie on the face at Z + depth and vertices 4-7 on the face at Z. The
             // index lists below depend on this numbering.
             vertices[0].Position = new Vector3(parPosition.X, parPosition.Y, parPosition.Z + parDepth); //frontal izquierda abajo
@@ -82,7 +82,7 @@ namespace SteelEngine.Graphics
             vertices[7].Color = color;
 
             // Holds exactly the eight corners. Both index buffers refer only to indices 0-7.
-            VBuffer = new VertexBuffer(RenderSystem.GDeviceManager.GraphicsDevice, typeof(VertexPositionColor), 8, BufferUsage.WriteOnly);
+            VBuffer = new VertexBuffer(RenderSystem.GDeviceManager.GraphicsDevice, typeof(VertexPositionColor), nVertices, BufferUsage.WriteOnly);
             VBuffer.SetData(vertices);
 
             //Dibujado del exterior del cubo
@@ -98,7 +98,7 @@ namespace SteelEngine.Graphics
 
             //Dibujado del interior de cada cara del cubo
 
-            short[] ins = {0,1,  0,3,  0,6,
+            short[] indsFil = {0,1,  0,3,  0,6,
                             1,2, 1,7,
                              7,6, 6,5,
                              5,3, 5,4,
@@ -106,7 +106,7 @@ namespace SteelEngine.Graphics
 
             // Twelve edges, each listed once as a vertex pair.
             ibufferFil = new IndexBuffer(RenderSystem.GDeviceManager.GraphicsDevice, typeof(short), 24, BufferUsage.WriteOnly);
-            ibufferFil.SetData(ins);
+            ibufferFil.SetData(indsFil);
 
 
         }
