@@ -365,10 +365,9 @@ namespace SteelLife.AI
 
         private void FollowX(NPC ennemy)
         {
-            Engine engine = Engine.GetInstance();
             // This call uses the engine's shorter Translate overload, without the factor and ID
             // arguments.
-            engine.Translate(ennemy.ID,new Vector3(-3, 0 , 0));
+            Engine.GetInstance().Translate(ennemy.ID,new Vector3(-3, 0 , 0));
         }
 
         private void InlineFriend(NPC ennemy)
