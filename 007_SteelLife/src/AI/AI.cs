@@ -204,7 +204,7 @@ namespace SteelLife.AI
         {
             Engine engine = Engine.GetInstance();
 
-            Gameplay.WeaponCaracteristics weapon1 = ennemy.GameEntity.Weapon.GetWeaponPower(ennemy.GameEntity.Weapon.Level);
+            Gameplay.WeaponCaracteristics weaponPower = ennemy.GameEntity.Weapon.GetWeaponPower(ennemy.GameEntity.Weapon.Level);
             // Charges at 1/300 per update, five times slower than the aimed and straight shots.
             ennemy.GameEntity.Weapon.CurrentFrequency += 1f / 300f;
 
@@ -235,7 +235,7 @@ namespace SteelLife.AI
 
             // A volley is three homing rockets: one at the boss position and one 40 units above
             // and below it.
-            if (ennemy.GameEntity.Weapon.CurrentFrequency >= weapon1.frequency)
+            if (ennemy.GameEntity.Weapon.CurrentFrequency >= weaponPower.frequency)
             {
                 ennemy.GameEntity.Weapon.CurrentFrequency = 0.0f;
 
@@ -278,9 +278,9 @@ namespace SteelLife.AI
         {
             Engine engine = Engine.GetInstance();
 
-            Gameplay.WeaponCaracteristics weapon1 = ennemy.GameEntity.Weapon.GetWeaponPower(ennemy.GameEntity.Weapon.Level);
+            Gameplay.WeaponCaracteristics weaponPower = ennemy.GameEntity.Weapon.GetWeaponPower(ennemy.GameEntity.Weapon.Level);
             ennemy.GameEntity.Weapon.CurrentFrequency += 1f / 300f;
-            if (ennemy.GameEntity.Weapon.CurrentFrequency >= weapon1.frequency)
+            if (ennemy.GameEntity.Weapon.CurrentFrequency >= weaponPower.frequency)
             {
                 ennemy.GameEntity.Weapon.CurrentFrequency = 0.0f;
 
@@ -307,9 +307,9 @@ namespace SteelLife.AI
             engine.Rotate(ennemy.ID,new Vector3(ennemy.Orientation - angle + (float)Math.PI, 0, 0));
             ennemy.Orientation = angle + (float)Math.PI;
 
-            Gameplay.WeaponCaracteristics weapon1 = ennemy.GameEntity.Weapon.GetWeaponPower(ennemy.GameEntity.Weapon.Level);
+            Gameplay.WeaponCaracteristics weaponPower = ennemy.GameEntity.Weapon.GetWeaponPower(ennemy.GameEntity.Weapon.Level);
             ennemy.GameEntity.Weapon.CurrentFrequency += 1f / 60f;
-            if (ennemy.GameEntity.Weapon.CurrentFrequency >= weapon1.frequency)
+            if (ennemy.GameEntity.Weapon.CurrentFrequency >= weaponPower.frequency)
             {
                 ennemy.GameEntity.Weapon.CurrentFrequency = 0.0f;
 
@@ -340,9 +340,9 @@ namespace SteelLife.AI
             engine.Rotate(ennemy.ID,new Vector3(ennemy.Orientation - angle + (float)Math.PI, 0, 0));
             ennemy.Orientation = angle + (float)Math.PI;
 
-            Gameplay.WeaponCaracteristics weapon1 = ennemy.GameEntity.Weapon.GetWeaponPower(ennemy.GameEntity.Weapon.Level);
+            Gameplay.WeaponCaracteristics weaponPower = ennemy.GameEntity.Weapon.GetWeaponPower(ennemy.GameEntity.Weapon.Level);
             ennemy.GameEntity.Weapon.CurrentFrequency += 1f / 60f;
-            if (ennemy.GameEntity.Weapon.CurrentFrequency >= weapon1.frequency)
+            if (ennemy.GameEntity.Weapon.CurrentFrequency >= weaponPower.frequency)
             {
                 ennemy.GameEntity.Weapon.CurrentFrequency = 0.0f;
 
