@@ -1006,7 +1006,7 @@ namespace SteelLife.Screens
             // Update player's position
 
             //**** GESTION COLLISION JOUEUR //
-            NPC gtr;
+            NPC npc;
             Player player = this.player;
             SceneNode node = this.gEngine.getObject(player.ID);
             // The ref fields are pre-filled with the model's current transform, so any component
@@ -1034,37 +1034,37 @@ namespace SteelLife.Screens
 
             foreach (Character curCharac in entities)
             {
-                gtr = (NPC)curCharac;
-                node = this.gEngine.getObject(gtr.ID);
-                this.pos.X = gtr.Model.Position.X;
-                this.pos.Y = gtr.Model.Position.Y;
-                this.pos.Z = gtr.Model.Position.Z;
-                this.rot.X = gtr.Model.Rotation.X;
-                this.rot.Y = gtr.Model.Rotation.Y;
-                this.rot.Z = gtr.Model.Rotation.Z;
-                this.scale.X = gtr.Model.Scale.X;
-                this.scale.Y = gtr.Model.Scale.Y;
-                this.scale.Z = gtr.Model.Scale.Z;
-                this.phsxEngine.GetEntityTransformations(gtr.ID, ref this.pos, ref this.rot, ref this.scale);
-                gtr.Model.Position = this.pos;
-                gtr.Model.Rotation = this.rot;
-                gtr.Model.Scale = this.scale;
-                node.Position = gtr.Model.Position;
-                node.Rotation = Quaternion.CreateFromYawPitchRoll(gtr.Model.Rotation.Y, gtr.Model.Rotation.X, gtr.Model.Rotation.Z);
-                node.Scale = gtr.Model.Scale;
+                npc = (NPC)curCharac;
+                node = this.gEngine.getObject(npc.ID);
+                this.pos.X = npc.Model.Position.X;
+                this.pos.Y = npc.Model.Position.Y;
+                this.pos.Z = npc.Model.Position.Z;
+                this.rot.X = npc.Model.Rotation.X;
+                this.rot.Y = npc.Model.Rotation.Y;
+                this.rot.Z = npc.Model.Rotation.Z;
+                this.scale.X = npc.Model.Scale.X;
+                this.scale.Y = npc.Model.Scale.Y;
+                this.scale.Z = npc.Model.Scale.Z;
+                this.phsxEngine.GetEntityTransformations(npc.ID, ref this.pos, ref this.rot, ref this.scale);
+                npc.Model.Position = this.pos;
+                npc.Model.Rotation = this.rot;
+                npc.Model.Scale = this.scale;
+                node.Position = npc.Model.Position;
+                node.Rotation = Quaternion.CreateFromYawPitchRoll(npc.Model.Rotation.Y, npc.Model.Rotation.X, npc.Model.Rotation.Z);
+                node.Scale = npc.Model.Scale;
 
                 // The player's own rockets never collide with the player. The boss is also
                 // excluded, so touching it costs no health and does not destroy it.
-                if (gtr.Name != "friendProj")
+                if (npc.Name != "friendProj")
                 {
-                    if(gtr.Model.Name != "boss" && this.phsxEngine.IsColliding(player.ID, gtr.ID, gameTime))
+                    if(npc.Model.Name != "boss" && this.phsxEngine.IsColliding(player.ID, npc.ID, gameTime))
                     {
                         // A ramming enemy is removed from all three registries at once: the entity
                         // manager, the graphics engine and physics. The loop goes on over the
                         // local list, not the manager's dictionary.
-                        this.enManager.RemoveNPC(gtr.ID);
-                        GraphicsEngine.GetInstance().DeleteObject(gtr.ID);
-                        this.phsxEngine.RemoveEntity(gtr.ID);
+                        this.enManager.RemoveNPC(npc.ID);
+                        GraphicsEngine.GetInstance().DeleteObject(npc.ID);
+                        this.phsxEngine.RemoveEntity(npc.ID);
                         Player player2;
                         // Each ram costs 1 health, floored at 0. Example: at health 0 a second hit
                         // gives -1, which is reset to 0 before the HUD event is raised.
@@ -1084,8 +1084,8 @@ namespace SteelLife.Screens
             // visible entity and stops at its first hit.
             foreach (Character curCharac in entities)
             {
-                gtr = (NPC)curCharac;
-                if (gtr.Name == "friendProj")
+                npc = (NPC)curCharac;
+                if (npc.Name == "friendProj")
                 {
                     foreach (NPC curCharac2 in entities)
                     {
@@ -1097,31 +1097,31 @@ namespace SteelLife.Screens
                             // skipped with continue.
                             if (curCharac2.Name == "proj")
                             {
-                                if (this.phsxEngine.IsColliding(gtr.ID, curCharac2.ID, gameTime))
+                                if (this.phsxEngine.IsColliding(npc.ID, curCharac2.ID, gameTime))
                                 {
                                     this.enManager.RemoveNPC(curCharac2.ID);
                                     GraphicsEngine.GetInstance().DeleteObject(curCharac2.ID);
                                     this.phsxEngine.RemoveEntity(curCharac2.ID);
-                                    this.enManager.RemoveNPC(gtr.ID);
-                                    GraphicsEngine.GetInstance().DeleteObject(gtr.ID);
-                                    this.phsxEngine.RemoveEntity(gtr.ID);
+                                    this.enManager.RemoveNPC(npc.ID);
+                                    GraphicsEngine.GetInstance().DeleteObject(npc.ID);
+                                    this.phsxEngine.RemoveEntity(npc.ID);
                                     this.projectiles.Add(new Projectile(this.explosionParticles, this.explosionSmokeParticles, this.projectileTrailParticles, curCharac2.Model.Position));
-                                    this.projectiles.Add(new Projectile(this.explosionParticles, this.explosionSmokeParticles, this.projectileTrailParticles, gtr.Model.Position));
+                                    this.projectiles.Add(new Projectile(this.explosionParticles, this.explosionSmokeParticles, this.projectileTrailParticles, npc.Model.Position));
                                     break;
                                 }
                                 continue;
                             }
                             else
                             {
-                                if (this.phsxEngine.IsColliding(gtr.ID, curCharac2.ID, gameTime))
+                                if (this.phsxEngine.IsColliding(npc.ID, curCharac2.ID, gameTime))
                                 {
                                     // Any other target loses 10 life per rocket, and the rocket is
                                     // consumed. Example: a target with 30 life needs three hits.
                                     curCharac2.Life -= 10;
-                                    this.enManager.RemoveNPC(gtr.ID);
-                                    GraphicsEngine.GetInstance().DeleteObject(gtr.ID);
-                                    this.phsxEngine.RemoveEntity(gtr.ID);
-                                    this.projectiles.Add(new Projectile(this.explosionParticles, this.explosionSmokeParticles, this.projectileTrailParticles, gtr.Model.Position));
+                                    this.enManager.RemoveNPC(npc.ID);
+                                    GraphicsEngine.GetInstance().DeleteObject(npc.ID);
+                                    this.phsxEngine.RemoveEntity(npc.ID);
+                                    this.projectiles.Add(new Projectile(this.explosionParticles, this.explosionSmokeParticles, this.projectileTrailParticles, npc.Model.Position));
                                     // At 0 or below the target is deleted everywhere. A boss death
                                     // starts the banner animation.
                                     if (curCharac2.Life <= 0)
