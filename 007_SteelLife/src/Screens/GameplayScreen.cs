@@ -365,25 +365,25 @@ namespace SteelLife.Screens
             // player's Y limit of 120, so they cannot be rammed by a clamped player.
             for (int i = 0; i < 4; i++)
             {
-                NPC nonPlayer18 = new NPC("turret");
-                nonPlayer18.Model = new SLModel();
-                nonPlayer18.Model.Position = new Vector3(1400 + i * 80, 140, 0);
-                nonPlayer18.Model.Scale = new Vector3(0.02f);
-                nonPlayer18.Model.ModelFile = "Models/space_antenna_hq";
-                nonPlayer18.States = new StateMachine();
-                nonPlayer18.States.CurrentBehavior = StateMachine.Behaviors.ShotTurret;
-                nonPlayer18.GameEntity = new CrowFighter();
+                NPC turret = new NPC("turret");
+                turret.Model = new SLModel();
+                turret.Model.Position = new Vector3(1400 + i * 80, 140, 0);
+                turret.Model.Scale = new Vector3(0.02f);
+                turret.Model.ModelFile = "Models/space_antenna_hq";
+                turret.States = new StateMachine();
+                turret.States.CurrentBehavior = StateMachine.Behaviors.ShotTurret;
+                turret.GameEntity = new CrowFighter();
                 // Turrets and mines take their starting life from the first ship's CrowFighter HP,
                 // the same as the ships.
-                nonPlayer18.Life = nonPlayer.GameEntity.HP;
-                nonPlayer18.GameEntity.Weapon = new Laser();
-                enManager.AddNPC(nonPlayer18);
+                turret.Life = nonPlayer.GameEntity.HP;
+                turret.GameEntity.Weapon = new Laser();
+                enManager.AddNPC(turret);
                 // Turrets and mines are registered with the graphics engine inside their loops.
                 // The ships are registered in bulk further down. Either way the graphics object
                 // must exist before LoadContent builds their physics bodies.
-                gEngine.AddEntity(nonPlayer18.ID, nonPlayer18.Model.ModelFile, nonPlayer18.Model.Position, Vector3.Zero, 0.02f, null);
-                nonPlayer18.Model.RotationY += ((float)Math.PI / 2f);
-                nonPlayer18.Model.RotationX += (float)Math.PI;
+                gEngine.AddEntity(turret.ID, turret.Model.ModelFile, turret.Model.Position, Vector3.Zero, 0.02f, null);
+                turret.Model.RotationY += ((float)Math.PI / 2f);
+                turret.Model.RotationX += (float)Math.PI;
             }
 
             // A mine field of 4 columns by 10 rows. X runs 1700..2000 in steps of 100 and Y runs
@@ -393,17 +393,17 @@ namespace SteelLife.Screens
             {
                 for (int i = 0; i < 10; i++)
                 {
-                    NPC nonPlayer18 = new NPC("mine");
-                    nonPlayer18.Model = new SLModel();
-                    nonPlayer18.Model.Position = new Vector3(1700 + x*100, -120 + i*24, 0);
-                    nonPlayer18.Model.Scale = Vector3.One;
-                    nonPlayer18.Model.ModelFile = "Models/mine";
-                    nonPlayer18.States = new StateMachine();
-                    nonPlayer18.GameEntity = new CrowFighter();
-                    nonPlayer18.Life = nonPlayer.GameEntity.HP;
-                    nonPlayer18.GameEntity.Weapon = new Laser();
-                    enManager.AddNPC(nonPlayer18);
-                    gEngine.AddEntity(nonPlayer18.ID, nonPlayer18.Model.ModelFile, nonPlayer18.Model.Position, Vector3.Zero, 1f, null);
+                    NPC mine = new NPC("mine");
+                    mine.Model = new SLModel();
+                    mine.Model.Position = new Vector3(1700 + x*100, -120 + i*24, 0);
+                    mine.Model.Scale = Vector3.One;
+                    mine.Model.ModelFile = "Models/mine";
+                    mine.States = new StateMachine();
+                    mine.GameEntity = new CrowFighter();
+                    mine.Life = nonPlayer.GameEntity.HP;
+                    mine.GameEntity.Weapon = new Laser();
+                    enManager.AddNPC(mine);
+                    gEngine.AddEntity(mine.ID, mine.Model.ModelFile, mine.Model.Position, Vector3.Zero, 1f, null);
                 }
             }
 
