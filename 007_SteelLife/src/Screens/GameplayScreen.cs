@@ -1065,10 +1065,9 @@ namespace SteelLife.Screens
                         this.enManager.RemoveNPC(npc.ID);
                         GraphicsEngine.GetInstance().DeleteObject(npc.ID);
                         this.phsxEngine.RemoveEntity(npc.ID);
-                        Player player2;
                         // Each ram costs 1 health, floored at 0. Example: at health 0 a second hit
                         // gives -1, which is reset to 0 before the HUD event is raised.
-                        if (((player2 = this.player).Health -= 1) < 0)
+                        if ((this.player.Health -= 1) < 0)
                         {
                             this.player.Health = 0;
                         }
