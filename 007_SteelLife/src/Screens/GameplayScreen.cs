@@ -110,7 +110,7 @@ namespace SteelLife.Screens
             obbList = new List<OBB>();
             ai = new AI.AI();
             shields = new Dictionary<uint, int>();
-            hud = new HUD.HUD((int)GDeviceManager.GraphicsDevice.Viewport.Width, (int)GDeviceManager.GraphicsDevice.Viewport.Height, 100, 100);
+            hud = new HUD.HUD(GDeviceManager.GraphicsDevice.Viewport.Width, GDeviceManager.GraphicsDevice.Viewport.Height, 100, 100);
             phsxEngine = Engine.GetDebugInstance(GDeviceManager.GraphicsDevice, content);
             // Play reads the bindings the input configuration set in the options.
             io = SLOptions.GetInstance().Io;
@@ -1217,7 +1217,7 @@ namespace SteelLife.Screens
             // The rocket's physics body is built from the player's model, not from the rocket
             // model. Rocket collisions therefore use the ship's shape scaled to 0.1.
             phsxEngine.AddEntity(nonPlayer.ID, GraphicsEngine.GetInstance().getObject(player.ID).getModel(), nonPlayer.Model.Position, nonPlayer.Model.Rotation, nonPlayer.Model.Scale, 10f);
-            phsxEngine.SetElasticity(nonPlayer.ID, (float)0);
+            phsxEngine.SetElasticity(nonPlayer.ID, 0f);
             phsxEngine.SetGravity(nonPlayer.ID, false);
         }
 
