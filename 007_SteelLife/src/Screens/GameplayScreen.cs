@@ -1259,8 +1259,7 @@ namespace SteelLife.Screens
         private void Quit(Object sender, PlayerIndexEventArgs e)
         {
             this.Terminate();
-            GraphicsEngine gEngine = GraphicsEngine.GetInstance();
-            foreach (OverlayContainer oc in gEngine.Manager.Interfaces.Values)
+            foreach (OverlayContainer oc in GraphicsEngine.GetInstance().Manager.Interfaces.Values)
             {
                 oc.IsVisible = false;
             }
