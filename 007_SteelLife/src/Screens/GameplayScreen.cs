@@ -59,7 +59,7 @@ namespace SteelLife.Screens
         private ParticleSystem explosionSmokeParticles;
         private ParticleSystem projectileTrailParticles;
         private Graphics.Water water;
-        private double previousFPS = 0f;
+        private double previousStepTime = 0f;
 
         /// <summary>
         /// Unlike MIN_Y and MAX_Y these bounds are mutable. CheckInWindow advances both by 0.8
@@ -853,8 +853,8 @@ namespace SteelLife.Screens
             // base.Update still runs on every call, so screen transitions keep their own pace.
             // Every per-frame constant below (the 0.8 scroll, the 2-pixel banner slide, the ±10
             // pushes) counts these steps, not real frames.
-            if (gameTime.TotalGameTime.TotalMilliseconds - previousFPS < 16) return;
-            previousFPS = gameTime.TotalGameTime.TotalMilliseconds;
+            if (gameTime.TotalGameTime.TotalMilliseconds - previousStepTime < 16) return;
+            previousStepTime = gameTime.TotalGameTime.TotalMilliseconds;
             Console.WriteLine(Timer.FPS);
             if (IsActive)
             {
