@@ -91,9 +91,9 @@ namespace SteelLife.Screens
             // X = 2000, so it starts moving about 200 units before it reaches its own spawn point.
             this.currentBossPos = 1800f;
             this.isFirstAnim = true;
-            // level makes sure the stage-clear overlay is created and registered only once, on the
-            // first boss death.
-            this.level = true;
+            // isFirstLevel makes sure the stage-clear overlay is created and registered only once,
+            // on the first boss death.
+            this.isFirstLevel = true;
             this.bossChecked = false;
             this.stageClearAnim = false;
 
@@ -552,7 +552,7 @@ namespace SteelLife.Screens
         }
 
         private float currentBossPos;
-        private bool level;
+        private bool isFirstLevel;
         private bool isFirstAnim;
 
         /// <summary>
@@ -1136,9 +1136,9 @@ namespace SteelLife.Screens
                                             // with size 1280x720 and is registered only on the
                                             // first boss kill. Later kills reuse the same
                                             // stageClear instance.
-                                            if(level)
+                                            if(isFirstLevel)
                                             {
-                                                this.level = false;
+                                                this.isFirstLevel = false;
                                                 this.stageClear = new OverlayContainer(new Vector2(-1280, 0) , 1280, 720, this.stageClearText);
                                                 GraphicsEngine.GetInstance().AddInterface("levelClear", stageClear);
                                             }
