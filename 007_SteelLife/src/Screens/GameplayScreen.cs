@@ -74,7 +74,7 @@ namespace SteelLife.Screens
         private OverlayContainer stageClear;
         private Texture2D stageClearText;
         private bool stageClearAnim;
-        private Texture2D text;
+        private Texture2D shipText;
 
         /// <summary>
         /// isOn is static, so it reflects whether any gameplay screen has been constructed and not
@@ -450,35 +450,35 @@ namespace SteelLife.Screens
 
             Texture2D woodTexture = content.Load<Texture2D>("textures/wedge_p1_diff_v1");
 
-            text = content.Load<Texture2D>("Models/ship1_c");
+            shipText = content.Load<Texture2D>("Models/ship1_c");
             missileText = content.Load<Texture2D>("Models/rocket");
             Model missile = content.Load<Model>("Models/rocketM");
             // A rocket entity is registered far off-screen at X = -10000 with the rocket texture.
             // It never enters the playfield.
             gEngine.AddEntity(IDGenerator.GenerateID(), "Models/rocketM", new Vector3(-10000, 0, 0), Vector3.Zero, 1f, missileText);
 
-            gEngine.AddEntity(nonPlayer.ID, nonPlayer.Model.ModelFile, nonPlayer.Model.Position, Vector3.Zero, 1f, text);
-            gEngine.AddEntity(nonPlayer1.ID, nonPlayer1.Model.ModelFile, nonPlayer1.Model.Position, Vector3.Zero, 1f, text);
-            gEngine.AddEntity(nonPlayer2.ID, nonPlayer2.Model.ModelFile, nonPlayer2.Model.Position, Vector3.Zero, 1f, text);
-            gEngine.AddEntity(nonPlayer3.ID, nonPlayer3.Model.ModelFile, nonPlayer3.Model.Position, Vector3.Zero, 1f, text);
-            gEngine.AddEntity(nonPlayer4.ID, nonPlayer4.Model.ModelFile, nonPlayer4.Model.Position, Vector3.Zero, 1f, text);
-            gEngine.AddEntity(nonPlayer5.ID, nonPlayer5.Model.ModelFile, nonPlayer5.Model.Position, Vector3.Zero, 1f, text);
-            gEngine.AddEntity(nonPlayer6.ID, nonPlayer6.Model.ModelFile, nonPlayer6.Model.Position, Vector3.Zero, 1f, text);
-            gEngine.AddEntity(nonPlayer7.ID, nonPlayer7.Model.ModelFile, nonPlayer7.Model.Position, Vector3.Zero, 1f, text);
-            gEngine.AddEntity(nonPlayer8.ID, nonPlayer8.Model.ModelFile, nonPlayer8.Model.Position, Vector3.Zero, 1f, text);
-            gEngine.AddEntity(nonPlayer9.ID, nonPlayer9.Model.ModelFile, nonPlayer9.Model.Position, Vector3.Zero, 1f, text);
-            gEngine.AddEntity(nonPlayer10.ID, nonPlayer10.Model.ModelFile, nonPlayer10.Model.Position, Vector3.Zero, 1f, text);
-            gEngine.AddEntity(nonPlayer11.ID, nonPlayer11.Model.ModelFile, nonPlayer11.Model.Position, Vector3.Zero, 1f, text);
-            gEngine.AddEntity(nonPlayer12.ID, nonPlayer12.Model.ModelFile, nonPlayer12.Model.Position, Vector3.Zero, 1f, text);
-            gEngine.AddEntity(nonPlayer13.ID, nonPlayer13.Model.ModelFile, nonPlayer13.Model.Position, Vector3.Zero, 1f, text);
-            gEngine.AddEntity(nonPlayer14.ID, nonPlayer14.Model.ModelFile, nonPlayer14.Model.Position, Vector3.Zero, 1f, text);
-            gEngine.AddEntity(nonPlayer15.ID, nonPlayer15.Model.ModelFile, nonPlayer15.Model.Position, Vector3.Zero, 1f, text);
-            gEngine.AddEntity(nonPlayer16.ID, nonPlayer16.Model.ModelFile, nonPlayer16.Model.Position, Vector3.Zero, 1f, text);
-            gEngine.AddEntity(nonPlayer17.ID, nonPlayer17.Model.ModelFile, nonPlayer17.Model.Position, Vector3.Zero, 1f, text);
-            gEngine.AddEntity(boss.ID, boss.Model.ModelFile, boss.Model.Position, Vector3.Zero, 0.05f, text);
+            gEngine.AddEntity(nonPlayer.ID, nonPlayer.Model.ModelFile, nonPlayer.Model.Position, Vector3.Zero, 1f, shipText);
+            gEngine.AddEntity(nonPlayer1.ID, nonPlayer1.Model.ModelFile, nonPlayer1.Model.Position, Vector3.Zero, 1f, shipText);
+            gEngine.AddEntity(nonPlayer2.ID, nonPlayer2.Model.ModelFile, nonPlayer2.Model.Position, Vector3.Zero, 1f, shipText);
+            gEngine.AddEntity(nonPlayer3.ID, nonPlayer3.Model.ModelFile, nonPlayer3.Model.Position, Vector3.Zero, 1f, shipText);
+            gEngine.AddEntity(nonPlayer4.ID, nonPlayer4.Model.ModelFile, nonPlayer4.Model.Position, Vector3.Zero, 1f, shipText);
+            gEngine.AddEntity(nonPlayer5.ID, nonPlayer5.Model.ModelFile, nonPlayer5.Model.Position, Vector3.Zero, 1f, shipText);
+            gEngine.AddEntity(nonPlayer6.ID, nonPlayer6.Model.ModelFile, nonPlayer6.Model.Position, Vector3.Zero, 1f, shipText);
+            gEngine.AddEntity(nonPlayer7.ID, nonPlayer7.Model.ModelFile, nonPlayer7.Model.Position, Vector3.Zero, 1f, shipText);
+            gEngine.AddEntity(nonPlayer8.ID, nonPlayer8.Model.ModelFile, nonPlayer8.Model.Position, Vector3.Zero, 1f, shipText);
+            gEngine.AddEntity(nonPlayer9.ID, nonPlayer9.Model.ModelFile, nonPlayer9.Model.Position, Vector3.Zero, 1f, shipText);
+            gEngine.AddEntity(nonPlayer10.ID, nonPlayer10.Model.ModelFile, nonPlayer10.Model.Position, Vector3.Zero, 1f, shipText);
+            gEngine.AddEntity(nonPlayer11.ID, nonPlayer11.Model.ModelFile, nonPlayer11.Model.Position, Vector3.Zero, 1f, shipText);
+            gEngine.AddEntity(nonPlayer12.ID, nonPlayer12.Model.ModelFile, nonPlayer12.Model.Position, Vector3.Zero, 1f, shipText);
+            gEngine.AddEntity(nonPlayer13.ID, nonPlayer13.Model.ModelFile, nonPlayer13.Model.Position, Vector3.Zero, 1f, shipText);
+            gEngine.AddEntity(nonPlayer14.ID, nonPlayer14.Model.ModelFile, nonPlayer14.Model.Position, Vector3.Zero, 1f, shipText);
+            gEngine.AddEntity(nonPlayer15.ID, nonPlayer15.Model.ModelFile, nonPlayer15.Model.Position, Vector3.Zero, 1f, shipText);
+            gEngine.AddEntity(nonPlayer16.ID, nonPlayer16.Model.ModelFile, nonPlayer16.Model.Position, Vector3.Zero, 1f, shipText);
+            gEngine.AddEntity(nonPlayer17.ID, nonPlayer17.Model.ModelFile, nonPlayer17.Model.Position, Vector3.Zero, 1f, shipText);
+            gEngine.AddEntity(boss.ID, boss.Model.ModelFile, boss.Model.Position, Vector3.Zero, 0.05f, shipText);
             // The player is the only entity placed in the group created above. The scene node for
             // player.ID is looked up every step in UpdatePositions.
-            gEngine.AddEntityToGroup(player.ID, this.idGroup, "Models/ship1", new Vector3(0, 0, 0), new Vector3(1, .5f, .5f), 1, text);
+            gEngine.AddEntityToGroup(player.ID, this.idGroup, "Models/ship1", new Vector3(0, 0, 0), new Vector3(1, .5f, .5f), 1, shipText);
 
             nonPlayer.Model.RotationY += ((float)Math.PI / 2);
             nonPlayer1.Model.RotationY += ((float)Math.PI / 2);
@@ -756,20 +756,20 @@ namespace SteelLife.Screens
 
                 // The graphics entities must exist before the phsxEngine.AddEntity calls below,
                 // because those calls fetch each model through gEngine.getObject.
-                gEngine.AddEntity(nonPlayer.ID, nonPlayer.Model.ModelFile, nonPlayer.Model.Position, Vector3.Zero, 1f, text);
-                gEngine.AddEntity(nonPlayer1.ID, nonPlayer1.Model.ModelFile, nonPlayer1.Model.Position, Vector3.Zero, 1f, text);
-                gEngine.AddEntity(nonPlayer2.ID, nonPlayer2.Model.ModelFile, nonPlayer2.Model.Position, Vector3.Zero, 1f, text);
-                gEngine.AddEntity(nonPlayer3.ID, nonPlayer3.Model.ModelFile, nonPlayer3.Model.Position, Vector3.Zero, 1f, text);
-                gEngine.AddEntity(nonPlayer4.ID, nonPlayer4.Model.ModelFile, nonPlayer4.Model.Position, Vector3.Zero, 1f, text);
-                gEngine.AddEntity(nonPlayer5.ID, nonPlayer5.Model.ModelFile, nonPlayer5.Model.Position, Vector3.Zero, 1f, text);
-                gEngine.AddEntity(nonPlayer6.ID, nonPlayer6.Model.ModelFile, nonPlayer6.Model.Position, Vector3.Zero, 1f, text);
-                gEngine.AddEntity(nonPlayer7.ID, nonPlayer7.Model.ModelFile, nonPlayer7.Model.Position, Vector3.Zero, 1f, text);
-                gEngine.AddEntity(nonPlayer8.ID, nonPlayer8.Model.ModelFile, nonPlayer8.Model.Position, Vector3.Zero, 1f, text);
-                gEngine.AddEntity(nonPlayer9.ID, nonPlayer9.Model.ModelFile, nonPlayer9.Model.Position, Vector3.Zero, 1f, text);
-                gEngine.AddEntity(nonPlayer10.ID, nonPlayer10.Model.ModelFile, nonPlayer10.Model.Position, Vector3.Zero, 1f, text);
-                gEngine.AddEntity(nonPlayer11.ID, nonPlayer11.Model.ModelFile, nonPlayer11.Model.Position, Vector3.Zero, 1f, text);
-                gEngine.AddEntity(nonPlayer12.ID, nonPlayer12.Model.ModelFile, nonPlayer12.Model.Position, Vector3.Zero, 1f, text);
-                gEngine.AddEntity(boss.ID, boss.Model.ModelFile, boss.Model.Position, Vector3.Zero, 0.05f, text);
+                gEngine.AddEntity(nonPlayer.ID, nonPlayer.Model.ModelFile, nonPlayer.Model.Position, Vector3.Zero, 1f, shipText);
+                gEngine.AddEntity(nonPlayer1.ID, nonPlayer1.Model.ModelFile, nonPlayer1.Model.Position, Vector3.Zero, 1f, shipText);
+                gEngine.AddEntity(nonPlayer2.ID, nonPlayer2.Model.ModelFile, nonPlayer2.Model.Position, Vector3.Zero, 1f, shipText);
+                gEngine.AddEntity(nonPlayer3.ID, nonPlayer3.Model.ModelFile, nonPlayer3.Model.Position, Vector3.Zero, 1f, shipText);
+                gEngine.AddEntity(nonPlayer4.ID, nonPlayer4.Model.ModelFile, nonPlayer4.Model.Position, Vector3.Zero, 1f, shipText);
+                gEngine.AddEntity(nonPlayer5.ID, nonPlayer5.Model.ModelFile, nonPlayer5.Model.Position, Vector3.Zero, 1f, shipText);
+                gEngine.AddEntity(nonPlayer6.ID, nonPlayer6.Model.ModelFile, nonPlayer6.Model.Position, Vector3.Zero, 1f, shipText);
+                gEngine.AddEntity(nonPlayer7.ID, nonPlayer7.Model.ModelFile, nonPlayer7.Model.Position, Vector3.Zero, 1f, shipText);
+                gEngine.AddEntity(nonPlayer8.ID, nonPlayer8.Model.ModelFile, nonPlayer8.Model.Position, Vector3.Zero, 1f, shipText);
+                gEngine.AddEntity(nonPlayer9.ID, nonPlayer9.Model.ModelFile, nonPlayer9.Model.Position, Vector3.Zero, 1f, shipText);
+                gEngine.AddEntity(nonPlayer10.ID, nonPlayer10.Model.ModelFile, nonPlayer10.Model.Position, Vector3.Zero, 1f, shipText);
+                gEngine.AddEntity(nonPlayer11.ID, nonPlayer11.Model.ModelFile, nonPlayer11.Model.Position, Vector3.Zero, 1f, shipText);
+                gEngine.AddEntity(nonPlayer12.ID, nonPlayer12.Model.ModelFile, nonPlayer12.Model.Position, Vector3.Zero, 1f, shipText);
+                gEngine.AddEntity(boss.ID, boss.Model.ModelFile, boss.Model.Position, Vector3.Zero, 0.05f, shipText);
 
                 // The new trigger point is the boss's own X. CheckBoss fires when the camera X
                 // reaches it, and clearing bossChecked re-arms that check.
