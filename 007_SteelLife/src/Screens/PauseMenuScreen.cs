@@ -209,8 +209,8 @@ namespace SteelLife.Screens
         }
         private void FadeBackBufferToBlack(int alpha) {
             // Only the alpha changes; the overlay keeps its existing color.
-            fadingBackgrd.MixedColor = new Color((byte)fadingBackgrd.MixedColor.R,
-                (byte)fadingBackgrd.MixedColor.G, (byte)fadingBackgrd.MixedColor.B,
+            fadingBackgrd.MixedColor = new Color(fadingBackgrd.MixedColor.R,
+                fadingBackgrd.MixedColor.G, fadingBackgrd.MixedColor.B,
                 (byte)alpha);
         }
         #endregion
