@@ -67,9 +67,9 @@ namespace SteelLife.Screens
             // keeps aspect, e.g. 1024x768 gives 0.5 and 0.5, while 1280x720 gives min(0.625,
             // 0.469) = 0.469.
             float sizeRatio = windowWidth / 2048;
-            float hVal = windowHeight / 1536;
-            float newScale = Math.Min(sizeRatio, hVal);
-            Vector2 tmpScale;
+            float heightRatio = windowHeight / 1536;
+            float newScale = Math.Min(sizeRatio, heightRatio);
+            Vector2 savedScale;
             Vector2 imgSize;
             Texture2D backgrdTex = SteelEngine.AssetManager
             .Load<Texture2D>("blank");
@@ -87,7 +87,7 @@ namespace SteelLife.Screens
                 Vector2.One, Color.Black);
             panel = new Menu.WindowComponent(false, "Interface//Menu//Pause//panel");
             /*fin de la gestion du fond noir*/
-            tmpScale = new Vector2(fadingBackgrd.Scale.X, fadingBackgrd.Scale.Y);
+            savedScale = new Vector2(fadingBackgrd.Scale.X, fadingBackgrd.Scale.Y);
             imgSize = new Vector2(backgrdTex.Width, backgrdTex.Height);
             // The fading background is temporarily resized to the scaled reference frame so the
             // panel can be centered against it; the values are restored right after.
@@ -95,8 +95,8 @@ namespace SteelLife.Screens
             fadingBackgrd.MinScale = newScale;
             // Width and height are divided by the scale so that, once scaled, they still span the
             // original texture size.
-            fadingBackgrd.Width = (tmpScale.X * imgSize.X) / newScale;
-            fadingBackgrd.Height = (tmpScale.Y * imgSize.Y) / newScale;
+            fadingBackgrd.Width = (savedScale.X * imgSize.X) / newScale;
+            fadingBackgrd.Height = (savedScale.Y * imgSize.Y) / newScale;
 
             /*
              * Gestion de la position du panel
@@ -104,7 +104,7 @@ namespace SteelLife.Screens
             panel.LoadContent(fadingBackgrd, Vector2.Zero, Menu.WindowComponent.EAlignment.CENTER);
             // Restoring the original scale and size must follow panel.LoadContent, otherwise the
             // overlay would stay shrunk and no longer cover the screen.
-            fadingBackgrd.Scale = tmpScale;
+            fadingBackgrd.Scale = savedScale;
             fadingBackgrd.MinScale = Math.Min(fadingBackgrd.Scale.X, fadingBackgrd.Scale.Y);
             fadingBackgrd.Width = imgSize.X;
             fadingBackgrd.Height = imgSize.Y;
