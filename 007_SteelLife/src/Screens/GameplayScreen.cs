@@ -59,7 +59,7 @@ namespace SteelLife.Screens
         private ParticleSystem explosionSmokeParticles;
         private ParticleSystem projectileTrailParticles;
         private Graphics.Water water;
-        private double previousFPS = 0f;
+        private double previousStepTime = 0f;
 
         /// <summary>
         /// Unlike MIN_Y and MAX_Y these bounds are mutable. CheckInWindow advances both by 0.8
@@ -74,7 +74,7 @@ namespace SteelLife.Screens
         private OverlayContainer stageClear;
         private Texture2D stageClearText;
         private bool stageClearAnim;
-        private Texture2D text;
+        private Texture2D shipText;
 
         /// <summary>
         /// isOn is static, so it reflects whether any gameplay screen has been constructed and not
@@ -91,9 +91,9 @@ namespace SteelLife.Screens
             // X = 2000, so it starts moving about 200 units before it reaches its own spawn point.
             this.currentBossPos = 1800f;
             this.isFirstAnim = true;
-            // level makes sure the stage-clear overlay is created and registered only once, on the
-            // first boss death.
-            this.level = true;
+            // isFirstLevel makes sure the stage-clear overlay is created and registered only once,
+            // on the first boss death.
+            this.isFirstLevel = true;
             this.bossChecked = false;
             this.stageClearAnim = false;
 
@@ -110,7 +110,7 @@ namespace SteelLife.Screens
             obbList = new List<OBB>();
             ai = new AI.AI();
             shields = new Dictionary<uint, int>();
-            hud = new HUD.HUD((int)GDeviceManager.GraphicsDevice.Viewport.Width, (int)GDeviceManager.GraphicsDevice.Viewport.Height, 100, 100);
+            hud = new HUD.HUD(GDeviceManager.GraphicsDevice.Viewport.Width, GDeviceManager.GraphicsDevice.Viewport.Height, 100, 100);
             phsxEngine = Engine.GetDebugInstance(GDeviceManager.GraphicsDevice, content);
             // Play reads the bindings the input configuration set in the options.
             io = SLOptions.GetInstance().Io;
@@ -365,25 +365,25 @@ namespace SteelLife.Screens
             // player's Y limit of 120, so they cannot be rammed by a clamped player.
             for (int i = 0; i < 4; i++)
             {
-                NPC nonPlayer18 = new NPC("turret");
-                nonPlayer18.Model = new SLModel();
-                nonPlayer18.Model.Position = new Vector3(1400 + i * 80, 140, 0);
-                nonPlayer18.Model.Scale = new Vector3(0.02f);
-                nonPlayer18.Model.ModelFile = "Models/space_antenna_hq";
-                nonPlayer18.States = new StateMachine();
-                nonPlayer18.States.CurrentBehavior = StateMachine.Behaviors.ShotTurret;
-                nonPlayer18.GameEntity = new CrowFighter();
+                NPC turret = new NPC("turret");
+                turret.Model = new SLModel();
+                turret.Model.Position = new Vector3(1400 + i * 80, 140, 0);
+                turret.Model.Scale = new Vector3(0.02f);
+                turret.Model.ModelFile = "Models/space_antenna_hq";
+                turret.States = new StateMachine();
+                turret.States.CurrentBehavior = StateMachine.Behaviors.ShotTurret;
+                turret.GameEntity = new CrowFighter();
                 // Turrets and mines take their starting life from the first ship's CrowFighter HP,
                 // the same as the ships.
-                nonPlayer18.Life = nonPlayer.GameEntity.HP;
-                nonPlayer18.GameEntity.Weapon = new Laser();
-                enManager.AddNPC(nonPlayer18);
+                turret.Life = nonPlayer.GameEntity.HP;
+                turret.GameEntity.Weapon = new Laser();
+                enManager.AddNPC(turret);
                 // Turrets and mines are registered with the graphics engine inside their loops.
                 // The ships are registered in bulk further down. Either way the graphics object
                 // must exist before LoadContent builds their physics bodies.
-                gEngine.AddEntity(nonPlayer18.ID, nonPlayer18.Model.ModelFile, nonPlayer18.Model.Position, Vector3.Zero, 0.02f, null);
-                nonPlayer18.Model.RotationY += ((float)Math.PI / 2f);
-                nonPlayer18.Model.RotationX += (float)Math.PI;
+                gEngine.AddEntity(turret.ID, turret.Model.ModelFile, turret.Model.Position, Vector3.Zero, 0.02f, null);
+                turret.Model.RotationY += ((float)Math.PI / 2f);
+                turret.Model.RotationX += (float)Math.PI;
             }
 
             // A mine field of 4 columns by 10 rows. X runs 1700..2000 in steps of 100 and Y runs
@@ -393,17 +393,17 @@ namespace SteelLife.Screens
             {
                 for (int i = 0; i < 10; i++)
                 {
-                    NPC nonPlayer18 = new NPC("mine");
-                    nonPlayer18.Model = new SLModel();
-                    nonPlayer18.Model.Position = new Vector3(1700 + x*100, -120 + i*24, 0);
-                    nonPlayer18.Model.Scale = Vector3.One;
-                    nonPlayer18.Model.ModelFile = "Models/mine";
-                    nonPlayer18.States = new StateMachine();
-                    nonPlayer18.GameEntity = new CrowFighter();
-                    nonPlayer18.Life = nonPlayer.GameEntity.HP;
-                    nonPlayer18.GameEntity.Weapon = new Laser();
-                    enManager.AddNPC(nonPlayer18);
-                    gEngine.AddEntity(nonPlayer18.ID, nonPlayer18.Model.ModelFile, nonPlayer18.Model.Position, Vector3.Zero, 1f, null);
+                    NPC mine = new NPC("mine");
+                    mine.Model = new SLModel();
+                    mine.Model.Position = new Vector3(1700 + x*100, -120 + i*24, 0);
+                    mine.Model.Scale = Vector3.One;
+                    mine.Model.ModelFile = "Models/mine";
+                    mine.States = new StateMachine();
+                    mine.GameEntity = new CrowFighter();
+                    mine.Life = nonPlayer.GameEntity.HP;
+                    mine.GameEntity.Weapon = new Laser();
+                    enManager.AddNPC(mine);
+                    gEngine.AddEntity(mine.ID, mine.Model.ModelFile, mine.Model.Position, Vector3.Zero, 1f, null);
                 }
             }
 
@@ -450,35 +450,35 @@ namespace SteelLife.Screens
 
             Texture2D woodTexture = content.Load<Texture2D>("textures/wedge_p1_diff_v1");
 
-            text = content.Load<Texture2D>("Models/ship1_c");
+            shipText = content.Load<Texture2D>("Models/ship1_c");
             missileText = content.Load<Texture2D>("Models/rocket");
             Model missile = content.Load<Model>("Models/rocketM");
             // A rocket entity is registered far off-screen at X = -10000 with the rocket texture.
             // It never enters the playfield.
             gEngine.AddEntity(IDGenerator.GenerateID(), "Models/rocketM", new Vector3(-10000, 0, 0), Vector3.Zero, 1f, missileText);
 
-            gEngine.AddEntity(nonPlayer.ID, nonPlayer.Model.ModelFile, nonPlayer.Model.Position, Vector3.Zero, 1f, text);
-            gEngine.AddEntity(nonPlayer1.ID, nonPlayer1.Model.ModelFile, nonPlayer1.Model.Position, Vector3.Zero, 1f, text);
-            gEngine.AddEntity(nonPlayer2.ID, nonPlayer2.Model.ModelFile, nonPlayer2.Model.Position, Vector3.Zero, 1f, text);
-            gEngine.AddEntity(nonPlayer3.ID, nonPlayer3.Model.ModelFile, nonPlayer3.Model.Position, Vector3.Zero, 1f, text);
-            gEngine.AddEntity(nonPlayer4.ID, nonPlayer4.Model.ModelFile, nonPlayer4.Model.Position, Vector3.Zero, 1f, text);
-            gEngine.AddEntity(nonPlayer5.ID, nonPlayer5.Model.ModelFile, nonPlayer5.Model.Position, Vector3.Zero, 1f, text);
-            gEngine.AddEntity(nonPlayer6.ID, nonPlayer6.Model.ModelFile, nonPlayer6.Model.Position, Vector3.Zero, 1f, text);
-            gEngine.AddEntity(nonPlayer7.ID, nonPlayer7.Model.ModelFile, nonPlayer7.Model.Position, Vector3.Zero, 1f, text);
-            gEngine.AddEntity(nonPlayer8.ID, nonPlayer8.Model.ModelFile, nonPlayer8.Model.Position, Vector3.Zero, 1f, text);
-            gEngine.AddEntity(nonPlayer9.ID, nonPlayer9.Model.ModelFile, nonPlayer9.Model.Position, Vector3.Zero, 1f, text);
-            gEngine.AddEntity(nonPlayer10.ID, nonPlayer10.Model.ModelFile, nonPlayer10.Model.Position, Vector3.Zero, 1f, text);
-            gEngine.AddEntity(nonPlayer11.ID, nonPlayer11.Model.ModelFile, nonPlayer11.Model.Position, Vector3.Zero, 1f, text);
-            gEngine.AddEntity(nonPlayer12.ID, nonPlayer12.Model.ModelFile, nonPlayer12.Model.Position, Vector3.Zero, 1f, text);
-            gEngine.AddEntity(nonPlayer13.ID, nonPlayer13.Model.ModelFile, nonPlayer13.Model.Position, Vector3.Zero, 1f, text);
-            gEngine.AddEntity(nonPlayer14.ID, nonPlayer14.Model.ModelFile, nonPlayer14.Model.Position, Vector3.Zero, 1f, text);
-            gEngine.AddEntity(nonPlayer15.ID, nonPlayer15.Model.ModelFile, nonPlayer15.Model.Position, Vector3.Zero, 1f, text);
-            gEngine.AddEntity(nonPlayer16.ID, nonPlayer16.Model.ModelFile, nonPlayer16.Model.Position, Vector3.Zero, 1f, text);
-            gEngine.AddEntity(nonPlayer17.ID, nonPlayer17.Model.ModelFile, nonPlayer17.Model.Position, Vector3.Zero, 1f, text);
-            gEngine.AddEntity(boss.ID, boss.Model.ModelFile, boss.Model.Position, Vector3.Zero, 0.05f, text);
+            gEngine.AddEntity(nonPlayer.ID, nonPlayer.Model.ModelFile, nonPlayer.Model.Position, Vector3.Zero, 1f, shipText);
+            gEngine.AddEntity(nonPlayer1.ID, nonPlayer1.Model.ModelFile, nonPlayer1.Model.Position, Vector3.Zero, 1f, shipText);
+            gEngine.AddEntity(nonPlayer2.ID, nonPlayer2.Model.ModelFile, nonPlayer2.Model.Position, Vector3.Zero, 1f, shipText);
+            gEngine.AddEntity(nonPlayer3.ID, nonPlayer3.Model.ModelFile, nonPlayer3.Model.Position, Vector3.Zero, 1f, shipText);
+            gEngine.AddEntity(nonPlayer4.ID, nonPlayer4.Model.ModelFile, nonPlayer4.Model.Position, Vector3.Zero, 1f, shipText);
+            gEngine.AddEntity(nonPlayer5.ID, nonPlayer5.Model.ModelFile, nonPlayer5.Model.Position, Vector3.Zero, 1f, shipText);
+            gEngine.AddEntity(nonPlayer6.ID, nonPlayer6.Model.ModelFile, nonPlayer6.Model.Position, Vector3.Zero, 1f, shipText);
+            gEngine.AddEntity(nonPlayer7.ID, nonPlayer7.Model.ModelFile, nonPlayer7.Model.Position, Vector3.Zero, 1f, shipText);
+            gEngine.AddEntity(nonPlayer8.ID, nonPlayer8.Model.ModelFile, nonPlayer8.Model.Position, Vector3.Zero, 1f, shipText);
+            gEngine.AddEntity(nonPlayer9.ID, nonPlayer9.Model.ModelFile, nonPlayer9.Model.Position, Vector3.Zero, 1f, shipText);
+            gEngine.AddEntity(nonPlayer10.ID, nonPlayer10.Model.ModelFile, nonPlayer10.Model.Position, Vector3.Zero, 1f, shipText);
+            gEngine.AddEntity(nonPlayer11.ID, nonPlayer11.Model.ModelFile, nonPlayer11.Model.Position, Vector3.Zero, 1f, shipText);
+            gEngine.AddEntity(nonPlayer12.ID, nonPlayer12.Model.ModelFile, nonPlayer12.Model.Position, Vector3.Zero, 1f, shipText);
+            gEngine.AddEntity(nonPlayer13.ID, nonPlayer13.Model.ModelFile, nonPlayer13.Model.Position, Vector3.Zero, 1f, shipText);
+            gEngine.AddEntity(nonPlayer14.ID, nonPlayer14.Model.ModelFile, nonPlayer14.Model.Position, Vector3.Zero, 1f, shipText);
+            gEngine.AddEntity(nonPlayer15.ID, nonPlayer15.Model.ModelFile, nonPlayer15.Model.Position, Vector3.Zero, 1f, shipText);
+            gEngine.AddEntity(nonPlayer16.ID, nonPlayer16.Model.ModelFile, nonPlayer16.Model.Position, Vector3.Zero, 1f, shipText);
+            gEngine.AddEntity(nonPlayer17.ID, nonPlayer17.Model.ModelFile, nonPlayer17.Model.Position, Vector3.Zero, 1f, shipText);
+            gEngine.AddEntity(boss.ID, boss.Model.ModelFile, boss.Model.Position, Vector3.Zero, 0.05f, shipText);
             // The player is the only entity placed in the group created above. The scene node for
             // player.ID is looked up every step in UpdatePositions.
-            gEngine.AddEntityToGroup(player.ID, this.idGroup, "Models/ship1", new Vector3(0, 0, 0), new Vector3(1, .5f, .5f), 1, text);
+            gEngine.AddEntityToGroup(player.ID, this.idGroup, "Models/ship1", new Vector3(0, 0, 0), new Vector3(1, .5f, .5f), 1, shipText);
 
             nonPlayer.Model.RotationY += ((float)Math.PI / 2);
             nonPlayer1.Model.RotationY += ((float)Math.PI / 2);
@@ -552,7 +552,7 @@ namespace SteelLife.Screens
         }
 
         private float currentBossPos;
-        private bool level;
+        private bool isFirstLevel;
         private bool isFirstAnim;
 
         /// <summary>
@@ -756,20 +756,20 @@ namespace SteelLife.Screens
 
                 // The graphics entities must exist before the phsxEngine.AddEntity calls below,
                 // because those calls fetch each model through gEngine.getObject.
-                gEngine.AddEntity(nonPlayer.ID, nonPlayer.Model.ModelFile, nonPlayer.Model.Position, Vector3.Zero, 1f, text);
-                gEngine.AddEntity(nonPlayer1.ID, nonPlayer1.Model.ModelFile, nonPlayer1.Model.Position, Vector3.Zero, 1f, text);
-                gEngine.AddEntity(nonPlayer2.ID, nonPlayer2.Model.ModelFile, nonPlayer2.Model.Position, Vector3.Zero, 1f, text);
-                gEngine.AddEntity(nonPlayer3.ID, nonPlayer3.Model.ModelFile, nonPlayer3.Model.Position, Vector3.Zero, 1f, text);
-                gEngine.AddEntity(nonPlayer4.ID, nonPlayer4.Model.ModelFile, nonPlayer4.Model.Position, Vector3.Zero, 1f, text);
-                gEngine.AddEntity(nonPlayer5.ID, nonPlayer5.Model.ModelFile, nonPlayer5.Model.Position, Vector3.Zero, 1f, text);
-                gEngine.AddEntity(nonPlayer6.ID, nonPlayer6.Model.ModelFile, nonPlayer6.Model.Position, Vector3.Zero, 1f, text);
-                gEngine.AddEntity(nonPlayer7.ID, nonPlayer7.Model.ModelFile, nonPlayer7.Model.Position, Vector3.Zero, 1f, text);
-                gEngine.AddEntity(nonPlayer8.ID, nonPlayer8.Model.ModelFile, nonPlayer8.Model.Position, Vector3.Zero, 1f, text);
-                gEngine.AddEntity(nonPlayer9.ID, nonPlayer9.Model.ModelFile, nonPlayer9.Model.Position, Vector3.Zero, 1f, text);
-                gEngine.AddEntity(nonPlayer10.ID, nonPlayer10.Model.ModelFile, nonPlayer10.Model.Position, Vector3.Zero, 1f, text);
-                gEngine.AddEntity(nonPlayer11.ID, nonPlayer11.Model.ModelFile, nonPlayer11.Model.Position, Vector3.Zero, 1f, text);
-                gEngine.AddEntity(nonPlayer12.ID, nonPlayer12.Model.ModelFile, nonPlayer12.Model.Position, Vector3.Zero, 1f, text);
-                gEngine.AddEntity(boss.ID, boss.Model.ModelFile, boss.Model.Position, Vector3.Zero, 0.05f, text);
+                gEngine.AddEntity(nonPlayer.ID, nonPlayer.Model.ModelFile, nonPlayer.Model.Position, Vector3.Zero, 1f, shipText);
+                gEngine.AddEntity(nonPlayer1.ID, nonPlayer1.Model.ModelFile, nonPlayer1.Model.Position, Vector3.Zero, 1f, shipText);
+                gEngine.AddEntity(nonPlayer2.ID, nonPlayer2.Model.ModelFile, nonPlayer2.Model.Position, Vector3.Zero, 1f, shipText);
+                gEngine.AddEntity(nonPlayer3.ID, nonPlayer3.Model.ModelFile, nonPlayer3.Model.Position, Vector3.Zero, 1f, shipText);
+                gEngine.AddEntity(nonPlayer4.ID, nonPlayer4.Model.ModelFile, nonPlayer4.Model.Position, Vector3.Zero, 1f, shipText);
+                gEngine.AddEntity(nonPlayer5.ID, nonPlayer5.Model.ModelFile, nonPlayer5.Model.Position, Vector3.Zero, 1f, shipText);
+                gEngine.AddEntity(nonPlayer6.ID, nonPlayer6.Model.ModelFile, nonPlayer6.Model.Position, Vector3.Zero, 1f, shipText);
+                gEngine.AddEntity(nonPlayer7.ID, nonPlayer7.Model.ModelFile, nonPlayer7.Model.Position, Vector3.Zero, 1f, shipText);
+                gEngine.AddEntity(nonPlayer8.ID, nonPlayer8.Model.ModelFile, nonPlayer8.Model.Position, Vector3.Zero, 1f, shipText);
+                gEngine.AddEntity(nonPlayer9.ID, nonPlayer9.Model.ModelFile, nonPlayer9.Model.Position, Vector3.Zero, 1f, shipText);
+                gEngine.AddEntity(nonPlayer10.ID, nonPlayer10.Model.ModelFile, nonPlayer10.Model.Position, Vector3.Zero, 1f, shipText);
+                gEngine.AddEntity(nonPlayer11.ID, nonPlayer11.Model.ModelFile, nonPlayer11.Model.Position, Vector3.Zero, 1f, shipText);
+                gEngine.AddEntity(nonPlayer12.ID, nonPlayer12.Model.ModelFile, nonPlayer12.Model.Position, Vector3.Zero, 1f, shipText);
+                gEngine.AddEntity(boss.ID, boss.Model.ModelFile, boss.Model.Position, Vector3.Zero, 0.05f, shipText);
 
                 // The new trigger point is the boss's own X. CheckBoss fires when the camera X
                 // reaches it, and clearing bossChecked re-arms that check.
@@ -853,8 +853,8 @@ namespace SteelLife.Screens
             // base.Update still runs on every call, so screen transitions keep their own pace.
             // Every per-frame constant below (the 0.8 scroll, the 2-pixel banner slide, the ±10
             // pushes) counts these steps, not real frames.
-            if (gameTime.TotalGameTime.TotalMilliseconds - previousFPS < 16) return;
-            previousFPS = gameTime.TotalGameTime.TotalMilliseconds;
+            if (gameTime.TotalGameTime.TotalMilliseconds - previousStepTime < 16) return;
+            previousStepTime = gameTime.TotalGameTime.TotalMilliseconds;
             Console.WriteLine(Timer.FPS);
             if (IsActive)
             {
@@ -1006,7 +1006,7 @@ namespace SteelLife.Screens
             // Update player's position
 
             //**** GESTION COLLISION JOUEUR //
-            NPC gtr;
+            NPC npc;
             Player player = this.player;
             SceneNode node = this.gEngine.getObject(player.ID);
             // The ref fields are pre-filled with the model's current transform, so any component
@@ -1034,41 +1034,40 @@ namespace SteelLife.Screens
 
             foreach (Character curCharac in entities)
             {
-                gtr = (NPC)curCharac;
-                node = this.gEngine.getObject(gtr.ID);
-                this.pos.X = gtr.Model.Position.X;
-                this.pos.Y = gtr.Model.Position.Y;
-                this.pos.Z = gtr.Model.Position.Z;
-                this.rot.X = gtr.Model.Rotation.X;
-                this.rot.Y = gtr.Model.Rotation.Y;
-                this.rot.Z = gtr.Model.Rotation.Z;
-                this.scale.X = gtr.Model.Scale.X;
-                this.scale.Y = gtr.Model.Scale.Y;
-                this.scale.Z = gtr.Model.Scale.Z;
-                this.phsxEngine.GetEntityTransformations(gtr.ID, ref this.pos, ref this.rot, ref this.scale);
-                gtr.Model.Position = this.pos;
-                gtr.Model.Rotation = this.rot;
-                gtr.Model.Scale = this.scale;
-                node.Position = gtr.Model.Position;
-                node.Rotation = Quaternion.CreateFromYawPitchRoll(gtr.Model.Rotation.Y, gtr.Model.Rotation.X, gtr.Model.Rotation.Z);
-                node.Scale = gtr.Model.Scale;
+                npc = (NPC)curCharac;
+                node = this.gEngine.getObject(npc.ID);
+                this.pos.X = npc.Model.Position.X;
+                this.pos.Y = npc.Model.Position.Y;
+                this.pos.Z = npc.Model.Position.Z;
+                this.rot.X = npc.Model.Rotation.X;
+                this.rot.Y = npc.Model.Rotation.Y;
+                this.rot.Z = npc.Model.Rotation.Z;
+                this.scale.X = npc.Model.Scale.X;
+                this.scale.Y = npc.Model.Scale.Y;
+                this.scale.Z = npc.Model.Scale.Z;
+                this.phsxEngine.GetEntityTransformations(npc.ID, ref this.pos, ref this.rot, ref this.scale);
+                npc.Model.Position = this.pos;
+                npc.Model.Rotation = this.rot;
+                npc.Model.Scale = this.scale;
+                node.Position = npc.Model.Position;
+                node.Rotation = Quaternion.CreateFromYawPitchRoll(npc.Model.Rotation.Y, npc.Model.Rotation.X, npc.Model.Rotation.Z);
+                node.Scale = npc.Model.Scale;
 
                 // The player's own rockets never collide with the player. The boss is also
                 // excluded, so touching it costs no health and does not destroy it.
-                if (gtr.Name != "friendProj")
+                if (npc.Name != "friendProj")
                 {
-                    if(gtr.Model.Name != "boss" && this.phsxEngine.IsColliding(player.ID, gtr.ID, gameTime))
+                    if(npc.Model.Name != "boss" && this.phsxEngine.IsColliding(player.ID, npc.ID, gameTime))
                     {
                         // A ramming enemy is removed from all three registries at once: the entity
                         // manager, the graphics engine and physics. The loop goes on over the
                         // local list, not the manager's dictionary.
-                        this.enManager.RemoveNPC(gtr.ID);
-                        GraphicsEngine.GetInstance().DeleteObject(gtr.ID);
-                        this.phsxEngine.RemoveEntity(gtr.ID);
-                        Player player2;
+                        this.enManager.RemoveNPC(npc.ID);
+                        GraphicsEngine.GetInstance().DeleteObject(npc.ID);
+                        this.phsxEngine.RemoveEntity(npc.ID);
                         // Each ram costs 1 health, floored at 0. Example: at health 0 a second hit
                         // gives -1, which is reset to 0 before the HUD event is raised.
-                        if (((player2 = this.player).Health -= 1) < 0)
+                        if ((this.player.Health -= 1) < 0)
                         {
                             this.player.Health = 0;
                         }
@@ -1084,8 +1083,8 @@ namespace SteelLife.Screens
             // visible entity and stops at its first hit.
             foreach (Character curCharac in entities)
             {
-                gtr = (NPC)curCharac;
-                if (gtr.Name == "friendProj")
+                npc = (NPC)curCharac;
+                if (npc.Name == "friendProj")
                 {
                     foreach (NPC curCharac2 in entities)
                     {
@@ -1097,31 +1096,31 @@ namespace SteelLife.Screens
                             // skipped with continue.
                             if (curCharac2.Name == "proj")
                             {
-                                if (this.phsxEngine.IsColliding(gtr.ID, curCharac2.ID, gameTime))
+                                if (this.phsxEngine.IsColliding(npc.ID, curCharac2.ID, gameTime))
                                 {
                                     this.enManager.RemoveNPC(curCharac2.ID);
                                     GraphicsEngine.GetInstance().DeleteObject(curCharac2.ID);
                                     this.phsxEngine.RemoveEntity(curCharac2.ID);
-                                    this.enManager.RemoveNPC(gtr.ID);
-                                    GraphicsEngine.GetInstance().DeleteObject(gtr.ID);
-                                    this.phsxEngine.RemoveEntity(gtr.ID);
+                                    this.enManager.RemoveNPC(npc.ID);
+                                    GraphicsEngine.GetInstance().DeleteObject(npc.ID);
+                                    this.phsxEngine.RemoveEntity(npc.ID);
                                     this.projectiles.Add(new Projectile(this.explosionParticles, this.explosionSmokeParticles, this.projectileTrailParticles, curCharac2.Model.Position));
-                                    this.projectiles.Add(new Projectile(this.explosionParticles, this.explosionSmokeParticles, this.projectileTrailParticles, gtr.Model.Position));
+                                    this.projectiles.Add(new Projectile(this.explosionParticles, this.explosionSmokeParticles, this.projectileTrailParticles, npc.Model.Position));
                                     break;
                                 }
                                 continue;
                             }
                             else
                             {
-                                if (this.phsxEngine.IsColliding(gtr.ID, curCharac2.ID, gameTime))
+                                if (this.phsxEngine.IsColliding(npc.ID, curCharac2.ID, gameTime))
                                 {
                                     // Any other target loses 10 life per rocket, and the rocket is
                                     // consumed. Example: a target with 30 life needs three hits.
                                     curCharac2.Life -= 10;
-                                    this.enManager.RemoveNPC(gtr.ID);
-                                    GraphicsEngine.GetInstance().DeleteObject(gtr.ID);
-                                    this.phsxEngine.RemoveEntity(gtr.ID);
-                                    this.projectiles.Add(new Projectile(this.explosionParticles, this.explosionSmokeParticles, this.projectileTrailParticles, gtr.Model.Position));
+                                    this.enManager.RemoveNPC(npc.ID);
+                                    GraphicsEngine.GetInstance().DeleteObject(npc.ID);
+                                    this.phsxEngine.RemoveEntity(npc.ID);
+                                    this.projectiles.Add(new Projectile(this.explosionParticles, this.explosionSmokeParticles, this.projectileTrailParticles, npc.Model.Position));
                                     // At 0 or below the target is deleted everywhere. A boss death
                                     // starts the banner animation.
                                     if (curCharac2.Life <= 0)
@@ -1137,9 +1136,9 @@ namespace SteelLife.Screens
                                             // with size 1280x720 and is registered only on the
                                             // first boss kill. Later kills reuse the same
                                             // stageClear instance.
-                                            if(level)
+                                            if(isFirstLevel)
                                             {
-                                                this.level = false;
+                                                this.isFirstLevel = false;
                                                 this.stageClear = new OverlayContainer(new Vector2(-1280, 0) , 1280, 720, this.stageClearText);
                                                 GraphicsEngine.GetInstance().AddInterface("levelClear", stageClear);
                                             }
@@ -1218,7 +1217,7 @@ namespace SteelLife.Screens
             // The rocket's physics body is built from the player's model, not from the rocket
             // model. Rocket collisions therefore use the ship's shape scaled to 0.1.
             phsxEngine.AddEntity(nonPlayer.ID, GraphicsEngine.GetInstance().getObject(player.ID).getModel(), nonPlayer.Model.Position, nonPlayer.Model.Rotation, nonPlayer.Model.Scale, 10f);
-            phsxEngine.SetElasticity(nonPlayer.ID, (float)0);
+            phsxEngine.SetElasticity(nonPlayer.ID, 0f);
             phsxEngine.SetGravity(nonPlayer.ID, false);
         }
 
@@ -1260,8 +1259,7 @@ namespace SteelLife.Screens
         private void Quit(Object sender, PlayerIndexEventArgs e)
         {
             this.Terminate();
-            GraphicsEngine gEngine = GraphicsEngine.GetInstance();
-            foreach (OverlayContainer oc in gEngine.Manager.Interfaces.Values)
+            foreach (OverlayContainer oc in GraphicsEngine.GetInstance().Manager.Interfaces.Values)
             {
                 oc.IsVisible = false;
             }
