@@ -525,9 +525,8 @@ namespace SteelEngine.Physics
 
                 this.X_DIM_IND = xDimInd;
                 this.Y_DIM_IND = yDimInd;
-                // Bitwise complement of the OR of the two indexes. It is stored but never read in
-                // the shown code.
-                this.Z_DIM_IND = (uint)~(xDimInd | yDimInd);
+                // Bitwise complement of the OR of the two indexes. It is stored but never read.
+                this.Z_DIM_IND = ~(xDimInd | yDimInd);
 
                 children = null;
                 this.entities = new List<PhysicEntity>();
