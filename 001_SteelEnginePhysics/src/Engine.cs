@@ -208,8 +208,7 @@ namespace SteelEngine.Physics
 
                 foreach(Force force in forces)
                 {
-                    f = force;
-                    totalVelocity += f.f;
+                    totalVelocity += force.f;
                 }
 
                 // The whole elapsed time is used, so a frame of 16 ms moves pos by
@@ -1044,12 +1043,10 @@ namespace SteelEngine.Physics
             scale.Add(ent1.Scale);
 
             forces.Add(new List<Force>());
-            Force f;
 
             foreach(Force force in ent1.Forces)
             {
-                f = force;
-                forces[0].Add(new Force(f.f, f.ObjId, f.attenuation));
+                forces[0].Add(new Force(force.f, force.ObjId, force.attenuation));
             }
 
             pos.Add(ent2.Pos);
@@ -1060,8 +1057,7 @@ namespace SteelEngine.Physics
 
             foreach(Force force in ent2.Forces)
             {
-                f = force;
-                forces[1].Add(new Force(f.f, f.ObjId, f.attenuation));
+                forces[1].Add(new Force(force.f, force.ObjId, force.attenuation));
             }
         }
 
