@@ -911,8 +911,7 @@ namespace SteelEngine.Physics
         /// </summary>
         protected Vector3 ApplyGravity(float weight)
         {
-            Vector3 gravityForce = weight * new Vector3(0, -g, 0);
-            return gravityForce;
+            return weight * new Vector3(0, -g, 0);
         }
 
         /// <summary>
@@ -923,16 +922,12 @@ namespace SteelEngine.Physics
         protected Vector3 ApplyBuoyancy(BoundingBox immergedVol)
         {
             float immergedVolArea = (immergedVol.Max.X - immergedVol.Min.X) * (immergedVol.Max.Y - immergedVol.Min.Y) * (immergedVol.Max.Z - immergedVol.Min.Z); // cm3 
-            Vector3 buoyancyForce = new Vector3(0, (immergedVolArea / 1000000) * fluidDensity * g, 0);
-
-            return buoyancyForce;
+            return new Vector3(0, (immergedVolArea / 1000000) * fluidDensity * g, 0);
         }
 
         public Vector3 ApplyLaws(float weight, BoundingBox immergedVol)
         {
-            Vector3 b =  ApplyBuoyancy(immergedVol);
-
-            return b + ApplyGravity(weight);
+            return ApplyBuoyancy(immergedVol) + ApplyGravity(weight);
         }
 
         public float Gravity
