@@ -1524,24 +1524,24 @@ namespace SteelEngine.Physics
             model.CopyAbsoluteBoneTransformsTo(bonesTransforms);
             foreach(ModelMesh mesh in model.Meshes)
             {
-                BoundingBox tmp = GetMeshBoundingBox(mesh);
+                BoundingBox meshBox = GetMeshBoundingBox(mesh);
 
 
-                tmp = BoundingBox.CreateFromPoints(new OBB(tmp).Corners.Select(c => Vector3.Transform(c, bonesTransforms[mesh.ParentBone.Index])));
+                meshBox = BoundingBox.CreateFromPoints(new OBB(meshBox).Corners.Select(c => Vector3.Transform(c, bonesTransforms[mesh.ParentBone.Index])));
 
-                if(tmp.Min.X < minPoint.X)
-                    minPoint.X = tmp.Min.X;
-                if(tmp.Min.Y < minPoint.Y)
-                    minPoint.Y = tmp.Min.Y;
-                if(tmp.Min.Z < minPoint.Z)
-                    minPoint.Z = tmp.Min.Z;
+                if(meshBox.Min.X < minPoint.X)
+                    minPoint.X = meshBox.Min.X;
+                if(meshBox.Min.Y < minPoint.Y)
+                    minPoint.Y = meshBox.Min.Y;
+                if(meshBox.Min.Z < minPoint.Z)
+                    minPoint.Z = meshBox.Min.Z;
 
-                if(tmp.Max.X > maxPoint.X)
-                    maxPoint.X = tmp.Max.X;
-                if(tmp.Max.Y > maxPoint.Y)
-                    maxPoint.Y = tmp.Max.Y;
-                if(tmp.Max.Z > maxPoint.Z)
-                    maxPoint.Z = tmp.Max.Z;
+                if(meshBox.Max.X > maxPoint.X)
+                    maxPoint.X = meshBox.Max.X;
+                if(meshBox.Max.Y > maxPoint.Y)
+                    maxPoint.Y = meshBox.Max.Y;
+                if(meshBox.Max.Z > maxPoint.Z)
+                    maxPoint.Z = meshBox.Max.Z;
             }
 
             return new BoundingBox(minPoint, maxPoint);
@@ -1553,21 +1553,21 @@ namespace SteelEngine.Physics
 
             foreach(ModelMeshPart meshPart in mesh.MeshParts)
             {
-                BoundingBox tmp = GetMeshPartBoundingBox(meshPart, mesh);
+                BoundingBox partBox = GetMeshPartBoundingBox(meshPart, mesh);
 
-                if(tmp.Min.X < minPoint.X)
-                    minPoint.X = tmp.Min.X;
-                if(tmp.Min.Y < minPoint.Y)
-                    minPoint.Y = tmp.Min.Y;
-                if(tmp.Min.Z < minPoint.Z)
-                    minPoint.Z = tmp.Min.Z;
+                if(partBox.Min.X < minPoint.X)
+                    minPoint.X = partBox.Min.X;
+                if(partBox.Min.Y < minPoint.Y)
+                    minPoint.Y = partBox.Min.Y;
+                if(partBox.Min.Z < minPoint.Z)
+                    minPoint.Z = partBox.Min.Z;
 
-                if(tmp.Max.X > maxPoint.X)
-                    maxPoint.X = tmp.Max.X;
-                if(tmp.Max.Y > maxPoint.Y)
-                    maxPoint.Y = tmp.Max.Y;
-                if(tmp.Max.Z > maxPoint.Z)
-                    maxPoint.Z = tmp.Max.Z;
+                if(partBox.Max.X > maxPoint.X)
+                    maxPoint.X = partBox.Max.X;
+                if(partBox.Max.Y > maxPoint.Y)
+                    maxPoint.Y = partBox.Max.Y;
+                if(partBox.Max.Z > maxPoint.Z)
+                    maxPoint.Z = partBox.Max.Z;
             }
 
             return new BoundingBox(minPoint, maxPoint);
