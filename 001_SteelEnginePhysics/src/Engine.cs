@@ -1649,25 +1649,25 @@ namespace SteelEngine.Physics
         {
             Vector3 pos = Vector3.Zero;
 
-            string[] tmp = { trajX, trajY, trajZ };
+            string[] trajs = { trajX, trajY, trajZ };
             GeneralEquation[] eq = new GeneralEquation[3];
 
             // safeTraj set to true skips CleanEquation, so the raw string is used both as the
             // cache key and as the parsed input.
             if(safeTraj == false)
             {
-                tmp[0] = Equation.CleanEquation(trajX);
-                tmp[1] = Equation.CleanEquation(trajY);
-                tmp[2] = Equation.CleanEquation(trajZ);
+                trajs[0] = Equation.CleanEquation(trajX);
+                trajs[1] = Equation.CleanEquation(trajY);
+                trajs[2] = Equation.CleanEquation(trajZ);
             }
 
             //init & compute posX,posY,posZ base on trajectory on x,y,z
 
             for(int i = 0; i < 3; i++)
             {
-                if(!eqs_.Keys.Contains(tmp[i]))
-                    eqs_.Add(tmp[i], new GeneralEquation(tmp[i]));
-                eq[i] = eqs_[tmp[i]];
+                if(!eqs_.Keys.Contains(trajs[i]))
+                    eqs_.Add(trajs[i], new GeneralEquation(trajs[i]));
+                eq[i] = eqs_[trajs[i]];
             }
 
             pos.X = eq[0].ComputePos(t);
