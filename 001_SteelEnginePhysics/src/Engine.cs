@@ -1327,22 +1327,22 @@ namespace SteelEngine.Physics
         /// </summary>
         public float? GetWidth(uint id)
         {
-            BoundingBox? v = GetAABB(id);
+            BoundingBox? aabb = GetAABB(id);
 
-            if(v == null)
+            if(aabb == null)
                 return null;
 
-            return Collision.Vector3ToVector2(v.Value.Max - v.Value.Min, xDimInd, yDimInd).X;
+            return Collision.Vector3ToVector2(aabb.Value.Max - aabb.Value.Min, xDimInd, yDimInd).X;
         }
 
         public float? GetHeight(uint id)
         {
-            BoundingBox? v = GetAABB(id);
+            BoundingBox? aabb = GetAABB(id);
 
-            if(v == null)
+            if(aabb == null)
                 return null;
 
-            return Collision.Vector3ToVector2(v.Value.Max - v.Value.Min, xDimInd, yDimInd).Y;
+            return Collision.Vector3ToVector2(aabb.Value.Max - aabb.Value.Min, xDimInd, yDimInd).Y;
         }
 
         public Vector3 GetTotalForce(uint id)
