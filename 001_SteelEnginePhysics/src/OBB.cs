@@ -198,7 +198,7 @@ namespace SteelEngine.Physics
         /// </summary>
         protected Vector3[] BuildFaceNormals(Vector3[] transformedCorners)
         {
-            System.Diagnostics.Debug.Assert(transformedCorners.Length == 8);
+            System.Diagnostics.Debug.Assert(transformedCorners.Length == NB_CORNERS);
 
             return new Vector3[] {
                 Vector3.Cross(transformedCorners[1] - transformedCorners[3], transformedCorners[7] - transformedCorners[3]),
