@@ -130,13 +130,13 @@ namespace SteelEngine.Physics.Debug
         private VertexPositionColor[] Build3DGrid(float gridWidth, float gridDepth,
                                                                                float gridCellSide)
         {
-            float hWidth = (float)gridWidth / 2.0f;
-            float hLength = (float)gridDepth / 2.0f;
+            float hWidth = gridWidth / 2.0f;
+            float hLength = gridDepth / 2.0f;
 
             // This is the number of cell boundaries per half side, rounded up, plus one. For
             // example, width 10 and cell 2 give hWidth 5, so ceil(2.5) + 1 = 4.
-            uint width = (uint)Math.Ceiling(hWidth / (float)gridCellSide) + 1;
-            uint depth = (uint)Math.Ceiling(hLength / (float)gridCellSide) + 1;
+            uint width = (uint)Math.Ceiling(hWidth / gridCellSide) + 1;
+            uint depth = (uint)Math.Ceiling(hLength / gridCellSide) + 1;
 
             // The array length is derived from the width and depth line counts. Every line written
             // below takes two slots.
