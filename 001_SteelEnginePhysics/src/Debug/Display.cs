@@ -367,7 +367,6 @@ namespace SteelEngine.Physics.Debug
             int[] facesInd;
             int[] edgesInd;
             GraphicsDevice gfxDevice = SteelEngine.Graphics.RenderSystem.GDeviceManager.GraphicsDevice;
-            gfxDevice = SteelEngine.Graphics.RenderSystem.GDeviceManager.GraphicsDevice;
             // The cull and fill modes are saved here and restored at the end.
             CullMode cullMode = gfxDevice.RenderState.CullMode;
             FillMode fillMode = gfxDevice.RenderState.FillMode;
