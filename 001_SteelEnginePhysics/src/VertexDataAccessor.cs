@@ -47,25 +47,25 @@ namespace SteelEngine.Physics
 
             // The stream value of -1 marks that nothing was found, and the other fields are
             // placeholders. If the usage appears more than once, the last matching element wins.
-            VertexElement tmpVe = new VertexElement(-1, 0, VertexElementFormat.Unused, VertexElementMethod.Default,
+            VertexElement foundVe = new VertexElement(-1, 0, VertexElementFormat.Unused, VertexElementMethod.Default,
                     VertexElementUsage.Binormal, 0);
             foreach (VertexElement ve in attributes)
                 if (ve.VertexElementUsage == usage)
-                    tmpVe = ve;
-            if (tmpVe.Stream == -1) throw new Exception("The requested data with the given VertexElementUsage is not present in the VertexBuffer");
+                    foundVe = ve;
+            if (foundVe.Stream == -1) throw new Exception("The requested data with the given VertexElementUsage is not present in the VertexBuffer");
 
-            int offset = tmpVe.Offset;
+            int offset = foundVe.Offset;
             int elemOffset = 0; // start index in the destination array
-            int stride = vd_.GetVertexStrideSize(tmpVe.Stream);
+            int stride = vd_.GetVertexStrideSize(foundVe.Stream);
             // The vertex count is derived from the buffer size. For example, 960 bytes with a
             // 32-byte stride gives 30 vertices.
-            int numVertices = vb_[tmpVe.Stream].SizeInBytes / stride;
+            int numVertices = vb_[foundVe.Stream].SizeInBytes / stride;
             
             T[] tab = new T[numVertices];
 
             // T must match the element format in size, such as Vector3 for a Position element,
             // because the read uses the element's offset and steps by the vertex stride.
-            vb_[tmpVe.Stream].GetData<T>(offset, tab, elemOffset, numVertices, stride);
+            vb_[foundVe.Stream].GetData<T>(offset, tab, elemOffset, numVertices, stride);
 
 
            return tab;
