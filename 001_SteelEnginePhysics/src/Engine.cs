@@ -208,8 +208,7 @@ namespace SteelEngine.Physics
 
                 foreach(Force force in forces)
                 {
-                    f = force;
-                    totalVelocity += f.f;
+                    totalVelocity += force.f;
                 }
 
                 // The whole elapsed time is used, so a frame of 16 ms moves pos by
@@ -525,9 +524,8 @@ namespace SteelEngine.Physics
 
                 this.X_DIM_IND = xDimInd;
                 this.Y_DIM_IND = yDimInd;
-                // Bitwise complement of the OR of the two indexes. It is stored but never read in
-                // the shown code.
-                this.Z_DIM_IND = (uint)~(xDimInd | yDimInd);
+                // Bitwise complement of the OR of the two indexes. It is stored but never read.
+                this.Z_DIM_IND = ~(xDimInd | yDimInd);
 
                 children = null;
                 this.entities = new List<PhysicEntity>();
@@ -913,8 +911,7 @@ namespace SteelEngine.Physics
         /// </summary>
         protected Vector3 ApplyGravity(float weight)
         {
-            Vector3 gravityForce = weight * new Vector3(0, -g, 0);
-            return gravityForce;
+            return weight * new Vector3(0, -g, 0);
         }
 
         /// <summary>
@@ -925,16 +922,12 @@ namespace SteelEngine.Physics
         protected Vector3 ApplyBuoyancy(BoundingBox immergedVol)
         {
             float immergedVolArea = (immergedVol.Max.X - immergedVol.Min.X) * (immergedVol.Max.Y - immergedVol.Min.Y) * (immergedVol.Max.Z - immergedVol.Min.Z); // cm3 
-            Vector3 buoyancyForce = new Vector3(0, (immergedVolArea / 1000000) * fluidDensity * g, 0);
-
-            return buoyancyForce;
+            return new Vector3(0, (immergedVolArea / 1000000) * fluidDensity * g, 0);
         }
 
         public Vector3 ApplyLaws(float weight, BoundingBox immergedVol)
         {
-            Vector3 b =  ApplyBuoyancy(immergedVol);
-
-            return b + ApplyGravity(weight);
+            return ApplyBuoyancy(immergedVol) + ApplyGravity(weight);
         }
 
         public float Gravity
@@ -1045,12 +1038,10 @@ namespace SteelEngine.Physics
             scale.Add(ent1.Scale);
 
             forces.Add(new List<Force>());
-            Force f;
 
             foreach(Force force in ent1.Forces)
             {
-                f = force;
-                forces[0].Add(new Force(f.f, f.ObjId, f.attenuation));
+                forces[0].Add(new Force(force.f, force.ObjId, force.attenuation));
             }
 
             pos.Add(ent2.Pos);
@@ -1061,8 +1052,7 @@ namespace SteelEngine.Physics
 
             foreach(Force force in ent2.Forces)
             {
-                f = force;
-                forces[1].Add(new Force(f.f, f.ObjId, f.attenuation));
+                forces[1].Add(new Force(force.f, force.ObjId, force.attenuation));
             }
         }
 
@@ -1337,22 +1327,22 @@ namespace SteelEngine.Physics
         /// </summary>
         public float? GetWidth(uint id)
         {
-            BoundingBox? v = GetAABB(id);
+            BoundingBox? aabb = GetAABB(id);
 
-            if(v == null)
+            if(aabb == null)
                 return null;
 
-            return Collision.Vector3ToVector2(v.Value.Max - v.Value.Min, xDimInd, yDimInd).X;
+            return Collision.Vector3ToVector2(aabb.Value.Max - aabb.Value.Min, xDimInd, yDimInd).X;
         }
 
         public float? GetHeight(uint id)
         {
-            BoundingBox? v = GetAABB(id);
+            BoundingBox? aabb = GetAABB(id);
 
-            if(v == null)
+            if(aabb == null)
                 return null;
 
-            return Collision.Vector3ToVector2(v.Value.Max - v.Value.Min, xDimInd, yDimInd).Y;
+            return Collision.Vector3ToVector2(aabb.Value.Max - aabb.Value.Min, xDimInd, yDimInd).Y;
         }
 
         public Vector3 GetTotalForce(uint id)
@@ -1534,24 +1524,24 @@ namespace SteelEngine.Physics
             model.CopyAbsoluteBoneTransformsTo(bonesTransforms);
             foreach(ModelMesh mesh in model.Meshes)
             {
-                BoundingBox tmp = GetMeshBoundingBox(mesh);
+                BoundingBox meshBox = GetMeshBoundingBox(mesh);
 
 
-                tmp = BoundingBox.CreateFromPoints(new OBB(tmp).Corners.Select(c => Vector3.Transform(c, bonesTransforms[mesh.ParentBone.Index])));
+                meshBox = BoundingBox.CreateFromPoints(new OBB(meshBox).Corners.Select(c => Vector3.Transform(c, bonesTransforms[mesh.ParentBone.Index])));
 
-                if(tmp.Min.X < minPoint.X)
-                    minPoint.X = tmp.Min.X;
-                if(tmp.Min.Y < minPoint.Y)
-                    minPoint.Y = tmp.Min.Y;
-                if(tmp.Min.Z < minPoint.Z)
-                    minPoint.Z = tmp.Min.Z;
+                if(meshBox.Min.X < minPoint.X)
+                    minPoint.X = meshBox.Min.X;
+                if(meshBox.Min.Y < minPoint.Y)
+                    minPoint.Y = meshBox.Min.Y;
+                if(meshBox.Min.Z < minPoint.Z)
+                    minPoint.Z = meshBox.Min.Z;
 
-                if(tmp.Max.X > maxPoint.X)
-                    maxPoint.X = tmp.Max.X;
-                if(tmp.Max.Y > maxPoint.Y)
-                    maxPoint.Y = tmp.Max.Y;
-                if(tmp.Max.Z > maxPoint.Z)
-                    maxPoint.Z = tmp.Max.Z;
+                if(meshBox.Max.X > maxPoint.X)
+                    maxPoint.X = meshBox.Max.X;
+                if(meshBox.Max.Y > maxPoint.Y)
+                    maxPoint.Y = meshBox.Max.Y;
+                if(meshBox.Max.Z > maxPoint.Z)
+                    maxPoint.Z = meshBox.Max.Z;
             }
 
             return new BoundingBox(minPoint, maxPoint);
@@ -1563,21 +1553,21 @@ namespace SteelEngine.Physics
 
             foreach(ModelMeshPart meshPart in mesh.MeshParts)
             {
-                BoundingBox tmp = GetMeshPartBoundingBox(meshPart, mesh);
+                BoundingBox partBox = GetMeshPartBoundingBox(meshPart, mesh);
 
-                if(tmp.Min.X < minPoint.X)
-                    minPoint.X = tmp.Min.X;
-                if(tmp.Min.Y < minPoint.Y)
-                    minPoint.Y = tmp.Min.Y;
-                if(tmp.Min.Z < minPoint.Z)
-                    minPoint.Z = tmp.Min.Z;
+                if(partBox.Min.X < minPoint.X)
+                    minPoint.X = partBox.Min.X;
+                if(partBox.Min.Y < minPoint.Y)
+                    minPoint.Y = partBox.Min.Y;
+                if(partBox.Min.Z < minPoint.Z)
+                    minPoint.Z = partBox.Min.Z;
 
-                if(tmp.Max.X > maxPoint.X)
-                    maxPoint.X = tmp.Max.X;
-                if(tmp.Max.Y > maxPoint.Y)
-                    maxPoint.Y = tmp.Max.Y;
-                if(tmp.Max.Z > maxPoint.Z)
-                    maxPoint.Z = tmp.Max.Z;
+                if(partBox.Max.X > maxPoint.X)
+                    maxPoint.X = partBox.Max.X;
+                if(partBox.Max.Y > maxPoint.Y)
+                    maxPoint.Y = partBox.Max.Y;
+                if(partBox.Max.Z > maxPoint.Z)
+                    maxPoint.Z = partBox.Max.Z;
             }
 
             return new BoundingBox(minPoint, maxPoint);
@@ -1659,25 +1649,25 @@ namespace SteelEngine.Physics
         {
             Vector3 pos = Vector3.Zero;
 
-            string[] tmp = { trajX, trajY, trajZ };
+            string[] trajs = { trajX, trajY, trajZ };
             GeneralEquation[] eq = new GeneralEquation[3];
 
             // safeTraj set to true skips CleanEquation, so the raw string is used both as the
             // cache key and as the parsed input.
             if(safeTraj == false)
             {
-                tmp[0] = Equation.CleanEquation(trajX);
-                tmp[1] = Equation.CleanEquation(trajY);
-                tmp[2] = Equation.CleanEquation(trajZ);
+                trajs[0] = Equation.CleanEquation(trajX);
+                trajs[1] = Equation.CleanEquation(trajY);
+                trajs[2] = Equation.CleanEquation(trajZ);
             }
 
             //init & compute posX,posY,posZ base on trajectory on x,y,z
 
             for(int i = 0; i < 3; i++)
             {
-                if(!eqs_.Keys.Contains(tmp[i]))
-                    eqs_.Add(tmp[i], new GeneralEquation(tmp[i]));
-                eq[i] = eqs_[tmp[i]];
+                if(!eqs_.Keys.Contains(trajs[i]))
+                    eqs_.Add(trajs[i], new GeneralEquation(trajs[i]));
+                eq[i] = eqs_[trajs[i]];
             }
 
             pos.X = eq[0].ComputePos(t);
