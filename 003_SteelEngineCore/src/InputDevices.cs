@@ -366,7 +366,7 @@ namespace SteelEngine.Core
 
         public Keys GetKey(PlayerIndex playerIndex, Action action)
         {
-            return (keybMapping_[(int)playerIndex] != null && keybMapping_[(int)playerIndex].ContainsKey(action)) ? keybMapping_[(int)playerIndex][action] : (Keys)0;
+            return (keybMapping_[(int)playerIndex] != null && keybMapping_[(int)playerIndex].ContainsKey(action)) ? keybMapping_[(int)playerIndex][action] : Keys.None;
         }
 
         public MouseButton GetMouseButton(PlayerIndex playerIndex, Action action)
@@ -496,7 +496,7 @@ namespace SteelEngine.Core
             KeyboardState state = Keyboard.GetState();
             Keys key = GetKey(playerIndex, action);
 
-            if (key == (Keys)0)
+            if (key == Keys.None)
                 return false;
 
             return state.IsKeyDown(key);
