@@ -661,19 +661,19 @@ namespace SteelEngine.Core
             }
         }
 
-        public bool SetKey(Keys k, Action a, PlayerIndex pInd)
+        public bool SetKey(Keys newKey, Action action, PlayerIndex playerIndex)
         {
             // The index must be 0 to 3, and the slot must not be null or TryGetValue throws; only
             // actions already bound can be rebound, and false means no change.
-            Debug.Assert((int)pInd >= 0 && (int)pInd < keybMapping_.Length);
+            Debug.Assert((int)playerIndex >= 0 && (int)playerIndex < keybMapping_.Length);
 
             Keys key;
-            int p = (int)pInd;
+            int p = (int)playerIndex;
 
-            if (keybMapping_[p].TryGetValue(a, out key))
+            if (keybMapping_[p].TryGetValue(action, out key))
             {
-                keybMapping_[p][a] = k;
-                if (!keybPushed_[p].ContainsKey(k)) keybPushed_[p].Add(k, false);
+                keybMapping_[p][action] = newKey;
+                if (!keybPushed_[p].ContainsKey(newKey)) keybPushed_[p].Add(newKey, false);
                 return true;
             }
             else
@@ -684,17 +684,17 @@ namespace SteelEngine.Core
         /// Same rule as SetKey: an action with no existing pad binding is not added and false is
         /// returned.
         /// </summary>
-        public bool SetButton(Buttons b, Action a, PlayerIndex pInd)
+        public bool SetButton(Buttons newButton, Action action, PlayerIndex playerIndex)
         {
-            Debug.Assert((int)pInd >= 0 && (int)pInd < padsMapping_.Length);
+            Debug.Assert((int)playerIndex >= 0 && (int)playerIndex < padsMapping_.Length);
 
             Buttons button;
-            int p = (int)pInd;
+            int p = (int)playerIndex;
 
-            if (padsMapping_[p].TryGetValue(a, out button))
+            if (padsMapping_[p].TryGetValue(action, out button))
             {
-                padsMapping_[p][a] = b;
-                if (!padsPushed_[p].ContainsKey(b)) padsPushed_[p].Add(b, false);
+                padsMapping_[p][action] = newButton;
+                if (!padsPushed_[p].ContainsKey(newButton)) padsPushed_[p].Add(newButton, false);
                 return true;
             }
             else
