@@ -171,8 +171,8 @@ namespace SteelEngine.Core
                 keybPushed_[i] = new Dictionary<Keys, bool>();
                 foreach (var key in keybMapping_[i].Values)
                 {
-                    bool a;
-                    if (!keybPushed_[i].TryGetValue(key, out a))
+                    bool pushed;
+                    if (!keybPushed_[i].TryGetValue(key, out pushed))
                         keybPushed_[i].Add(key, false);
                 }
             }
@@ -188,8 +188,8 @@ namespace SteelEngine.Core
                 padsPushed_[i] = new Dictionary<Buttons, bool>();
                 foreach (var key in padsMapping_[i].Values)
                 {
-                    bool a;
-                    if (!padsPushed_[i].TryGetValue(key, out a))
+                    bool pushed;
+                    if (!padsPushed_[i].TryGetValue(key, out pushed))
                         padsPushed_[i].Add(key, false);
                 }
             }
