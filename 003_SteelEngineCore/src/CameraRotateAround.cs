@@ -89,13 +89,13 @@ namespace SteelEngine.Core
         }
         private void UpdateViewMatrix()
         {
-            Vector3 cameraRotation = this.Target - this.Position;
+            Vector3 viewDirection = this.Target - this.Position;
             
             // Right comes from the view direction and world up, then up from right and the view
             // direction, so up stays perpendicular to the view. Looking straight along world up
             // makes right zero and normalizing it yields NaN.
-            this.right = Vector3.Cross(cameraRotation, Vector3.Up);
-            this.up = Vector3.Cross(right, cameraRotation);
+            this.right = Vector3.Cross(viewDirection, Vector3.Up);
+            this.up = Vector3.Cross(right, viewDirection);
 
             this.right.Normalize();
             this.up.Normalize();
