@@ -106,7 +106,6 @@ namespace SteelEngine.Core
         public override void Update()
         {
             Vector3 screenRotation = Vector3.Zero;
-            Quaternion rotation = Quaternion.Identity;
             float axisValue = 0;
 
 			// Left is checked before right and up before down, so when both keys of a pair are
