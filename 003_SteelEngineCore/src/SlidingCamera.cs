@@ -102,12 +102,12 @@ namespace SteelEngine.Core
         /// <summary>
         /// Updates camera
         /// </summary>
-        /// <param name="t"></param>
-        public void Update(GameTime t)
+        /// <param name="gameTime"></param>
+        public void Update(GameTime gameTime)
         {
             // Moves the target along X by Speed units per second of elapsed game time, so a frame
             // of 1.25 s adds 1.25 * Speed.
-            Target = new Vector3(Target.X + Speed * (float)t.ElapsedGameTime.TotalMilliseconds / 1000.0f, Target.Y, Target.Z);
+            Target = new Vector3(Target.X + Speed * (float)gameTime.ElapsedGameTime.TotalMilliseconds / 1000.0f, Target.Y, Target.Z);
             UpdatePosition();
 
             // Projection is rebuilt every frame, so changes to field of view, aspect ratio or
