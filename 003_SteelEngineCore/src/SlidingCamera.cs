@@ -155,11 +155,11 @@ namespace SteelEngine.Core
         /// <summary>
         /// Set camera position so target were right in front of you
         /// </summary>
-        /// <param name="p"></param>
-        public void SetPosition(float p)
+        /// <param name="z"></param>
+        public void SetPosition(float z)
         {
             // Writes the backing field so only Z changes while the target's X and Y are kept.
-            target.Z = p;
+            target.Z = z;
             UpdatePosition();
         }
     }
