@@ -89,7 +89,6 @@ namespace SteelEngine.Core
 
         public static void Create(ELogType loggerType, EUserType userType, ETaskType taskType)
         {
-            IntPtr windowIntPtr;
             int processId;
             Process process;
 
@@ -111,8 +110,7 @@ namespace SteelEngine.Core
                 case ELogType.Console:
                     // If the foreground window belongs to cmd, the process attaches to that
                     // console; otherwise it opens a new one.
-                    windowIntPtr = GetForegroundWindow();
-                    GetWindowThreadProcessId(windowIntPtr, out processId);
+                    GetWindowThreadProcessId(GetForegroundWindow(), out processId);
                     process = Process.GetProcessById(processId);
                     if(process.ProcessName == "cmd")
                         AttachConsole(process.Id);
