@@ -171,8 +171,8 @@ namespace SteelEngine.Core
                 keybPushed_[i] = new Dictionary<Keys, bool>();
                 foreach (var key in keybMapping_[i].Values)
                 {
-                    bool a;
-                    if (!keybPushed_[i].TryGetValue(key, out a))
+                    bool pushed;
+                    if (!keybPushed_[i].TryGetValue(key, out pushed))
                         keybPushed_[i].Add(key, false);
                 }
             }
@@ -188,8 +188,8 @@ namespace SteelEngine.Core
                 padsPushed_[i] = new Dictionary<Buttons, bool>();
                 foreach (var key in padsMapping_[i].Values)
                 {
-                    bool a;
-                    if (!padsPushed_[i].TryGetValue(key, out a))
+                    bool pushed;
+                    if (!padsPushed_[i].TryGetValue(key, out pushed))
                         padsPushed_[i].Add(key, false);
                 }
             }
@@ -366,7 +366,7 @@ namespace SteelEngine.Core
 
         public Keys GetKey(PlayerIndex playerIndex, Action action)
         {
-            return (keybMapping_[(int)playerIndex] != null && keybMapping_[(int)playerIndex].ContainsKey(action)) ? keybMapping_[(int)playerIndex][action] : (Keys)0;
+            return (keybMapping_[(int)playerIndex] != null && keybMapping_[(int)playerIndex].ContainsKey(action)) ? keybMapping_[(int)playerIndex][action] : Keys.None;
         }
 
         public MouseButton GetMouseButton(PlayerIndex playerIndex, Action action)
@@ -496,7 +496,7 @@ namespace SteelEngine.Core
             KeyboardState state = Keyboard.GetState();
             Keys key = GetKey(playerIndex, action);
 
-            if (key == (Keys)0)
+            if (key == Keys.None)
                 return false;
 
             return state.IsKeyDown(key);
@@ -661,19 +661,19 @@ namespace SteelEngine.Core
             }
         }
 
-        public bool SetKey(Keys k, Action a, PlayerIndex pInd)
+        public bool SetKey(Keys newKey, Action action, PlayerIndex playerIndex)
         {
             // The index must be 0 to 3, and the slot must not be null or TryGetValue throws; only
             // actions already bound can be rebound, and false means no change.
-            Debug.Assert((int)pInd >= 0 && (int)pInd < keybMapping_.Length);
+            Debug.Assert((int)playerIndex >= 0 && (int)playerIndex < keybMapping_.Length);
 
             Keys key;
-            int p = (int)pInd;
+            int p = (int)playerIndex;
 
-            if (keybMapping_[p].TryGetValue(a, out key))
+            if (keybMapping_[p].TryGetValue(action, out key))
             {
-                keybMapping_[p][a] = k;
-                if (!keybPushed_[p].ContainsKey(k)) keybPushed_[p].Add(k, false);
+                keybMapping_[p][action] = newKey;
+                if (!keybPushed_[p].ContainsKey(newKey)) keybPushed_[p].Add(newKey, false);
                 return true;
             }
             else
@@ -684,17 +684,17 @@ namespace SteelEngine.Core
         /// Same rule as SetKey: an action with no existing pad binding is not added and false is
         /// returned.
         /// </summary>
-        public bool SetButton(Buttons b, Action a, PlayerIndex pInd)
+        public bool SetButton(Buttons newButton, Action action, PlayerIndex playerIndex)
         {
-            Debug.Assert((int)pInd >= 0 && (int)pInd < padsMapping_.Length);
+            Debug.Assert((int)playerIndex >= 0 && (int)playerIndex < padsMapping_.Length);
 
             Buttons button;
-            int p = (int)pInd;
+            int p = (int)playerIndex;
 
-            if (padsMapping_[p].TryGetValue(a, out button))
+            if (padsMapping_[p].TryGetValue(action, out button))
             {
-                padsMapping_[p][a] = b;
-                if (!padsPushed_[p].ContainsKey(b)) padsPushed_[p].Add(b, false);
+                padsMapping_[p][action] = newButton;
+                if (!padsPushed_[p].ContainsKey(newButton)) padsPushed_[p].Add(newButton, false);
                 return true;
             }
             else
