@@ -244,7 +244,7 @@ namespace SteelLife.AI
                 proj.Model.Position = ennemy.Model.Position;
                 proj.Model.Scale = new Vector3(0.1f, 0.1f, 0.1f);
                 enManager.AddNPC(proj);       
-                GraphicsEngine.GetInstance().AddEntity(proj.ID, "Models/rocketM", proj.Model.Position, new Vector3(1, 1, 1), 0.05f);
+                GraphicsEngine.GetInstance().AddEntity(proj.ID, "Models/rocketM", proj.Model.Position, Vector3.One, 0.05f);
                 // The physics body is built from the player's model, so the rockets collide with
                 // the player's shape, not the rocket model.
                 engine.AddEntity(proj.ID, GraphicsEngine.GetInstance().getObject(player.ID).getModel(), proj.Model.Position, proj.Model.Rotation, proj.Model.Scale, 10);
@@ -256,7 +256,7 @@ namespace SteelLife.AI
                 proj2.Model.Position = new Vector3(ennemy.Model.PositionX, ennemy.Model.PositionY + 40, ennemy.Model.PositionZ);
                 proj2.Model.Scale = new Vector3(0.1f, 0.1f, 0.1f);
                 enManager.AddNPC(proj2);
-                GraphicsEngine.GetInstance().AddEntity(proj2.ID, "Models/rocketM", proj2.Model.Position, new Vector3(1, 1, 1), 0.05f);
+                GraphicsEngine.GetInstance().AddEntity(proj2.ID, "Models/rocketM", proj2.Model.Position, Vector3.One, 0.05f);
                 engine.AddEntity(proj2.ID, GraphicsEngine.GetInstance().getObject(player.ID).getModel(), proj2.Model.Position, proj2.Model.Rotation, proj2.Model.Scale, 10);
                 engine.SetElasticity(proj2.ID, 0.0f);
                 engine.SetGravity(proj2.ID, false);
@@ -266,7 +266,7 @@ namespace SteelLife.AI
                 proj3.Model.Position = new Vector3(ennemy.Model.PositionX, ennemy.Model.PositionY - 40, ennemy.Model.PositionZ);
                 proj3.Model.Scale = new Vector3(0.1f, 0.1f, 0.1f);
                 enManager.AddNPC(proj3);
-                GraphicsEngine.GetInstance().AddEntity(proj3.ID, "Models/rocketM", proj3.Model.Position, new Vector3(1, 1, 1), 0.05f);
+                GraphicsEngine.GetInstance().AddEntity(proj3.ID, "Models/rocketM", proj3.Model.Position, Vector3.One, 0.05f);
                 engine.AddEntity(proj3.ID, GraphicsEngine.GetInstance().getObject(player.ID).getModel(), proj3.Model.Position, proj3.Model.Rotation, proj3.Model.Scale, 10);
                 engine.SetElasticity(proj3.ID, 0.0f);
                 engine.SetGravity(proj3.ID, false);
@@ -290,7 +290,7 @@ namespace SteelLife.AI
                 proj.Model.Position = ennemy.Model.Position;
                 proj.Model.Scale = new Vector3(0.1f, 0.1f, 0.1f);
                 enManager.AddNPC(proj);
-                GraphicsEngine.GetInstance().AddEntity(proj.ID, "Models/rocketM", proj.Model.Position, new Vector3(1, 1, 1), 0.05f);
+                GraphicsEngine.GetInstance().AddEntity(proj.ID, "Models/rocketM", proj.Model.Position, Vector3.One, 0.05f);
                 engine.AddEntity(proj.ID, GraphicsEngine.GetInstance().getObject(player.ID).getModel(), proj.Model.Position, proj.Model.Rotation, proj.Model.Scale, 10);
                 engine.SetElasticity(proj.ID, 0.0f);
                 engine.SetGravity(proj.ID, false);
@@ -321,7 +321,7 @@ namespace SteelLife.AI
                 proj.Model.Scale = new Vector3(0.1f, 0.1f, 0.1f);
                 enManager.AddNPC(proj);
 
-                GraphicsEngine.GetInstance().AddEntity(proj.ID, "Models/rocketM", proj.Model.Position, new Vector3(1, 1, 1), 0.05f);
+                GraphicsEngine.GetInstance().AddEntity(proj.ID, "Models/rocketM", proj.Model.Position, Vector3.One, 0.05f);
                 engine.AddEntity(proj.ID, GraphicsEngine.GetInstance().getObject(player.ID).getModel(), proj.Model.Position, proj.Model.Rotation, proj.Model.Scale, 10);
                 engine.SetElasticity(proj.ID, 0.0f);
                 engine.SetGravity(proj.ID, false);
@@ -355,7 +355,7 @@ namespace SteelLife.AI
                 enManager.AddNPC(proj);
 
 
-                GraphicsEngine.GetInstance().AddEntity(proj.ID, "Models/rocketM", proj.Model.Position, new Vector3(1, 1, 1), 0.05f);
+                GraphicsEngine.GetInstance().AddEntity(proj.ID, "Models/rocketM", proj.Model.Position, Vector3.One, 0.05f);
                 engine.AddEntity(proj.ID, GraphicsEngine.GetInstance().getObject(player.ID).getModel(), proj.Model.Position, proj.Model.Rotation, proj.Model.Scale, 10);
                 engine.SetElasticity(proj.ID, 0.0f);
                 engine.SetGravity(proj.ID, false);

@@ -430,7 +430,7 @@ namespace SteelLife.Screens
 
             player = new Player("ship1");
             player.Model = new SLModel();
-            player.Model.Position = new Vector3(0, 0, 0);
+            player.Model.Position = Vector3.Zero;
             player.Model.ModelFile = "Models/ship1";
             player.Model.Scale = Vector3.One;
             // The player starts with 20 health. Each ram takes 1.
@@ -478,7 +478,7 @@ namespace SteelLife.Screens
             gEngine.AddEntity(boss.ID, boss.Model.ModelFile, boss.Model.Position, Vector3.Zero, 0.05f, shipText);
             // The player is the only entity placed in the group created above. The scene node for
             // player.ID is looked up every step in UpdatePositions.
-            gEngine.AddEntityToGroup(player.ID, this.idGroup, "Models/ship1", new Vector3(0, 0, 0), new Vector3(1, .5f, .5f), 1, shipText);
+            gEngine.AddEntityToGroup(player.ID, this.idGroup, "Models/ship1", Vector3.Zero, new Vector3(1, .5f, .5f), 1, shipText);
 
             nonPlayer.Model.RotationY += ((float)Math.PI / 2);
             nonPlayer1.Model.RotationY += ((float)Math.PI / 2);
@@ -1213,7 +1213,7 @@ namespace SteelLife.Screens
             nonPlayer.Model.Scale = new Vector3(0.1f, 0.1f, 0.1f);
             enManager.AddNPC(nonPlayer);
             // Graphics scale for the rocket is 0.05, while the model scale recorded above is 0.1.
-            GraphicsEngine.GetInstance().AddEntity(nonPlayer.ID, "Models/rocketM", nonPlayer.Model.Position, new Vector3(1f, 1f, 1f), 0.05f, null);
+            GraphicsEngine.GetInstance().AddEntity(nonPlayer.ID, "Models/rocketM", nonPlayer.Model.Position, Vector3.One, 0.05f, null);
             // The rocket's physics body is built from the player's model, not from the rocket
             // model. Rocket collisions therefore use the ship's shape scaled to 0.1.
             phsxEngine.AddEntity(nonPlayer.ID, GraphicsEngine.GetInstance().getObject(player.ID).getModel(), nonPlayer.Model.Position, nonPlayer.Model.Rotation, nonPlayer.Model.Scale, 10f);
